@@ -1,0 +1,36 @@
+namespace CylaLia.Client.Net.Models
+{
+    public class IdentityModel
+    {
+        public string Token { get; set; }
+        public string TerminalName { get; set; }
+        public string HardwareKey { get; set; }
+        public string ServerName { get; set; }
+        public string DatabaseName { get; set; }
+        public string UserNameSAP { get; set; }
+        public string PasswordSAP { get; set; }
+        public string UserNameWMS { get; set; }
+        public string PasswordWMS { get; set; }
+        public string BarCode { get; set; }
+        public string? ErrorMessage { get; set; }
+
+        /// <summary>
+        /// Every string starts empty rather than null, so callers can read or concatenate them
+        /// without null checks, ErrorMessage included.
+        /// </summary>
+        public IdentityModel()
+        {
+            Token = "";
+            TerminalName = "";
+            HardwareKey = "";
+            ServerName = "";
+            DatabaseName = "";
+            UserNameSAP = "";
+            PasswordSAP = "";
+            UserNameWMS = "";
+            PasswordWMS = "";
+            BarCode = "";
+            ErrorMessage = "";
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace CylaLia.Client.Net.Resources.DataTemplates;
+public partial class BarcoderRulesTemplates {
+}

@@ -1,0 +1,74 @@
+using CylaLia.Client.Net.CTBusinessItem;
+using CylaLia.Client.Net.Models;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Text.Json;
+
+namespace CylaLia.Client.Net.Tools
+{
+    internal class CompanyDbInfoManager
+    {
+        private string _userNameWMS;
+        private string _passwordWMS;
+
+        public CompanyDbInfoManager(string userNameWMS, string passwordWMS)
+        {
+            _userNameWMS = userNameWMS;
+            _passwordWMS = passwordWMS;
+        }
+
+        public ObservableCollection<CompanyDbInfo> GetCompanyDbInfoList()
+        {
+            var resultList = new ObservableCollection<CompanyDbInfo>();
+
+            var simpleBusinessItemList = LoadFromDatabase();
+
+            resultList = ConvertToCompanyDbInfo(simpleBusinessItemList);
+
+            return resultList;
+        }
+
+        private ObservableCollection<CompanyDbInfo> ConvertToCompanyDbInfo(List<SimpleBusinessItem> sbList)
+        {
+            var result = new ObservableCollection<CompanyDbInfo>();
+            foreach (var sbItem in sbList)
+            {
+                CompanyDbInfo companyDbInfoItem = new CompanyDbInfo()
+                {
+                    ServerName = sbItem.Header["ServerName"],
+                    CompanyName = sbItem.Header["CompanyName"],
+                    Version = sbItem.Header["Version"],
+                    DatabaseName = sbItem.Header["DatabaseName"],
+                };
+                result.Add(companyDbInfoItem);
+            }
+
+            return result;
+        }
+
+        private List<SimpleBusinessItem> LoadFromDatabase()
+        {
+            List<SimpleBusinessItem> result = new();
+
+            string address = $"api/CompanyList?userNameWMS={Uri.EscapeDataString(this._userNameWMS ?? string.Empty)}&passwordWMS={Uri.EscapeDataString(this._passwordWMS ?? string.Empty)}";
+
+            var rsp1Instance = Splat.Locator.Current.GetService<ServerConnection>();
+            ConnectionResult rsp1 = rsp1Instance.Get(address, 30);
+
+            if(rsp1.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                if (rsp1.ResponseContent == null)
+                {
+                    return result;
+                }
+            }
+
+            var paginationString = rsp1.Headers["X-Pagination"];
+
+            result = JsonSerializer.Deserialize<List<SimpleBusinessItem>>(rsp1.ResponseContent);
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using OgrenciYurduTakipMobil.Models;
+
+namespace OgrenciYurduTakipMobil.Helpers;
+
+public class FeedItemTemplateSelector : DataTemplateSelector
+{
+    public DataTemplate? AnnouncementTemplate { get; set; }
+
+    public DataTemplate? SurveyTemplate { get; set; }
+
+    /// <summary>
+    /// Surveys fall back to the announcement template when none is set; the result is null if
+    /// neither template is set.
+    /// </summary>
+    protected override DataTemplate? OnSelectTemplate(object item, BindableObject container)
+    {
+        return item switch
+        {
+            StudentFeedSurveyItemDto => SurveyTemplate ?? AnnouncementTemplate,
+            StudentFeedAnnouncementItemDto => AnnouncementTemplate,
+            _ => AnnouncementTemplate
+        };
+    }
+}

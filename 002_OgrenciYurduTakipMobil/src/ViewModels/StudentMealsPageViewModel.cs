@@ -1,0 +1,104 @@
+using OgrenciYurduTakipMobil.Models;
+using OgrenciYurduTakipMobil.Services;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Windows.Input;
+
+namespace OgrenciYurduTakipMobil.ViewModels;
+
+/// <summary>
+/// Daily meal menu for a chosen day and meal type.
+/// </summary>
+public class StudentMealsPageViewModel : BaseViewModel
+{
+    private readonly StudentMealsApiService _studentMealsApiService;
+    /// <summary>
+    /// Today as of construction; it does not follow midnight.
+    /// </summary>
+    private DateTime _selectedDate = DateTime.Today;
+    /// <summary>
+    /// Must match an entry in MealTypeOptions exactly, or neither mode flag turns on.
+    /// </summary>
+    private string _selectedMealType = "Ogle Yemegi";
+    private string _message = "";
+    private bool _hasMenu;
+    private int _totalCalories;
+
+    public ObservableCollection<StudentMealDayChipViewModel> DayChips { get; } = new();
+    public ObservableCollection<StudentMealCardItemViewModel> Items { get; } = new();
+    public ObservableCollection<StudentMealCardItemViewModel> Slots { get; } = new();
+    /// <summary>
+    /// IsBreakfastMode and IsDinnerMode compare against these exact strings, ignoring case;
+    /// renaming an entry changes those flags.
+    /// </summary>
+    public ObservableCollection<string> MealTypeOptions { get; } = new()
+    {
+        "Kabul",
+        "Ogle Yemegi",
+        "Aksam Yemegi"
+    };
+
+    public DateTime SelectedDate
+    {
+        get => _selectedDate;
+        set => SetProperty(ref _selectedDate, value);
+    }
+
+    public string SelectedMealType
+    {
+        get => _selectedMealType;
+        set => SetProperty(ref _selectedMealType, value);
+    }
+
+    /// <summary>
+    /// Pinned to tr-TR so day names are Turkish whatever the device culture.
+    /// </summary>
+    public string SelectedDateText => SelectedDate.ToString("dd.MM.yyyy dddd", new CultureInfo("tr-TR"));
+
+    public bool HasMenu
+    {
+        get => _hasMenu;
+        set => SetProperty(ref _hasMenu, value);
+    }
+
+    public int TotalCalories
+    {
+        get => _totalCalories;
+        set => SetProperty(ref _totalCalories, value);
+    }
+
+    /// <summary>
+    /// E.g. 850 gives "Toplam 850 kcal".
+    /// </summary>
+    public string TotalCaloriesText => $"Toplam {TotalCalories} kcal";
+
+    /// <summary>
+    /// Computed on read; SelectedMealType's setter raises only its own name.
+    /// </summary>
+    public bool IsDinnerMode => string.Equals(SelectedMealType, "Aksam Yemegi", StringComparison.OrdinalIgnoreCase);
+
+    public bool IsBreakfastMode => string.Equals(SelectedMealType, "Kabul", StringComparison.OrdinalIgnoreCase);
+
+    public string Message
+    {
+        get => _message;
+        set => SetProperty(ref _message, value);
+    }
+
+    public ICommand RefreshCommand { get; }
+    public ICommand SelectDayCommand { get; }
+    public ICommand SetMealTypeCommand { get; }
+
+    /// <summary>
+    /// Keeps the same collection instance so bindings stay attached; raises one reset then one add
+    /// per item. A null source throws.
+    /// </summary>
+    private void Fill<T>(ObservableCollection<T> target, IEnumerable<T> source)
+    {
+        target.Clear();
+        foreach (var item in source)
+            target.Add(item);
+    }
+}
