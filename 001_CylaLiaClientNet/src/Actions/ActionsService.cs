@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.Dialogs;
-using CylaLia.Client.Net.Extensions;
 using CylaLia.Client.Net.Logs;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Presenters;
@@ -13,6 +12,7 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 using NLog;
+using Splat;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,7 +110,7 @@ public class ActionsService
                         // Reuses an open window titled "Barcoder definitions", so a second window
                         // is never opened. The title string must match the one set below.
                         Window window = Application.Current.Windows
-                            .Where(w => w.Title.Equals("Barcoder definitions", StringComparison.InvariantCultureIgnoreCase))
+                            .Where(w => string.Equals(w.Title, "Barcoder definitions", StringComparison.InvariantCultureIgnoreCase))
                             .FirstOrDefault();
 
                         if (window == null)

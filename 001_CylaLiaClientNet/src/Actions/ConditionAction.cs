@@ -100,11 +100,11 @@ public class ConditionAction
                 }
                 else  if (action.Condition.CompareType.Equals("OR", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    // OR returns true as soon as any field differs from its expected flag, and
-                    // false if all match. An unknown CompareType falls through to true.
+                    // OR returns true as soon as any field matches its expected flag, and
+                    // false if none does. An unknown CompareType falls through to true.
                     for (int i = 0; i < boolCondition.Count; i++)
                     {
-                        if (boolField[i] != boolCondition[i])
+                        if (boolField[i] == boolCondition[i])
                             return true;
                     }
                     return false;

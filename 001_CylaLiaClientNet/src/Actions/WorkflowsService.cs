@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.Dialogs;
-using CylaLia.Client.Net.Extensions;
 using CylaLia.Client.Net.Factory;
 using CylaLia.Client.Net.Logs;
 using CylaLia.Client.Net.Models;
@@ -14,7 +13,6 @@ using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.UI;
 using CylaLia.Client.Net.UI.AppDescription;
-using CylaLia.Client.Net.UI.Views;
 using CylaLia.Client.Net.UI.Workflows;
 using CylaLia.Client.Net.ViewModels;
 using CylaLia.Client.Net.Views;
@@ -91,6 +89,7 @@ namespace CylaLia.Client.Net.Actions
                     {
                         presenter = new WorkflowPresenter();
                     }
+                    presenter.Uid = "service:" + Workflow.Uid;
                     Locator.CurrentMutable.RegisterConstant(presenter, typeof(WorkflowPresenter), "presenter:" + Workflow.Uid);
                 }
                 return presenter;
@@ -98,8 +97,9 @@ namespace CylaLia.Client.Net.Actions
         }
 
         /// <summary>
-        /// Unhooks the scanner event before unregistering. Otherwise the scanner would keep the old
-        /// service alive and a new one would handle every scan a second time.
+        /// Unhooks the scanner event and message before unregistering. Otherwise the scanner would
+        /// keep the old service alive and a new one would handle every scan a second time. The open
+        /// workflows go too, so the next service starts with an empty stack.
         /// </summary>
         public static void RemoveFromRootWorkItem()
         {
@@ -108,6 +108,11 @@ namespace CylaLia.Client.Net.Actions
             {
                 service.Scanner.BarcodeScan -= service.Scanner_BarcodeScan;
             }
+            if (service != null)
+            {
+                WeakReferenceMessenger.Default.Unregister<ScannerMessage>(service);
+            }
+            Locator.CurrentMutable.UnregisterCurrent<WorkflowStack>();
             Locator.CurrentMutable.UnregisterCurrent<WorkflowsService>();
         }
 
@@ -272,7 +277,7 @@ namespace CylaLia.Client.Net.Actions
                                 tempP.ScannerData = e.ScannerData;
 
                                 WMSFormDetailsService s = new();
-                                WMSFormDetailsResponseModel wmsFormDetails = await s.GetCurrentWMSFormDetails(true);
+                                CurrentFormData wmsFormDetails = await s.GetCurrentWMSFormDetails(true);
                                 tempP.ScannerData.WMSTransaction = (int)wmsFormDetails.WMSTransaction;
                                 tempP.ScannerData.WMSFormId = wmsFormDetails.WMSFormId;
                                 var actionPar = parameters.FirstOrDefault(pr => pr.Type.Equals("content", StringComparison.InvariantCultureIgnoreCase));
@@ -353,7 +358,7 @@ namespace CylaLia.Client.Net.Actions
                                     break;
                                 }
 
-                                if (status.Code != EnumStatusCode.Ok)
+                                if (status.Code != Models.Enums.ErrorCode.None)
                                 {
                                     if (!string.IsNullOrEmpty(status.Message))
                                     {
@@ -451,7 +456,7 @@ namespace CylaLia.Client.Net.Actions
         /// item. Only items bound to the "Header" datasource are copied, matched by BindField with
         /// case ignored.
         /// </summary>
-        private static void LoadValuesToBiFromControls(Step st, List<View> controlsList, BusinessItem bi)
+        internal static void LoadValuesToBiFromControls(Step st, List<View> controlsList, BusinessItem bi)
         {
             foreach (var control in controlsList)
             {
@@ -665,12 +670,12 @@ namespace CylaLia.Client.Net.Actions
 
         }
 
-        private void ProcessUrlContentForList(string urlContent, BusinessItemPlaceholder urlData)
+        internal void ProcessUrlContentForList(string urlContent, BusinessItemPlaceholder urlData)
         {
             if (!String.IsNullOrEmpty(urlContent))
             {
                 // Only the part before the first '.' is read. It has the form "workflow",
-                // "workflow:Sequence", "workflow:[{ Parent}]" or "workflow:<name>".
+                // "workflow:Sequence", "workflow:[{Parent}]" or "workflow:<name>".
                 var urlParams = urlContent.Split('.');
                 if (urlParams[0].ToLower(CultureInfo.InvariantCulture).StartsWith("workflow"))
                 {
@@ -685,7 +690,7 @@ namespace CylaLia.Client.Net.Actions
                             urlData.BusinessItems.AddRange(Stack.Where(prp => prp.DataBinding.Object.WorkflowID.IndexOf("Menu", StringComparison.InvariantCultureIgnoreCase) == -1
                                 && prp.DataBinding.Object.WorkflowID.IndexOf("Container", StringComparison.InvariantCultureIgnoreCase) == -1).Select(ww => ww.DataBinding.Object));
                         }
-                        else if (!instructionParams[1].Equals("[{ Parent}]", StringComparison.InvariantCultureIgnoreCase))
+                        else if (!instructionParams[1].Equals("[{Parent}]", StringComparison.InvariantCultureIgnoreCase))
                         {
                             queriedWorkFlow = Locator.Current.GetService<Workflow>(instructionParams[1].ToLower(CultureInfo.InvariantCulture));
 

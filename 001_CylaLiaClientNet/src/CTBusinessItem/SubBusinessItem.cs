@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.CTBusinessObject;
-using CylaLia.Client.Net.Listeners;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -90,7 +90,7 @@ namespace CylaLia.Client.Net.Datasources
                             else if (_mapping[i].StartsWith("Field", StringComparison.InvariantCultureIgnoreCase) && (t == typeof(decimal) || t == typeof(float) || t == typeof(double)))
                             {
                                 var value = prow.Header[_mapping[i]];
-                                ret[i] = value.ToString("n", ctApp.QtyNumberFormatInfo);
+                                ret[i] = ((IFormattable)value).ToString("n", ctApp.QtyNumberFormatInfo);
                                 continue;
                             }
                             else

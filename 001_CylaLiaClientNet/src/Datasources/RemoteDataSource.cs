@@ -1,8 +1,6 @@
-using CylaLia.Client.Net.Connectors;
 using CylaLia.Client.Net.Converters;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.CTBusinessObject;
-using CylaLia.Client.Net.CTInterfaces;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.UI.AppDescription;
@@ -93,7 +91,7 @@ namespace CylaLia.Client.Net.Datasources
                                     // value is dynamic, so ToString("n", ...) binds at runtime to
                                     // the numeric overload. The result has digit grouping and
                                     // decimals taken from the app's quantity format.
-                                    var pa = value.ToString("n", ctApp.QtyNumberFormatInfo);
+                                    var pa = ((IFormattable)value).ToString("n", ctApp.QtyNumberFormatInfo);
                                     rows[i] = pa;
                                 }
                                 else

@@ -40,6 +40,7 @@ public static class MauiExceptions
             UnhandledException?.Invoke(sender, new UnhandledExceptionEventArgs(exception, true));
         };
 
+#if WINDOWS
         Microsoft.UI.Xaml.Application.Current.UnhandledException += (sender, args) =>
         {
             var exception = args.Exception;
@@ -51,5 +52,6 @@ public static class MauiExceptions
 
             UnhandledException?.Invoke(sender, new UnhandledExceptionEventArgs(exception, true));
         };
+#endif
     }
 }

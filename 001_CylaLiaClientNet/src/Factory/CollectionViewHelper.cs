@@ -4,7 +4,7 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static CylaLia.Client.Net.UI.AppDescription;
+using CylaLia.Client.Net.UI.AppDescription;
 
 namespace CylaLia.Client.Net.Factory
 {

@@ -1,4 +1,3 @@
-using CylaLia.Applications.Maui;
 using CylaLia.Client.Net.Services;
 using CylaLia.Client.Net.UI.AppDescription;
 using CylaLia.Client.Net.ViewModels.Details;
@@ -34,12 +33,13 @@ namespace CylaLia.Client.Net.Factory
             IsMauiTypeFilterPresent = false;
             IsMauiTypeBottomButtonBarPresent = false;
             IsMauiTypeTitlePresent = false;
-            // MainPageController and WorkflowTitleData come from the Splat locator and must be
-            // registered before this helper is built.
+            // MainPageController comes from the Splat locator and must be registered before this
+            // helper is built.
             MainPageControler = Splat.Locator.Current.GetService<MainPageController>();
             var data = Splat.Locator.Current.GetService<CylaLia.Client.Net.Factory.Mappers.WorkflowTitleData>();
 
-            WorkflowTitle = data.Title;
+            // Absent when a workflow starts without a tile tap (initialization or scanner actions).
+            WorkflowTitle = data?.Title;
             // Read once per helper, so a changed setting applies from the next screen onward.
             BiggerQtyField = CylaLia.Client.Net.Settings.SettingsManager.GetConfigAppSettingsBoolValue("BiggerQtyField");
         }

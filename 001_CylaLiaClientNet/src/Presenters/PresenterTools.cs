@@ -1,6 +1,7 @@
 using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.CTBusinessObject;
+using CylaLia.Client.Net.Factory;
 using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.UI.AppDescription;
 using CylaLia.Client.Net.UI.Workflows;
@@ -408,22 +409,12 @@ namespace CylaLia.Client.Net.Presenters
             else
             if (tmp[0].ToLower(CultureInfo.InvariantCulture) == "control")
             {
-                var layout = Locator.Current.GetService<VerticalStackLayout>();
-                int number = -1;
-                for (int i = 0; i < layout.Children.Count; i++)
-                {
-                    // Controls are matched by their CTName, ignoring case. tmp[2] names a public
-                    // property that is read by reflection.
-                    if (((BindableObject)(layout.Children[i] as View)).GetValue(CTControl.CTNameProperty).ToString().Equals(tmp[1], StringComparison.InvariantCultureIgnoreCase))
-                    {
-                        number = i;
-                        break;
-                    }
-                }
-                var obj = layout.Children[number];
-
-                var propertyValue = obj.GetType().GetProperty(tmp[2]).GetValue(obj, null);
-                // A null property value leaves the parameter unchanged.
+                // Controls inside row grids count too; tmp[2] names a public property that is
+                // read by reflection.
+                var obj = Locator.Current.GetService<MainPageController>().GetAllControls()
+                    .FirstOrDefault(c => tmp[1].Equals(c.GetValue(CTControl.CTNameProperty)?.ToString(), StringComparison.InvariantCultureIgnoreCase));
+                var propertyValue = obj?.GetType().GetProperty(tmp[2])?.GetValue(obj, null);
+                // A missing control or a null property value leaves the parameter unchanged.
                 if (propertyValue != null)
                 {
                     p.Value = propertyValue.ToString();
@@ -496,13 +487,16 @@ namespace CylaLia.Client.Net.Presenters
 
         /// <summary>
         /// Starting from the given stack position, entries whose name contains "Menu" or
-        /// "Container" are skipped. Because the test is IndexOf &gt; 0, a name that starts with
-        /// either word is not skipped.
+        /// "Container" are skipped. Null when every entry is skipped.
         /// </summary>
         public static Workflow GetRootWorkflow(WorkflowsService workflowService, int position)
         {
             Workflow wf = workflowService.Stack.ElementAtOrDefault(position);
-            if (wf.Name.IndexOf("Menu", StringComparison.InvariantCultureIgnoreCase) > 0 || wf.Name.IndexOf("Container", StringComparison.InvariantCultureIgnoreCase) > 0)
+            if (wf == null)
+            {
+                return null;
+            }
+            if (wf.Name.IndexOf("Menu", StringComparison.InvariantCultureIgnoreCase) >= 0 || wf.Name.IndexOf("Container", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 return GetRootWorkflow(workflowService, position + 1);
             }

@@ -1,17 +1,7 @@
 using CylaLia.Client.Net.Actions;
-using CylaLia.Client.Net.Base;
-using CylaLia.Client.Net.Helpers;
-using CylaLia.Client.Net.Managers;
-using CylaLia.Client.Net.Services.Security;
 using CylaLia.Client.Net.Views;
 using CylaLia.Client.Net.Workitems;
-using CylaLia.Client.Rest.Client.Model;
-using CylaLia.Core.Views;
-using CylaLia.Core.WorkItems;
-using CylaLia.MPC.WEB.Client.Model;
-using Epj.ProgressBar.Maui;
 using MauiPopup;
-using MauiPopup.Animations;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.VisualBasic;

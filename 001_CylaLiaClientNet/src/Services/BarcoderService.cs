@@ -40,7 +40,7 @@ public class BarcoderService
         {
             var savedBarDecoder = JsonSerializer.Deserialize<BarcodeDecoderHeader>(content);
             decoder.Code = savedBarDecoder.Code;
-            return "Save successfull " + decoder.Code;
+            return "Save successful " + decoder.Code;
         }
         else
         {
@@ -265,7 +265,7 @@ public class BarcoderService
         {
             var savedAssignment = JsonSerializer.Deserialize<BarcodeDecoderAssignment>(content);
             assignment.Code = savedAssignment.Code;
-            return "Save successfull " + assignment.Code;
+            return "Save successful " + assignment.Code;
         }
         else
         {

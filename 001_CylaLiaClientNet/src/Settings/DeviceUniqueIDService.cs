@@ -1,6 +1,8 @@
 using System;
+#if WINDOWS
 using Windows.Foundation.Metadata;
 using Windows.System.Profile;
+#endif
 
 namespace CylaLia.Client.Net.Settings
 {
@@ -12,6 +14,10 @@ namespace CylaLia.Client.Net.Settings
         /// </summary>
         public String GetDeviceID()
         {
+#if !WINDOWS
+            // Without the Windows SDK the persisted GUID of HardwareKey identifies the device.
+            return HardwareKey.GetNewUniqueId();
+#else
             var deviceID = string.Empty;
 
             if (ApiInformation.IsTypePresent("Windows.System.Profile.SystemIdentification"))
@@ -45,6 +51,7 @@ namespace CylaLia.Client.Net.Settings
                 }
             }
             return deviceID;
+#endif
         }
     }
 }

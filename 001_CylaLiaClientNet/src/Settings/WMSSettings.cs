@@ -1,22 +1,12 @@
 using CylaLia.Client.Net.Actions;
-using CylaLia.Client.Net.Enums;
-using CylaLia.Client.Net.Misc;
-using CylaLia.Client.Net.Models.DTO;
-using CylaLia.Client.Net.Navigation;
 using CylaLia.Client.Net.Settings;
-using CylaLia.Client.Net.Validators;
 using CylaLia.Client.Net.Views.Controls;
-using CylaLia.Client.Net.Views.Controls.Signature;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 using Splat;
 using System;
 using Microsoft.Maui.ApplicationModel;
 using CylaLia.Client.Net.Translations;
-using CylaLia.Client.Net.Api;
-using CylaLia.Client.Net.Temporary;
-using CylaLia.Client.Net.Serialization;
-using CylaLia.Client.Net.Views.Configuration;
 
 namespace CylaLia.Client.Net.Settings
 {

@@ -36,10 +36,10 @@ namespace CylaLia.Client.Net.Tools
             {
                 CompanyDbInfo companyDbInfoItem = new CompanyDbInfo()
                 {
-                    ServerName = sbItem.Header["ServerName"],
-                    CompanyName = sbItem.Header["CompanyName"],
-                    Version = sbItem.Header["Version"],
-                    DatabaseName = sbItem.Header["DatabaseName"],
+                    ServerName = sbItem.Header["ServerName"]?.ToString(),
+                    CompanyName = sbItem.Header["CompanyName"]?.ToString(),
+                    Version = sbItem.Header["Version"]?.ToString(),
+                    DatabaseName = sbItem.Header["DatabaseName"]?.ToString(),
                 };
                 result.Add(companyDbInfoItem);
             }

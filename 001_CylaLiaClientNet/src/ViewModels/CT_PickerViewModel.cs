@@ -7,7 +7,10 @@ namespace CylaLia.Client.Net.ViewModels
 {
     public partial class CT_PickerViewModel : ObservableObject
     {
-
+        public CT_PickerViewModel()
+        {
+            PropertyChanged += CT_PickerViewModel_PropertyChanged;
+        }
 
         /// <summary>
         /// Setting SelectedItem through the generated property raises PropertyChanged for
@@ -42,7 +45,7 @@ namespace CylaLia.Client.Net.ViewModels
         private ObservableCollection<SimpleBusinessItem> _cTListViewData = new ObservableCollection<SimpleBusinessItem>();
 
         [ObservableProperty]
-        private IDataConnector _dataConnector = new DataConnector();
+        private IDataConnector _dataConnector = null;
 
         [ObservableProperty] private string _valueMember;
     }

@@ -1,7 +1,6 @@
 using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.Exceptions;
-using CylaLia.Client.Net.Logging.Logger;
 using CylaLia.Client.Net.Models.Enums;
 using CylaLia.Client.Net.Presenters;
 using CylaLia.Client.Net.Settings;

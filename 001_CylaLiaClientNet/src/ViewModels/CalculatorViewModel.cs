@@ -142,7 +142,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
 
         // A status other than OK returns before touching either list, so the pickers keep whatever
         // they already held.
-        var result = Locator.Current.GetService<ServerConnection>()!.Get($"api/items/uoms/?itemCode={ItemCode}&amp;uomType={UomType}");
+        var result = Locator.Current.GetService<ServerConnection>()!.Get($"api/items/uoms/?itemCode={Uri.EscapeDataString(ItemCode ?? string.Empty)}&uomType={Uri.EscapeDataString(UomType ?? string.Empty)}");
         if (result.StatusCode != System.Net.HttpStatusCode.OK)
         {
             return;
@@ -161,7 +161,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
                 {
                     var uOMData = new UoMData()
                     {
-                        UoMCode = jsonUom.Header["UomCode"],
+                        UoMCode = jsonUom.Header["UomCode"]?.ToString(),
                         AltQty = jsonUom.Header.GetValue<double>("AltQty"),
                         BaseQty = jsonUom.Header.GetValue<double>("BaseQty")
                     };
@@ -174,7 +174,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
             {
                 var uOMData = new UoMData()
                 {
-                    UoMCode = inv.Header["UomCode"],
+                    UoMCode = inv.Header["UomCode"]?.ToString(),
                     AltQty = inv.Header.GetValue<double>("AltQty"),
                     BaseQty = inv.Header.GetValue<double>("BaseQty")
                 };
@@ -192,7 +192,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
                     {
                         var uOMData = new UoMData()
                         {
-                            UoMCode = jsonUom.Header["UomCode"],
+                            UoMCode = jsonUom.Header["UomCode"]?.ToString(),
                             AltQty = jsonUom.Header.GetValue<double>("AltQty"),
                             BaseQty = jsonUom.Header.GetValue<double>("BaseQty")
                         };
@@ -203,7 +203,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
                 {
                     var uOMData = new UoMData()
                     {
-                        UoMCode = prod.Header["UomCode"],
+                        UoMCode = prod.Header["UomCode"]?.ToString(),
                         AltQty = prod.Header.GetValue<double>("AltQty"),
                         BaseQty = prod.Header.GetValue<double>("BaseQty")
                     };
@@ -219,18 +219,18 @@ public class CalculatorViewModel : INotifyPropertyChanged
                     {
                         var uOMData = new UoMData()
                         {
-                            UoMCode = jsonUom.Header["UomCode"],
+                            UoMCode = jsonUom.Header["UomCode"]?.ToString(),
                             AltQty = jsonUom.Header.GetValue<double>("AltQty"),
                             BaseQty = jsonUom.Header.GetValue<double>("BaseQty")
                         };
-                        UomsTo.Add(uOMData);
+                        UomsFrom.Add(uOMData);
                     }
                 }
                 else
                 {
                     var uOMData = new UoMData()
                     {
-                        UoMCode = salUom.Header["UomCode"],
+                        UoMCode = salUom.Header["UomCode"]?.ToString(),
                         AltQty = salUom.Header.GetValue<double>("AltQty"),
                         BaseQty = salUom.Header.GetValue<double>("BaseQty")
                     };
@@ -245,7 +245,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
                     {
                         var uOMData = new UoMData()
                         {
-                            UoMCode = jsonUom.Header["UomCode"],
+                            UoMCode = jsonUom.Header["UomCode"]?.ToString(),
                             AltQty = jsonUom.Header.GetValue<double>("AltQty"),
                             BaseQty = jsonUom.Header.GetValue<double>("BaseQty")
                         };
@@ -262,7 +262,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
                 {
                     var uOMData = new UoMData()
                     {
-                        UoMCode = jsonUom.Header["UomCode"],
+                        UoMCode = jsonUom.Header["UomCode"]?.ToString(),
                         AltQty = jsonUom.Header.GetValue<double>("AltQty"),
                         BaseQty = jsonUom.Header.GetValue<double>("BaseQty")
                     };
@@ -316,7 +316,7 @@ public class CalculatorViewModel : INotifyPropertyChanged
         // An empty entry counts as 0.
         if (!string.IsNullOrEmpty(CalcResult))
         {
-            digit = double.Parse(CalcResult);
+            digit = NumberParser.ParseToDouble(CalcResult);
         }
 
         switch (operation)
@@ -511,9 +511,10 @@ public class CalculatorViewModel : INotifyPropertyChanged
             return;
         }
 
-        // Each side's BaseQty/AltQty ratio scales the quantity. For example, from BaseQty 12 and
-        // AltQty 1 with UoMQty 2, to BaseQty 1 and AltQty 1, gives (12/1)*2*(1/1) = 24.
-        var result = (UomFromSelected.BaseQty / UomFromSelected.AltQty) * UoMQty * (UomToSelected.BaseQty / UomToSelected.AltQty);
+        // The quantity goes to base units by the source's BaseQty/AltQty and from there to the
+        // target by its AltQty/BaseQty. For example, from BaseQty 12 and AltQty 1 with UoMQty 2, to
+        // BaseQty 6 and AltQty 1, gives (12/1)*2*(1/6) = 4.
+        var result = (UomFromSelected.BaseQty / UomFromSelected.AltQty) * UoMQty * (UomToSelected.AltQty / UomToSelected.BaseQty);
         UomConversionResult = result.ToString();
         // Storing the conversion in _result lets Add and Copy hand it back without typing it into
         // the keypad.

@@ -17,7 +17,6 @@ using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.WeightScale;
-using CylaLia.Client.Net.UI.Tools;
 using CylaLia.Client.Net.Presenters;
 
 namespace CylaLia.Client.Net.ViewModels

@@ -17,7 +17,6 @@ using CylaLia.Client.Net.Logs;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Services;
 using CylaLia.Client.Net.Translations;
-using CylaLia.Client.Net.UI.Tools;
 using CylaLia.Client.Net.Settings;
 
 namespace CylaLia.Client.Net.ViewModels

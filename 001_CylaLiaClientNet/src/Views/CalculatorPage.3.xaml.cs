@@ -177,14 +177,4 @@ public partial class CalculatorPage : ContentPage
 		Grid.SetColumn(button, column);
 		return button;
 	}
-
-	private object FindResource(string key)
-	{
-		// Page resources win over application resources with the same key.
-		if (Resources.TryGetValue(key, out var value))
-			return value;
-		// Falls back to application resources; Application.Current being null yields null, and the
-		// casts at the call sites then fail for Color but pass null for Style.
-		return Application.Current?.Resources[key];
-	}
 }

@@ -3,14 +3,8 @@ using Microsoft.Maui.Controls.Internals;
 
 namespace CylaLia.Client.Net.Views;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class CalculatorPage : ContentPage
 {
-	public CalculatorPage()
-	{
-		InitializeComponent();
-	}
-
 	/// <summary>
 	/// Page-level resources win over application resources; a key missing from both throws from the
 	/// application dictionary lookup rather than returning null.

@@ -46,4 +46,16 @@ public partial class CalculatorPage : ContentPage
 
         Content = tabView;
     }
+
+    // The pieces build the tab header and the two tab bodies under these names.
+    private object LoadTabHeader() => CreateOptionButtonTemplate().CreateContent();
+
+    private object LoadCalculatorContent() => CreateCalculatorTemplate();
+
+    private object LoadConverterContent() => LoadUomCalculatorTemplate();
+
+    /// <summary>
+    /// The page itself, the source the converter's unit dropdowns bind through.
+    /// </summary>
+    private CalculatorPage calc => this;
 }

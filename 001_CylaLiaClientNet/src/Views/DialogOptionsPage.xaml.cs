@@ -5,7 +5,6 @@ using NLog.Targets;
 using CommunityToolkit.Maui.Core;
 
 using CylaLia.Client.Net.Actions;
-using CylaLia.Client.Net.Contracts;
 using CylaLia.Client.Net.Dialogs;
 using CylaLia.Client.Net.UI.AppDescription;
 using CylaLia.Client.Net.UI.Workflows;

@@ -8,6 +8,7 @@ using CylaLia.Client.Net.ViewModels;
 using Microsoft.Maui.Graphics.Platform;
 using Microsoft.Maui.Layouts;
 using NLog;
+using Splat;
 
 namespace CylaLia.Client.Net.Views;
 

@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.UI.AppDescription;
-using CylaLia.Client.Net.UI.Interfaces;
 using CylaLia.Client.Net.UI.Workflows;
 using CylaLia.Client.Net.ViewModels;
 

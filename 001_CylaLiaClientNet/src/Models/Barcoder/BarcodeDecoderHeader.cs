@@ -51,12 +51,12 @@ namespace CylaLia.Client.Net.Models.Barcoder
         }
 
         /// <summary>
-        /// Throws if BarcodeVariables is null or empty, so call Init first. With ids 0 and 3 it
-        /// returns 4. Gaps are never reused.
+        /// Throws if BarcodeVariables is null, so call Init first. With ids 0 and 3 it returns 4;
+        /// an empty list gives 0. Gaps are never reused.
         /// </summary>
         public int GetNextId()
         {
-            return BarcodeVariables.Max(x => x.Id) + 1;
+            return BarcodeVariables.Select(x => x.Id).DefaultIfEmpty(-1).Max() + 1;
         }
     }
 }

@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.Models.Barcoder.Enums;
-using CylaLia.Client.Net.Repository;
 using CylaLia.Client.Net.Tools;
 using NLog;
 using System;

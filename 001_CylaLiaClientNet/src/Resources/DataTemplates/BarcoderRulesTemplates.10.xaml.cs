@@ -1,24 +1,11 @@
 using CommunityToolkit.Maui.Views;
 using CylaLia.Client.Net.Models.Barcoder;
-using CylaLia.Client.Net.Models.Barcoder.Base;
 using CylaLia.Client.Net.Models.Barcoder.Enums;
-using CylaLia.Client.Net.Services.Barcoder.Interfaces;
-using CylaLia.Client.Net.Services.Company.Interfaces;
-using CylaLia.Client.Net.Services.Warehouse;
-using CylaLia.Client.Net.Services.Warehouse.Interfaces;
 
 namespace CylaLia.Client.Net.Resources.DataTemplates;
 
 public partial class BarcoderRulesTemplates : ResourceDictionary
 {
-    /// <summary>
-    /// Empty constructor.
-    /// </summary>
-    public BarcoderRulesTemplates()
-    {
-
-    }
-
     internal static DataTemplate CreateSelectRuleTemplate()
     {
         // The factory lambda runs each time the template is realised, so every consumer gets its

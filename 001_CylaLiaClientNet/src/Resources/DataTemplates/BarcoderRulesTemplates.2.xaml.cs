@@ -7,7 +7,6 @@ namespace CylaLia.Client.Net.Resources.DataTemplates {
     using CylaLia.Client.Net.Views.Controls;
     
     
-    [global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Resources\\DataTemplates\\BarcoderRulesTemplates.xaml")]
     public partial class BarcoderRulesTemplates : global::Microsoft.Maui.Controls.ResourceDictionary {
         
         private sealed partial class mf {

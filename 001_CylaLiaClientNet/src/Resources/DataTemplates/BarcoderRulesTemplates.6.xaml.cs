@@ -87,10 +87,9 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 // "." shows each item's own string form, so the available variables are displayed
                 // as they convert to text.
                 inputPicker.ItemDisplayBinding = new Binding(".");
-                // OneWay means picking an entry never writes back to SelectedNewInputVariable. The
-                // view model only learns of a choice through its own logic, for example when the
-                // New command runs.
-                inputPicker.SetBinding(Picker.SelectedItemProperty, PageBinding("SelectedNewInputVariable", BindingMode.OneWay));
+                // TwoWay, so the pick is written to SelectedNewInputVariable and the New command
+                // can read it.
+                inputPicker.SetBinding(Picker.SelectedItemProperty, PageBinding("SelectedNewInputVariable", BindingMode.TwoWay));
                 inputPicker.VerticalOptions = LayoutOptions.Center;
                 inputActions.Children.Add(inputPicker);
                 inputGrid.Children.Add(inputActions);
@@ -138,10 +137,8 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 var nameEntry = new CT_Entry();
                 Grid.SetRow(nameEntry, 1);
                 Grid.SetColumn(nameEntry, 1);
-                // OneWay means typing in the entry does not change BarcodeSQLRule.Name through
-                // this binding. Any write-back has to come from elsewhere, such as
-                // root.CT_Entry_Loaded.
-                nameEntry.SetBinding(CT_Entry.TextProperty, new Binding(nameof(BarcodeSQLRule.Name), BindingMode.OneWay));
+                // TwoWay writes the edited name back into the rule.
+                nameEntry.SetBinding(CT_Entry.TextProperty, new Binding(nameof(BarcodeSQLRule.Name), BindingMode.TwoWay));
                 nameEntry.Margin = new Thickness(5);
                 // Hooked to a handler on root; its effect cannot be seen from here.
                 nameEntry.Loaded += root.CT_Entry_Loaded;
@@ -152,9 +149,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 var enabledSwitch = new Switch();
                 Grid.SetRow(enabledSwitch, 2);
                 Grid.SetColumn(enabledSwitch, 1);
-                // OneWay means toggling the switch does not write Enabled back to the rule through
-                // this binding.
-                enabledSwitch.SetBinding(Switch.IsToggledProperty, new Binding(nameof(BarcodeSQLRule.Enabled), BindingMode.OneWay));
+                enabledSwitch.SetBinding(Switch.IsToggledProperty, new Binding(nameof(BarcodeSQLRule.Enabled), BindingMode.TwoWay));
                 enabledSwitch.ThumbColor = (Color)GetResource("MainAccent");
                 enabledSwitch.Margin = new Thickness(5);
                 enabledSwitch.HorizontalOptions = LayoutOptions.Start;
@@ -165,9 +160,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 var stopOnFailureSwitch = new Switch();
                 Grid.SetRow(stopOnFailureSwitch, 3);
                 Grid.SetColumn(stopOnFailureSwitch, 1);
-                // OneWay, like the Enabled switch: toggling does not write
-                // StopProcessingNextOnFailure back through this binding.
-                stopOnFailureSwitch.SetBinding(Switch.IsToggledProperty, new Binding(nameof(BarcodeSQLRule.StopProcessingNextOnFailure), BindingMode.OneWay));
+                stopOnFailureSwitch.SetBinding(Switch.IsToggledProperty, new Binding(nameof(BarcodeSQLRule.StopProcessingNextOnFailure), BindingMode.TwoWay));
                 stopOnFailureSwitch.ThumbColor = (Color)GetResource("MainAccent");
                 stopOnFailureSwitch.Margin = new Thickness(5);
                 stopOnFailureSwitch.HorizontalOptions = LayoutOptions.Start;
@@ -191,8 +184,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 Grid.SetRow(queryEditor, 5);
                 Grid.SetColumn(queryEditor, 0);
                 Grid.SetColumnSpan(queryEditor, 2);
-                // The query editor keeps the default binding mode, unlike the OneWay name and
-                // switch bindings.
+                // The query editor keeps the default binding mode.
                 queryEditor.SetBinding(CT_Editor.TextProperty, new Binding(nameof(BarcodeSQLRule.Query)));
                 queryEditor.Margin = new Thickness(5);
                 ruleGrid.Children.Add(queryEditor);
@@ -280,9 +272,8 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 };
                 outputPicker.SetBinding(Picker.ItemsSourceProperty, PageBinding("AvailableOutputVariables", BindingMode.OneWay));
                 outputPicker.ItemDisplayBinding = new Binding(".");
-                // Same as the input picker: OneWay, so a pick here never updates
-                // SelectedNewOutputVariable.
-                outputPicker.SetBinding(Picker.SelectedItemProperty, PageBinding("SelectedNewOutputVariable", BindingMode.OneWay));
+                // Same as the input picker: TwoWay, so the pick reaches SelectedNewOutputVariable.
+                outputPicker.SetBinding(Picker.SelectedItemProperty, PageBinding("SelectedNewOutputVariable", BindingMode.TwoWay));
                 outputPicker.VerticalOptions = LayoutOptions.Center;
                 outputActions.Children.Add(outputPicker);
                 outputGrid.Children.Add(outputActions);

@@ -147,5 +147,60 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope9;
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope10;
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope11;
+
+        internal object LoadDataTemplate() => new mf { root = root }.LoadDataTemplate();
+    }
+
+    // Holders of the other three templates, shaped like BarcoderRulesTemplates_3_mp1_t; each builds
+    // its editor from the piece that holds it (SQL .6, Replace .9, empty .10).
+    private sealed class BarcoderRulesTemplates_5_mp1_t
+    {
+        internal object[] parentValues;
+        internal BarcoderRulesTemplates root;
+        internal global::Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11;
+
+        internal object LoadDataTemplate() => new mh { root = root }.LoadDataTemplate();
+    }
+
+    private sealed class BarcoderRulesTemplates_8_mp1_t
+    {
+        internal object[] parentValues;
+        internal BarcoderRulesTemplates root;
+        internal global::Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11;
+
+        internal object LoadDataTemplate() => new mk { root = root }.LoadDataTemplate();
+    }
+
+    private sealed class BarcoderRulesTemplates_10_mp1_t
+    {
+        internal object[] parentValues;
+        internal BarcoderRulesTemplates root;
+        internal global::Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11;
+
+        internal object LoadDataTemplate() => CreateSelectRuleTemplate().CreateContent();
+    }
+
+    // Rule editors (Regex .2, SQL .6, Replace .9) and their variable rows: output rows of the Regex
+    // editor (.4), input (.7) and output (.8) rows of the SQL editor.
+    private sealed partial class mf { internal BarcoderRulesTemplates root; }
+    private sealed partial class mh { internal BarcoderRulesTemplates root; }
+    private sealed partial class mk { internal BarcoderRulesTemplates root; }
+
+    private sealed class mg
+    {
+        internal BarcoderRulesTemplates root;
+        internal object LoadDataTemplate() => root.CreateOutputVariableItemTemplate().CreateContent();
+    }
+
+    private sealed class mi
+    {
+        internal BarcoderRulesTemplates root;
+        internal object LoadDataTemplate() => LoadInputVariableRowTemplate();
+    }
+
+    private sealed class mj
+    {
+        internal BarcoderRulesTemplates root;
+        internal object LoadDataTemplate() => new RulesTemplateHost.OutputVariableRowTemplate().LoadDataTemplate();
     }
 }

@@ -76,5 +76,9 @@ public class CT_Application
 
     public int ClientTimeOutSecond { get; set; }
 
+    /// <summary>
+    /// Not in the XML: computed after loading, from QuantityPrecision.
+    /// </summary>
+    [XmlIgnore]
     public System.Globalization.NumberFormatInfo QtyNumberFormatInfo { get; set; }
 }

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using CylaLia.Client.Net.Data;
 using CylaLia.Client.Net.Dialogs;
 using CylaLia.Client.Net.Models.Barcoder;
 using CylaLia.Client.Net.Services;
@@ -136,7 +135,16 @@ namespace CylaLia.Client.Net.ViewModels.Barcoder
             }
             BarcoderService service = new Services.BarcoderService();
 
-            service.SaveAssignment(Assignment);
+            var result = service.SaveAssignment(Assignment);
+            // A failed save keeps the page open with the server's message.
+            if (result.StartsWith("Error"))
+            {
+                if (!this._isModal)
+                    await this.MessageDialog.ShowMessageWindow("Error", result, "OK", Navigation);
+                else
+                    await this.MessageDialog.ShowMessageWindowModal("Error", result, "OK", Navigation);
+                return;
+            }
             WeakReferenceMessenger.Default.Send<RefreshRequiredMessage>(new RefreshRequiredMessage("assignments"));
 
             if (!this._isModal)
@@ -173,7 +181,7 @@ namespace CylaLia.Client.Net.ViewModels.Barcoder
                 return false;
             }
 
-            if ((!string.IsNullOrEmpty(Assignment.WMSFormId) && Assignment.WMSTransactionCombo.TransactionId == -1))
+            if ((!string.IsNullOrEmpty(Assignment.WMSFormId) && (Assignment.WMSTransactionCombo?.TransactionId ?? -1) == -1))
             {
                 string errorMessage = $"When specified form id select transaction";
                 if (!this._isModal)

@@ -2,7 +2,6 @@ using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.Dialogs;
 using CylaLia.Client.Net.Exceptions;
 using CylaLia.Client.Net.General;
-using CylaLia.Client.Net.Interfaces;
 using CylaLia.Client.Net.Presenters;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.Views;

@@ -10,8 +10,6 @@ using CylaLia.Client.Net.Presenters;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.Translations;
 using CylaLia.Client.Net.UI.AppDescription;
-using CylaLia.Client.Net.ViewModels.Actions;
-using CylaLia.Core2.Other;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
@@ -345,7 +343,7 @@ namespace CylaLia.Client.Net.ViewModels.Details
             if (data == null)
             {
                 data = new WorkflowTitleData();
-                Splat.DependencyResolverMixins.RegisterConstant<WorkflowTitleData>(Locator.CurrentMutable, data, null);
+                Locator.CurrentMutable.RegisterConstant<WorkflowTitleData>(data, null);
             }
 
             data.Title = workflowName;

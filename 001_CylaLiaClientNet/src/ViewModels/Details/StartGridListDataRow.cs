@@ -53,7 +53,7 @@ namespace CylaLia.Client.Net.ViewModels.Details
             if (data == null)
             {
                 data = new WorkflowTitleData();
-                Splat.DependencyResolverMixins.RegisterConstant<WorkflowTitleData>(Splat.Locator.CurrentMutable, data, null);
+                Splat.Locator.CurrentMutable.RegisterConstant<WorkflowTitleData>(data, null);
             }
 
             data.Title = Title;

@@ -10,6 +10,8 @@ public partial class BarcoderDefinitionsPage : global::Microsoft.Maui.Controls.C
 {
 	private sealed partial class ei
 	{
+		internal object[] parentValues;
+
 		/// <summary>
 		/// Builds one rule row: a frame holding a single 45-unit grid row with an auto-width icon
 		/// column and five equal star columns.

@@ -2,6 +2,7 @@ using CommunityToolkit.Maui.Behaviors;
 using CylaLia.Client.Net.Converters;
 using CylaLia.Client.Net.Models.Barcoder;
 using CylaLia.Client.Net.Models.Barcoder.Enums;
+using CylaLia.Client.Net.Resources.DataTemplates;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.ViewModels.Barcoder;
 using CylaLia.Client.Net.Views.Controls;
@@ -20,15 +21,18 @@ public partial class BarcoderDefinitionsPage : ContentPage
     {
         InitializeComponent();
     }
-    public BarcoderDefinitionsPage(BarcoderDefinition entity) : this()
+    public BarcoderDefinitionsPage(BarcoderDefinitionViewModel viewModel) : this()
     {
-        // A null entity leaves the page with no view model, so every binding and command on it
-        // stays inert.
-        if (entity is not null)
-        {
-            BindingContext = new BarcoderDefinitionViewModel(entity);
-        }
+        BindingContext = viewModel;
     }
+
+    private BarcoderDefinitionsPage defPage;
+    private CT_Entry DecoderNameEntry;
+
+    /// <summary>
+    /// Rule rows (BarcoderDefinitionsPage.4); their resources are looked up on this page first.
+    /// </summary>
+    private object LoadDataTemplate() => new ei { parentValues = new object[] { this } }.LoadDataTemplate();
 
     /// <summary>
     /// Order matters: the rule templates must be merged into Resources before the template selector
@@ -48,12 +52,7 @@ public partial class BarcoderDefinitionsPage : ContentPage
         defPage = this;
         DecoderNameEntry = decoderNameEntry;
 
-        var rulesTemplates = new ResourceDictionary();
-        rulesTemplates.SetAndLoadSource(
-            new Uri("../../Resources/DataTemplates/BarcoderRulesTemplates.xaml;assembly=CylaLia.Client.Net", UriKind.RelativeOrAbsolute),
-            "Resources/DataTemplates/BarcoderRulesTemplates.xaml",
-            typeof(BarcoderDefinitionsPage).Assembly,
-            null);
+        var rulesTemplates = new BarcoderRulesTemplates();
 
         NavigationPage.SetHasNavigationBar(this, false);
         NavigationPage.SetHasBackButton(this, false);

@@ -4,11 +4,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderPage : ContentPage
 {
-    public BarcoderPage()
-    {
-        InitializeComponent();
-    }
-
     private DataTemplate CreateTabButtonTemplate()
     {
         // The template calls the factory once per item, so every tab gets its own button, triggers

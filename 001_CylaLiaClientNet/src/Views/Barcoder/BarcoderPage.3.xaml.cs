@@ -4,15 +4,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderPage : ContentPage
 {
-    /// <summary>
-    /// The view model is injected and becomes the binding source for every path bound in the
-    /// template below.
-    /// </summary>
-    public BarcoderPage(BarcoderViewModel vm)
-    {
-        BindingContext = vm;
-    }
-
     private View LoadDecoderListTemplate()
     {
         var root = new Grid

@@ -102,17 +102,5 @@ namespace CylaLia.Client.Net.Views.Barcoder
 
             return frame;
         }
-
-        /// <summary>
-        /// Looks the key up in the page's own resources first, then in the application's. Returns
-        /// null when neither has it, so the casts at the call sites yield null rather than
-        /// throwing.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current?.Resources.TryGetValue(key, out value) == true ? value : null;
-        }
     }
 }

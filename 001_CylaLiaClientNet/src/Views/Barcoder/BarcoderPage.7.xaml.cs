@@ -1,30 +1,10 @@
-using System.Diagnostics;
 using CylaLia.Client.Net.ViewModels.Barcoder;
 using CylaLia.Client.Net.Views.Controls;
 
 namespace CylaLia.Client.Net.Views.Barcoder;
 
-[XamlFilePath("Views\\Barcoder\\BarcoderPage.xaml")]
 public partial class BarcoderPage : ContentPage
 {
-    public BarcoderPage()
-    {
-        try
-        {
-            InitializeComponent();
-        }
-        catch (XamlParseException ex)
-        {
-            var lineInfo = ex.XmlInfo;
-            // Only the line and position are written before rethrowing. Debug.WriteLine runs in
-            // DEBUG builds only, so release builds add nothing here.
-            Debug.WriteLine($"XAML Error on line {lineInfo.LineNumber}, position {lineInfo.LinePosition}");
-            // A bare throw keeps the original stack trace, and construction still fails as it
-            // would without this handler.
-            throw;
-        }
-    }
-
     // Filter bar, decoder assignment list and the button bar below it.
     private View CreateAssignmentsLayout(DataTemplate assignmentItemTemplate)
     {
@@ -248,17 +228,5 @@ public partial class BarcoderPage : ContentPage
         layout.Add(buttonBar, 0, 2);
 
         return layout;
-    }
-
-    /// <summary>
-    /// The page's own dictionary wins over the application's. A key found in neither yields null,
-    /// which the casts at call sites pass on as a null style or color.
-    /// </summary>
-    private object FindResource(string key)
-    {
-        if (Resources.TryGetValue(key, out var value))
-            return value;
-
-        return Application.Current?.Resources.TryGetValue(key, out value) == true ? value : null;
     }
 }

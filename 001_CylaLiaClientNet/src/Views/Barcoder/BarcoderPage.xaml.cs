@@ -1,4 +1,5 @@
 using CylaLia.Client.Net.ViewModels.Barcoder;
+using UraniumUI.Material.Controls;
 
 namespace CylaLia.Client.Net.Views.Barcoder;
 
@@ -10,5 +11,14 @@ public partial class BarcoderPage : ContentPage
         _viewModel.Navigation = Navigation;
         BindingContext = _viewModel;
         InitializeComponent();
+
+        // The tabs' templates are built in code: header (.2), decoder list (.3, rows .5) and
+        // assignment list (.7, rows .9).
+        var tabView = (TabView)Content;
+        tabView.TabHeaderItemTemplate = CreateTabButtonTemplate();
+        tabView.Items[0].ContentTemplate = new DataTemplate(LoadDecoderListTemplate);
+        tabView.Items[1].ContentTemplate = new DataTemplate(() => CreateAssignmentsLayout(new DataTemplate(() => new em.en().LoadDataTemplate())));
     }
+
+    private object CreateDecoderRow() => LoadDecoderHeaderTemplate();
 }

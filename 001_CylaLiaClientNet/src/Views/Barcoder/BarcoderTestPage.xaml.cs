@@ -1,12 +1,15 @@
+using CylaLia.Client.Net.ViewModels.Barcoder;
+
 namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderTestPage : ContentPage
 {
   /// <summary>
-  /// No BindingContext is set here, so bindings need one assigned.
+  /// BindingContext is set before InitializeComponent so the compiled bindings resolve on load.
   /// </summary>
-  public BarcoderTestPage()
+  public BarcoderTestPage(BarcoderTestViewModel viewModel)
   {
+    BindingContext = viewModel;
     InitializeComponent();
   }
 }

@@ -7,12 +7,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderVariablesDefinitionPage : ContentPage
 {
-    public BarcoderVariablesDefinitionPage(BarcoderVariablesDefinitionPageViewModel varPage)
-    {
-        InitializeComponent();
-        BindingContext = varPage;
-    }
-
     /// <summary>
     /// Builds one row per variable: name, GS1 identifier, pass-to-output flag and delete button, in
     /// a single 45-unit row across four columns.
@@ -84,18 +78,5 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
             frame.Content = grid;
             return frame;
         });
-    }
-
-    /// <summary>
-    /// Checks the page's own resources first, then the application's; returns null when neither has
-    /// the key, so the casts above yield null for a Style and throw for a Color.
-    /// </summary>
-    private object FindResource(string key)
-    {
-        if (Resources.TryGetValue(key, out var value))
-            return value;
-        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-            return value;
-        return null;
     }
 }

@@ -5,13 +5,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderVariablesDefinitionPage : ContentPage
 {
-	public BarcoderVariablesDefinitionPage(BarcoderVariablesDefinitionViewModel viewModel)
-	{
-		InitializeComponent();
-		// The bindings built below resolve against this view model.
-		BindingContext = viewModel;
-	}
-
 	/// <summary>
 	/// Builds the input variables panel in code: a 35-unit title bar with the GS1 toggle, and below
 	/// it a framed list with a header row and a New button.

@@ -120,5 +120,19 @@ namespace CylaLia.Client.Net.Views.Barcoder
             frame.Content = grid;
             return frame;
         }
+
+        /// <summary>
+        /// One row per supported segment, showing the segment's Value.
+        /// </summary>
+        private object LoadScanningSegmentTemplate()
+        {
+            var label = new Label
+            {
+                Margin = new Thickness(5),
+                VerticalOptions = LayoutOptions.Center
+            };
+            label.SetBinding(Label.TextProperty, "Value");
+            return label;
+        }
     }
 }

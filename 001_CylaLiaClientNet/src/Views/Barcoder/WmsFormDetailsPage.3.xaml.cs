@@ -4,12 +4,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class WmsFormDetailsPage : ContentPage
 {
-    public WmsFormDetailsPage(WmsFormDetailsViewModel viewModel)
-    {
-        InitializeComponent();
-        BindingContext = viewModel;
-    }
-
     private object LoadPropertiesTemplate()
     {
         var frame = new Frame();
@@ -39,21 +33,6 @@ public partial class WmsFormDetailsPage : ContentPage
 
         frame.Content = collectionView;
         return frame;
-    }
-
-    private Label CreateHeaderLabel(string text, int column)
-    {
-        var label = new Label
-        {
-            Margin = new Thickness(5),
-            Text = text,
-            HorizontalOptions = LayoutOptions.Center,
-            VerticalOptions = LayoutOptions.Center
-        };
-        Grid.SetColumn(label, column);
-        Grid.SetRow(label, 0);
-        label.Style = (Style)FindStaticResource("LabelGridHighlight");
-        return label;
     }
 
     /// <summary>

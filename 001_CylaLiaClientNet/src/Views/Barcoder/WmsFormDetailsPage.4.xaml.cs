@@ -2,14 +2,8 @@ using CylaLia.Client.Net.Views.Controls;
 
 namespace CylaLia.Client.Net.Views.Barcoder;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class WmsFormDetailsPage : ContentPage
 {
-    public WmsFormDetailsPage()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Looks in the page's own resources first and then in the application's, so a page-level key
     /// overrides an app-wide one. Returns null when neither has the key, and the casts at the call

@@ -2,14 +2,8 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 using CylaLia.Client.Net.ViewModels.Barcoder;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class WmsFormDetailsPage : ContentPage
 {
-    public WmsFormDetailsPage()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds each entry as a 45-unit-high row whose single star-width column lets the label fill
     /// the full width.

@@ -87,5 +87,20 @@ namespace CylaLia.Client.Net.Views.Barcoder
 
             Content = grid;
         }
+
+        // The pieces build the tabs and the list rows under these names.
+        private object LoadTabHeaderTemplate() => new ey().LoadDataTemplate();
+
+        private object LoadInfoTemplate() => LoadFormDetailsTemplate();
+
+        private object LoadBusinessObjectTemplate() => LoadPropertiesTemplate();
+
+        private object LoadDecoderTemplate() => CreateDecoderFrame();
+
+        private object LoadPropertyItemTemplate() => CreateBOPropertyTemplate().CreateContent();
+
+        private object CreateOutputItem() => CreateBarcodeVariableTemplate().CreateContent();
+
+        private object CreateErrorItem() => CreateItemTemplate().CreateContent();
     }
 }

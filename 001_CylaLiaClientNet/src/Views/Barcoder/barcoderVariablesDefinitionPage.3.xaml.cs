@@ -4,11 +4,6 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderVariablesDefinitionPage : ContentPage
 {
-	public BarcoderVariablesDefinitionPage()
-	{
-		InitializeComponent();
-	}
-
 	/// <summary>
 	/// Each tab item must expose Title, Command and IsSelected.
 	/// </summary>
@@ -83,18 +78,5 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
 		var groups = new VisualStateGroupList();
 		groups.Add(group);
 		return groups;
-	}
-
-	/// <summary>
-	/// Page resources win over application resources. A key found in neither yields null, which
-	/// then becomes the setter value.
-	/// </summary>
-	private object FindResource(string key)
-	{
-		if (Resources != null && Resources.TryGetValue(key, out var value))
-			return value;
-		if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-			return value;
-		return null;
 	}
 }

@@ -1,4 +1,3 @@
-using CylaLia.Core.Authorization;
 using System.Windows.Input;
 
 namespace CylaLia.Client.Net.Views.Controls

@@ -140,7 +140,7 @@ public partial class CT_CollectionView : ContentView
                 }
                 if (MyCollectionView.SelectedItem is SubBusinessItemContainer)
                 {
-                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer).Header[field].GetType() as System.Type;
+                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer)[field].GetType() as System.Type;
                 }
             }
         }
@@ -212,7 +212,7 @@ public partial class CT_CollectionView : ContentView
         if (this.ViewModel.CTListViewData != null && this.ViewModel.CTListViewData.Any())
         {
             var item = this.ViewModel.CTListViewData
-            .Where(x => x.Header[this.ValueField].Equals(id, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+            .Where(x => x.Header[this.ValueField].ToString().Equals(id, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
             if (item != null)
             {
                 MyCollectionView.SelectedItems.Add(item);
@@ -221,7 +221,7 @@ public partial class CT_CollectionView : ContentView
         else if (this.ViewModel.CTListViewLocalData != null && this.ViewModel.CTListViewLocalData.Any())
         {
             var item = this.ViewModel.CTListViewLocalData
-            .Where(x => x.Header[this.ValueField].Equals(id, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+            .Where(x => x[this.ValueField].ToString().Equals(id, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
             if (item != null)
             {
                 MyCollectionView.SelectedItems.Add(item);
@@ -280,7 +280,7 @@ public partial class CT_CollectionView : ContentView
     }
     private void OnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
         // The one-argument GetValue here is BindableObject.GetValue, reading the attached CTName
         // set by SetFilterTextBoxName. It is not this class's string GetValue(field) overload.
         FocusedControlManager.Manager.LastFocusedControlName = GetValue(CTControl.CTNameProperty)?.ToString();
@@ -289,7 +289,7 @@ public partial class CT_CollectionView : ContentView
     }
     private void OnUnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     }
 
     /// <summary>

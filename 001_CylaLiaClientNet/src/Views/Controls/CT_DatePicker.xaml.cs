@@ -23,12 +23,12 @@ public partial class CT_DatePicker : ContentView
     {
         // SetDynamicResource keeps the border tied to the resource key, so a runtime theme change
         // recolours it while focused.
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
     }
 
     void OnUnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     }
 
 }

@@ -114,7 +114,7 @@ public partial class CT_Editor : ContentView
     {
         // SetDynamicResource keeps the border following the "MainAccent" resource, so a theme
         // change while focused still shows the right color.
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
 
         // Records the name attached through CTControl.CTNameProperty, not the Editor itself, so
         // scale readings go to whichever control was focused last. If no name is attached, null is
@@ -126,6 +126,6 @@ public partial class CT_Editor : ContentView
     {
         // Only the border is reset here; the last focused name stays set, so readings can still
         // reach this control after focus leaves.
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     }
 }

@@ -92,7 +92,7 @@ public partial class CT_Entry : ContentView
     private void OnFocused(object sender, FocusEventArgs e) 
     {
         // A dynamic resource lets the border follow theme changes while focused.
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
         // Records this control's CTName as the last focused field; if no name is set, null is
         // stored.
         FocusedControlManager.Manager.LastFocusedControlName = GetValue(CTControl.CTNameProperty)?.ToString();
@@ -100,6 +100,6 @@ public partial class CT_Entry : ContentView
     /// <summary>
     /// Restores the normal border colour whenever focus leaves.
     /// </summary>
-    private void OnUnFocused(object sender, FocusEventArgs e) => ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+    private void OnUnFocused(object sender, FocusEventArgs e) => ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     #endregion
 }

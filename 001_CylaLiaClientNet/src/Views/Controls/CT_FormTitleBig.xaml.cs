@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 
 using CylaLia.Client.Net.ViewModels;
-using CylaLia.Client.Net.Resources.Languages;
 using UraniumUI.Material.Controls;
 
 namespace CylaLia.Client.Net.Views.Controls;

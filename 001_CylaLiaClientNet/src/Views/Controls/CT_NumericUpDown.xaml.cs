@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.Behaviours;
-using CylaLia.Client.Net.Data;
 using CylaLia.Client.Net.ViewModels;
 using CommunityToolkit.Maui.Behaviors;
 using System.Timers;
@@ -52,7 +51,7 @@ namespace CylaLia.Client.Net.Views.Controls
 
 		private void OnFocused(object sender, FocusEventArgs e)
 		{
-			ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+			ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
 			// Throws if the CT name was never set, since GetValue returns null and ToString is
 			// then called on it.
 			WeightScale.FocusedControlManager.Manager.LastFocusedControlName = GetValue(CTControl.CTNameProperty).ToString();
@@ -60,7 +59,7 @@ namespace CylaLia.Client.Net.Views.Controls
 
 		private void OnUnFocused(object sender, FocusEventArgs e)
 		{
-			ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+			ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
 		}
 
 		private void Button_Clicked_Minus(object sender, EventArgs e)

@@ -65,7 +65,7 @@ public partial class CT_NumericUpDownNoFormat : ContentView, ICT_NumericUpDown
 
     private void OnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
 
         // Records the name held in CTControl.CTNameProperty, so that property should be set before
         // the entry gets focus.
@@ -74,7 +74,7 @@ public partial class CT_NumericUpDownNoFormat : ContentView, ICT_NumericUpDown
 
     private void OnUnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     }
 
     private void Button_Clicked_Minus(object sender, EventArgs e)

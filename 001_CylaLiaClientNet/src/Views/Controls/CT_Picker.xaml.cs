@@ -7,7 +7,7 @@ public partial class CT_Picker : ContentView, IComboBox
 {
     public CT_PickerViewModel ViewModel { get; internal set; }
     
-    public string ValueMember{ get; set; }
+    public string ValueMember{ get => ViewModel.ValueMember; set => ViewModel.ValueMember = value; }
 
     public CT_Picker()
     {
@@ -92,12 +92,12 @@ public partial class CT_Picker : ContentView, IComboBox
 
     private void OnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "MainAccent");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
     }
 
     private void OnUnFocused(object sender, FocusEventArgs e)
     {
-        ControlFrame.SetDynamicResource(Frame.BorderColorProperty, "ControlBorder");
+        ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "ControlBorder");
     }
 
     public void ClearData()

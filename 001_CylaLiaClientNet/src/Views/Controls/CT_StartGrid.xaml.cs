@@ -1,6 +1,5 @@
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.UI.AppDescription;
-using CylaLia.Client.Net.Utilities;
 using CylaLia.Client.Net.ViewModels;
 using CylaLia.Client.Net.ViewModels.Details;
 using Microsoft.Maui.Controls;

@@ -1,5 +1,4 @@
 using CylaLia.Client.Net.ViewModels;
-using CylaLia.Client.Net.Views.Panels;
 using MauiPopup.Views;
 using System.Collections;
 
@@ -188,11 +187,6 @@ public partial class DropDownButton : Frame, IComboBox
     public double PickerHeightRequest { get; set; }
 
     public string DisplayMember { get; set; }
-
-    void IComboBox.set_IsEnabled (bool value)
-    {
-        this.IsEnabled = value;
-    }
 
     object IComboBox.GetValue (BindableProperty property) 
     {

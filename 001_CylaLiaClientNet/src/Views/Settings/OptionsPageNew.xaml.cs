@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using CylaLia.Client.Net.Services.Settings;
 using CommunityToolkit.Mvvm.Input;
 using CylaLia.Client.Net.Views.Settings;
 using CommunityToolkit.Maui.Core;

@@ -1,4 +1,3 @@
-using CylaLia.Client.Net.Common;
 using CylaLia.Client.Net.ViewModels;
 using Splat;
 namespace CylaLia.Client.Net.Views.Settings;
