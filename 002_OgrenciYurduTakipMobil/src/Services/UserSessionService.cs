@@ -50,6 +50,16 @@ public class UserSessionService
     /// </summary>
     public bool IsLoggedIn => !string.IsNullOrWhiteSpace(Token) && UserId > 0;
 
+    /// <summary>Oturumu kapatır: kullanıcı ve token bilgileri silinir.</summary>
+    public Task LogoutAsync()
+    {
+        UserId = 0;
+        FullName = null;
+        Role = null;
+        Token = null;
+        return Task.CompletedTask;
+    }
+
     /// <summary>KVKK aydınlatma metni bu cihazda bu kullanıcı tarafından okundu mı — sunucuya
     /// her açılışta bakmak yerine yalnız bu bayrağa bakılıyor.</summary>
     public bool HasLocalKvkkConsent => Preferences.Default.Get(string.Format(KvkkAcceptedKeyFormat, UserId), false);

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Input;
 using OgrenciYurduTakipMobil.Services;
-using OgrenciYurduTakipMobil.Views.Admin;
 
 namespace OgrenciYurduTakipMobil.ViewModels
 {

@@ -1,7 +1,5 @@
 using OgrenciYurduTakipMobil.Helpers;
 using OgrenciYurduTakipMobil.Services;
-using OgrenciYurduTakipMobil.Views.Deletion;
-using OgrenciYurduTakipMobil.Views.Student.MyProfile;
 using System.Globalization;
 using System.Windows.Input;
 
