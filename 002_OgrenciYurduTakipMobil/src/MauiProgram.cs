@@ -11,9 +11,8 @@ public static class MauiProgram
         var builder = MauiApp.CreateBuilder();
         builder.UseMauiApp<App>();
 
-        // One HttpClient for every service. ApiSettings.BaseUrl ends in a slash, so request paths
-        // are relative to it.
-        builder.Services.AddSingleton(new HttpClient { BaseAddress = new Uri(ApiSettings.BaseUrl) });
+        // AuthenticatedApiClient holds the one HttpClient of every service (base address
+        // ApiSettings.BaseUrl, bearer token, 401 redirect).
         builder.Services.AddSingleton<UserSessionService>();
         builder.Services.AddSingleton<AuthenticatedApiClient>();
 

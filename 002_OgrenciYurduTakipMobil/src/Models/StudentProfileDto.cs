@@ -8,16 +8,19 @@ public class StudentProfileDto
     public string FullName { get; set; } = null!;
     public string StudentNumber { get; set; } = null!;
     public string RoomNumber { get; set; } = null!;
+    public string? RoomCategory { get; set; }
+    /// <summary>The home chips read the room and department under these names.</summary>
+    public string RoomName => RoomNumber;
+    public string DepartmentName => Department;
 
     public string Department { get; set; } = null!;
     public string University { get; set; } = null!;
     public string ClassYear { get; set; } = null!;
     public string Phone { get; set; } = null!;
     public string NationalId { get; set; } = null!;
-    /// <summary>
-    /// BirthDate is a plain string, so this model does no date parsing or checking.
-    /// </summary>
-    public string BirthDate { get; set; } = null!;
+    public string? IdentityNumberMasked { get; set; }
+    public string? District { get; set; }
+    public DateTime? BirthDate { get; set; }
 
     public string CollectionStatus { get; set; } = null!;
     /// <summary>
@@ -25,6 +28,10 @@ public class StudentProfileDto
     /// </summary>
     public decimal LaundryDebt { get; set; }
     public decimal MaintenanceDebt { get; set; }
+    public decimal TotalDebt => LaundryDebt + MaintenanceDebt;
+    public string LaundryDebtText => $"{LaundryDebt:N2} TL";
+    public string MaintenanceDebtText => $"{MaintenanceDebt:N2} TL";
+    public string TotalDebtText => $"{TotalDebt:N2} TL";
 
     public string StudentNote { get; set; } = null!;
     public string ProfileImagePath { get; set; } = null!;

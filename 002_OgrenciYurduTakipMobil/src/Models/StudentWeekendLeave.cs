@@ -43,6 +43,21 @@ public class StudentWeekendLeaveDayDto
     public bool IsLocked { get; set; }
     public bool IsInSavedRange { get; set; }
     public int SavedLeaveCount { get; set; }
+    public bool IsSelectable { get; set; }
+}
+
+/// <summary>The student's weekend-leave calendar and the summary of their leaves.</summary>
+public class StudentWeekendLeaveMyRequestsDto
+{
+    public List<StudentWeekendLeaveMonthDto> Months { get; set; } = new();
+    public StudentWeekendLeaveSummaryDto Summary { get; set; } = new();
+}
+
+public class StudentWeekendLeaveSummaryDto
+{
+    public bool IsCreationAllowed { get; set; }
+    public string? CreationClosedReason { get; set; }
+    public List<StudentWeekendLeaveSummaryCardDto> UpcomingLeaves { get; set; } = new();
 }
 
 public class StudentWeekendLeaveSummaryCardDto
@@ -57,6 +72,7 @@ public class StudentWeekendLeaveSummaryCardDto
     public DateTime EditWindowEnd { get; set; }
 
     public bool IsEditable { get; set; }
+    public string Status { get; set; } = null!;
 }
 
 public class StudentWeekendLeaveSaveRequestDto

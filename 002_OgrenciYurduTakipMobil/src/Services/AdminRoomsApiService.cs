@@ -12,4 +12,12 @@ public class AdminRoomsApiService
     /// Readonly, so this reference cannot be replaced after construction.
     /// </summary>
     private readonly AuthenticatedApiClient _apiClient;
+
+    public AdminRoomsApiService(AuthenticatedApiClient apiClient)
+    {
+        _apiClient = apiClient;
+    }
+
+    public async Task<AdminRoomsPageDto> GetRoomsAsync() =>
+        (await _apiClient.Client.GetFromJsonAsync<AdminRoomsPageDto>("api/admin/rooms"))!;
 }

@@ -10,7 +10,10 @@ public static class ApiSettings
     private const string ProductionBaseUrl = "https://backend.example/";
 
     /// <summary>
-    /// Sunucu tabanı. Geliştirme sürümü de <see cref="ProductionBaseUrl"/> hedefliyor.
+    /// Sunucu tabanı. Geliştirme sürümü de <see cref="ProductionBaseUrl"/> hedefliyor; the
+    /// environment variable OGRENCI_YURDU_API_URL points it elsewhere (a local stand-in server).
     /// </summary>
-    public static string BaseUrl => ProductionBaseUrl;
+    public static string BaseUrl => Environment.GetEnvironmentVariable("OGRENCI_YURDU_API_URL") is { Length: > 0 } url
+        ? url.TrimEnd('/') + "/"
+        : ProductionBaseUrl;
 }

@@ -15,10 +15,9 @@ namespace OgrenciYurduTakipMobil.Services;
 /// Tüm öğrenci servislerinin paylaştığı HttpClient. 401 dönen çağrılarda oturum kapatılır ve
 /// uygulama giriş ekranına geri döner.
 /// </summary>
-public class AuthenticatedApiClient(HttpClient httpClient, UserSessionService sessionService,
-    IServiceProvider serviceProvider)
+public class AuthenticatedApiClient(UserSessionService sessionService, IServiceProvider serviceProvider)
 {
-    private readonly HttpClient _httpClient = httpClient;
+    private HttpClient? _httpClient;
     private readonly UserSessionService _sessionService = sessionService;
     private readonly IServiceProvider _serviceProvider = serviceProvider;
 
@@ -29,10 +28,15 @@ public class AuthenticatedApiClient(HttpClient httpClient, UserSessionService se
     private static int _redirectInProgress;
 
     /// <summary>Oturum açılmış tüm öğrenci servislerine enjekte edilen HttpClient.</summary>
-    public HttpClient Client => _httpClient;
+    /// <remarks>Built on first use, with the redirect handler in its pipeline and its base address
+    /// at ApiSettings.BaseUrl.</remarks>
+    public HttpClient Client => _httpClient ??= new HttpClient(new UnauthorizedRedirectHandler(this) { InnerHandler = new HttpClientHandler() })
+    {
+        BaseAddress = new Uri(ApiSettings.BaseUrl)
+    };
 
     /// <summary>
-    /// Returns every response unchanged. Only the first 401 received while logged in logs out and
+    /// Sends the session's bearer token and returns every response unchanged. Only the first 401 received while logged in logs out and
     /// replaces the window's page with LoginPage.
     /// </summary>
     private sealed class UnauthorizedRedirectHandler(AuthenticatedApiClient owner) : DelegatingHandler
@@ -41,6 +45,10 @@ public class AuthenticatedApiClient(HttpClient httpClient, UserSessionService se
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            // The session's token goes with every call; before login there is none.
+            if (_owner._sessionService.Token is { Length: > 0 } token)
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+
             var response = await base.SendAsync(request, cancellationToken);
 
             // The exchange sets the flag and lets exactly one caller through. Others fall straight

@@ -12,4 +12,9 @@ public class FeedbackApiService
     /// Readonly, so this reference cannot be replaced after construction.
     /// </summary>
     private readonly AuthenticatedApiClient _apiClient;
+
+    public FeedbackApiService(AuthenticatedApiClient apiClient)
+    {
+        _apiClient = apiClient;
+    }
 }

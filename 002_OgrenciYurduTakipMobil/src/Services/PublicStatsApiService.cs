@@ -12,4 +12,13 @@ public class PublicStatsApiService
     /// Readonly, so this reference cannot be replaced after construction.
     /// </summary>
     private readonly AuthenticatedApiClient _apiClient;
+
+    public PublicStatsApiService(AuthenticatedApiClient apiClient)
+    {
+        _apiClient = apiClient;
+    }
+
+    /// <summary>Needs no login: the login page shows it.</summary>
+    public Task<PublicStudentCountDto?> GetStudentCountAsync() =>
+        _apiClient.Client.GetFromJsonAsync<PublicStudentCountDto>("api/public/student-count");
 }

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Net.Http.Json;
 using OgrenciYurduTakipMobil.Models;
 
 namespace OgrenciYurduTakipMobil.Services;
@@ -11,4 +13,13 @@ public class StudentMealsApiService
     /// Readonly, so this reference cannot be replaced after construction.
     /// </summary>
     private readonly AuthenticatedApiClient _apiClient;
+
+    public StudentMealsApiService(AuthenticatedApiClient apiClient)
+    {
+        _apiClient = apiClient;
+    }
+
+    public async Task<StudentMealsPageDto> GetMenuAsync(DateTime date, string mealType) =>
+        (await _apiClient.Client.GetFromJsonAsync<StudentMealsPageDto>(
+            string.Create(CultureInfo.InvariantCulture, $"api/student/meals?date={date:yyyy-MM-dd}&mealType={Uri.EscapeDataString(mealType)}")))!;
 }

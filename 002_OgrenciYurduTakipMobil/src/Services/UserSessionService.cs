@@ -14,6 +14,11 @@ public class UserSessionService
     /// </summary>
     private const string KvkkAcceptedKeyFormat = "kvkk_accepted_{0}";
     private const string NotificationPromptShownKeyFormat = "notif_prompt_shown_{0}";
+    /// <summary>Remember-me keeps the session under these keys until logout.</summary>
+    private const string SessionUserIdKey = "session_user_id";
+    private const string SessionFullNameKey = "session_full_name";
+    private const string SessionRoleKey = "session_role";
+    private const string SessionTokenKey = "session_token";
 
     private int _userId;
     private string? _fullName;
@@ -50,14 +55,44 @@ public class UserSessionService
     /// </summary>
     public bool IsLoggedIn => !string.IsNullOrWhiteSpace(Token) && UserId > 0;
 
-    /// <summary>Oturumu kapatır: kullanıcı ve token bilgileri silinir.</summary>
+    /// <summary>Girişten sonra oturumu doldurur; beni hatırla seçiliyse bir sonraki açılış için saklar.</summary>
+    public void SetSession(int userId, string fullName, string role, string token, bool rememberMe)
+    {
+        (UserId, FullName, Role, Token) = (userId, fullName, role, token);
+        if (!rememberMe)
+        {
+            ForgetSession();
+            return;
+        }
+        Preferences.Default.Set(SessionUserIdKey, userId);
+        Preferences.Default.Set(SessionFullNameKey, fullName);
+        Preferences.Default.Set(SessionRoleKey, role);
+        Preferences.Default.Set(SessionTokenKey, token);
+    }
+
+    /// <summary>Hatırlanan oturumu geri yükler; yoksa false döner.</summary>
+    public bool RestoreSession()
+    {
+        (UserId, FullName, Role, Token) = (Preferences.Default.Get(SessionUserIdKey, 0), Preferences.Default.Get<string?>(SessionFullNameKey, null),
+            Preferences.Default.Get<string?>(SessionRoleKey, null), Preferences.Default.Get<string?>(SessionTokenKey, null));
+        return IsLoggedIn;
+    }
+
+    /// <summary>Oturumu kapatır: kullanıcı ve token bilgileri, hatırlanan oturum da, silinir.</summary>
     public Task LogoutAsync()
     {
         UserId = 0;
         FullName = null;
         Role = null;
         Token = null;
+        ForgetSession();
         return Task.CompletedTask;
+    }
+
+    private static void ForgetSession()
+    {
+        foreach (var key in new[] { SessionUserIdKey, SessionFullNameKey, SessionRoleKey, SessionTokenKey })
+            Preferences.Default.Remove(key);
     }
 
     /// <summary>KVKK aydınlatma metni bu cihazda bu kullanıcı tarafından okundu mı — sunucuya

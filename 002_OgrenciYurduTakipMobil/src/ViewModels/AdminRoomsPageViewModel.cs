@@ -71,8 +71,8 @@ public class AdminRoomCellViewModel
     public int Floor => _source.Floor;
     public int Capacity => _source.Capacity;
     public int Occupancy => _source.Occupancy;
-    public bool HasProblem => _source.HasProblem;
-    public int ComplaintCount => _source.ComplaintCount;
+    public bool HasProblem => _source.HasUnresolvedComplaint;
+    public int ComplaintCount => _source.Complaints.Count;
 
     public string FloorLabel => $"{_source.Floor}. Kat";
     public string CapacityLabel => _source.Capacity == 1 ? "1 kişilik" : $"{_source.Capacity} kişilik";
