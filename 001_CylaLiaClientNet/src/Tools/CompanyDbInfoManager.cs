@@ -56,12 +56,10 @@ namespace CylaLia.Client.Net.Tools
             var rsp1Instance = Splat.Locator.Current.GetService<ServerConnection>();
             ConnectionResult rsp1 = rsp1Instance.Get(address, 30);
 
-            if(rsp1.StatusCode == System.Net.HttpStatusCode.NoContent)
+            // 204 (no companies) and a failed request both come back without content.
+            if (string.IsNullOrEmpty(rsp1.ResponseContent))
             {
-                if (rsp1.ResponseContent == null)
-                {
-                    return result;
-                }
+                return result;
             }
 
             var paginationString = rsp1.Headers["X-Pagination"];

@@ -356,10 +356,8 @@ namespace CylaLia.Client.Net.ViewModels
                 return;
 
             }
-            // Blocks on the server check; a missing server version stops here after its message
-            // dialog.
-            var serverCheck = CheckConnectionServer();
-            if (!serverCheck.Result)
+            // A missing server version stops here after its message dialog.
+            if (!await CheckConnectionServer())
             { return; }
 
 
