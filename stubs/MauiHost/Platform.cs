@@ -51,6 +51,7 @@ static class Platform
         Hook(typeof(FilePicker), "SetDefault", new Picker());
         Hook(typeof(MediaPicker), "SetDefault", new Picker());
         Hook(typeof(Connectivity), "SetCurrent", new Network());
+        Hook(typeof(SemanticScreenReader), "SetDefault", new Reader());
         var harmony = new Harmony("MauiHost");
         foreach (var name in new[] { "CheckStatusAsync", "RequestAsync" })
             harmony.Patch(typeof(Permissions.BasePlatformPermission).GetMethod(name), prefix: new HarmonyMethod(typeof(Platform).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
@@ -168,6 +169,12 @@ static class Platform
             ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
             return Task.CompletedTask;
         }
+    }
+
+    /// <summary>The screen reader: what the program announces is printed.</summary>
+    sealed class Reader : ISemanticScreenReader
+    {
+        public void Announce(string text) => Host.Report("announce: " + text);
     }
 
     sealed class Sharer : IShare

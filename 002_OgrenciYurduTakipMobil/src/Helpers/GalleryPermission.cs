@@ -1,3 +1,4 @@
+#if ANDROID
 using Microsoft.Maui.ApplicationModel;
 
 namespace OgrenciYurduTakipMobil.Helpers;
@@ -20,3 +21,4 @@ public class GalleryPermission : Microsoft.Maui.ApplicationModel.Permissions.Bas
         }
     }
 }
+#endif

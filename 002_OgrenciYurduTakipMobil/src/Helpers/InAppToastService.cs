@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Microsoft.Maui.ApplicationModel;
 using OgrenciYurduTakipMobil;
@@ -96,5 +97,33 @@ public sealed partial class InAppToastService : INotifyPropertyChanged
         _                 => "#1A1625"
     };
 
+    /// <summary>
+    /// Shows the message with the kind's icon, then fades it out after the duration (3 s unless
+    /// given). A newer toast replaces the one on screen and restarts the wait.
+    /// </summary>
+    public async void Show(string message, ToastKind kind = ToastKind.Info, TimeSpan? duration = null)
+    {
+        _cts?.Cancel();
+        var cts = _cts = new CancellationTokenSource();
+        Kind = kind;
+        IconGlyph = kind switch { ToastKind.Success => IconCheck, ToastKind.Error => IconError, _ => IconInfo };
+        Message = message;
+        IsVisible = true;
+        ToastOpacity = 1;
+        try
+        {
+            await Task.Delay(duration ?? TimeSpan.FromSeconds(3), cts.Token);
+        }
+        catch (OperationCanceledException)
+        {
+            return;
+        }
+        ToastOpacity = 0;
+        IsVisible = false;
+    }
+
     public event PropertyChangedEventHandler? PropertyChanged;
+
+    private void OnPropertyChanged([CallerMemberName] string? propertyName = null) =>
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 }

@@ -5,7 +5,6 @@ using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 using OgrenciYurduTakipMobil.Views.Admin;
 using OgrenciYurduTakipMobil.Views.Bina;
-using ApiService = OgrenciYurduTakipMobil.Services.ApiService;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
 

@@ -4,7 +4,6 @@ using OgrenciYurduTakipMobil.Helpers;
 using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 using OgrenciYurduTakipMobil.Views.Student.StudentChildren;
-using ApiService = OgrenciYurduTakipMobil.Services.ApiService;
 using Microsoft.Maui.Storage;
 
 namespace OgrenciYurduTakipMobil.ViewModels
