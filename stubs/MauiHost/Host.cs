@@ -54,6 +54,9 @@ public sealed class Host : IDisposable
         return host;
     }
 
+    /// <summary>True once the program has asked to quit (Application.Quit).</summary>
+    public bool HasQuit { get; private set; }
+
     bool Launch()
     {
         var program = _part.GetType(_part.GetName().Name + ".MauiProgram", true);
@@ -65,6 +68,7 @@ public sealed class Host : IDisposable
         {
             [nameof(IApplication.OpenWindow)] = (h, app, request) => OnUiThread(() => Open(((OpenWindowRequest)request).State)),
             [nameof(IApplication.CloseWindow)] = (h, app, window) => OnUiThread(() => Close((Window)window)),
+            ["Terminate"] = (h, app, _) => { HasQuit = true; Report("host: the program quit"); },
         });
         return Open(null);
     }

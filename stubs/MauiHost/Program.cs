@@ -19,4 +19,6 @@ while (true)
     if (line == null || line.Trim() == "quit")
         return 0;
     Console.Write(host.Run(line));
+    if (host.HasQuit)
+        return 0;
 }

@@ -73,6 +73,7 @@ public static class WmsServer
             Paged(response, multiTenant && Find(userNameWMS, passwordWMS, null) == null ? [] : companies.Select(c => Item(
                 ("ServerName", c.ServerName), ("CompanyName", c.CompanyName), ("Version", c.Version), ("DatabaseName", c.DatabaseName)))));
         app.MapGet("Api/GetWMSSettings", (HttpRequest request) => Session(request) == null ? Results.StatusCode(403) : Results.Ok(server["Settings"]));
+        app.MapMenu(Session);
         return app;
     }
 
