@@ -73,6 +73,14 @@ public sealed class Host : IDisposable
         return Open(null);
     }
 
+    /// <summary>A platform enables each page; a NavigationPage's handler shows each navigation at once, so MAUI raises NavigatedTo/From.</summary>
+    void Enable(Page page)
+    {
+        page.IsPlatformEnabled = true;
+        if (page is NavigationPage { Handler: null } nav)
+            nav.Handler = new NavigationHandler(_context);
+    }
+
     bool Open(IPersistedState state)
     {
         var window = (Window)((IApplication)App).CreateWindow(new ActivationState(_context, state ?? new PersistedState()));
@@ -80,9 +88,9 @@ public sealed class Host : IDisposable
         // A platform subscribes the window's alerts and enables its pages when they get handlers; pages get none here.
         var alerts = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
         alerts.GetType().GetMethod("Subscribe", Type.EmptyTypes).Invoke(alerts, null);
-        window.DescendantAdded += (s, e) => { if (e.Element is Page page) page.IsPlatformEnabled = true; };
+        window.DescendantAdded += (s, e) => { if (e.Element is Page page) Enable(page); };
         foreach (var page in window.GetVisualTreeDescendants().OfType<Page>())
-            page.IsPlatformEnabled = true;
+            Enable(page);
         ((IWindow)window).Created();
         return Show(window);
     }

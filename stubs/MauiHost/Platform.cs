@@ -52,6 +52,7 @@ static class Platform
         Hook(typeof(MediaPicker), "SetDefault", new Picker());
         Hook(typeof(Connectivity), "SetCurrent", new Network());
         Hook(typeof(SemanticScreenReader), "SetDefault", new Reader());
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new FontSizes());
         var harmony = new Harmony("MauiHost");
         foreach (var name in new[] { "CheckStatusAsync", "RequestAsync" })
             harmony.Patch(typeof(Permissions.BasePlatformPermission).GetMethod(name), prefix: new HarmonyMethod(typeof(Platform).GetMethod(nameof(Granted), BindingFlags.Static | BindingFlags.NonPublic)));
@@ -171,6 +172,12 @@ static class Platform
         }
     }
 
+    /// <summary>Named font sizes (FontSize="Small"), as a platform gives them.</summary>
+    sealed class FontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch { NamedSize.Micro => 10, NamedSize.Small => 12, NamedSize.Large => 20, _ => 14 };
+    }
+
     /// <summary>The screen reader: what the program announces is printed.</summary>
     sealed class Reader : ISemanticScreenReader
     {
@@ -230,6 +237,19 @@ sealed class HostHandler : ElementHandler<IElement, object>
     public HostHandler(IMauiContext context, CommandMapper commands = null) : base(new PropertyMapper<IElement, HostHandler>(), commands) => SetMauiContext(context);
 
     protected override object CreatePlatformElement() => new();
+}
+
+/// <summary>A NavigationPage's handler: each navigation it is asked for is shown at once.</summary>
+sealed class NavigationHandler : ViewHandler<IStackNavigationView, object>
+{
+    static readonly CommandMapper<IStackNavigationView, NavigationHandler> Commands = new()
+    {
+        [nameof(IStackNavigation.RequestNavigation)] = (h, view, request) => view.NavigationFinished(((NavigationRequest)request).NavigationStack),
+    };
+
+    public NavigationHandler(IMauiContext context) : base(new PropertyMapper<IStackNavigationView, NavigationHandler>(), Commands) => SetMauiContext(context);
+
+    protected override object CreatePlatformView() => new();
 }
 
 /// <summary>The MauiContext's services: the app's, plus the animation manager and the alert delegates.</summary>

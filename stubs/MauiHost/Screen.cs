@@ -239,8 +239,9 @@ sealed class Screen
                 if (entry.View != null)
                     list.RemoveLogicalChild(entry.View);
                 var view = template?.CreateContent() as Element ?? new Label { Text = item.ToString() };
-                list.AddLogicalChild(view);
+                // As a platform's item holder does: the item's context first, then the parent.
                 view.BindingContext = item;
+                list.AddLogicalChild(view);
                 made[item] = entry = (template, view);
             }
             var root = entry.View is ViewCell cell ? cell.View : entry.View as View;

@@ -10,7 +10,8 @@ public static class MenuRoutes
 
         app.MapGet("api/Application/GetApplicationDescription", (HttpRequest request) =>
             Serve(request, "application.xml", "application/xml", "No application description", 500));
-        app.MapGet("api/Workflow/{id}", (string id, HttpRequest request) =>
-            Serve(request, Path.Combine("workflows", Path.GetFileName(id) + ".json"), "application/json", "No workflow " + id, 404));
+        // A workflow without its "Server" rules, which only the server applies (WorkflowRoutes).
+        app.MapGet("api/Workflow/{id}", (string id, HttpRequest request) => session(request) == null ? Results.StatusCode(403)
+            : File.Exists(Path.Combine(WmsServer.Data, "workflows", Path.GetFileName(id) + ".json")) ? Results.Ok(WorkflowRoutes.Workflow(id, out _)) : Results.Text("No workflow " + id, statusCode: 404));
     }
 }

@@ -17,9 +17,9 @@ public record Company(string ServerName, string CompanyName, string DatabaseName
 
 public static class WmsServer
 {
-    static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
+    internal static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
 
-    static T Read<T>(string file) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(Data, file)));
+    internal static T Read<T>(string file) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(Data, file)));
 
     public static WebApplication Create(string[] args)
     {
@@ -74,6 +74,9 @@ public static class WmsServer
                 ("ServerName", c.ServerName), ("CompanyName", c.CompanyName), ("Version", c.Version), ("DatabaseName", c.DatabaseName)))));
         app.MapGet("Api/GetWMSSettings", (HttpRequest request) => Session(request) == null ? Results.StatusCode(403) : Results.Ok(server["Settings"]));
         app.MapMenu(Session);
+        app.MapSettings();
+        app.MapBarcoder();
+        app.MapWorkflows();
         return app;
     }
 

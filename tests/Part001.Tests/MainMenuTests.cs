@@ -42,8 +42,8 @@ public class MainMenuTests
         var app = Locator.Current.GetService<CT_Application>()!;
         Assert.Same(app, ControlFactory.CTApp);
         Assert.Equal(3, app.QtyNumberFormatInfo.NumberDecimalDigits);
-        // A remote tile whose workflow the server lacks reports it.
-        Assert.Contains("No workflow GoodsReceipt", host.Run("tap #3"));
+        // A remote tile opens its workflow.
+        Assert.Contains("Supplier", host.Run("tap #3", "wait"));
     }
 
     [Fact]

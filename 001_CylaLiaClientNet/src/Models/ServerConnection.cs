@@ -858,7 +858,7 @@ namespace CylaLia.Client.Net.Models
         {
             try
             {
-                var serverAddress = ServerAddress;
+                var serverAddress = ServerAddress.TrimEnd('/');
                 serverAddress += "/api/Test/Get";
                 var response = new HttpResponseMessage();
                 var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, serverAddress);
@@ -886,7 +886,7 @@ namespace CylaLia.Client.Net.Models
             int bufferSize = 1024 * 16;
 
             string speed = string.Empty;
-            var serverAddress = ServerAddress;
+            var serverAddress = ServerAddress.TrimEnd('/');
             serverAddress += "/download/getlatestandroidapp";
 
             // Taken before the request, so connection and header time count toward the speed.

@@ -256,9 +256,10 @@ namespace CylaLia.Client.Net.ViewModels.Details
             {
                 ShowIndicator = true;
                 DownloadProgress = 0.0;
-                _downloadThread = new Thread(async token =>
+                // The thread waits for the download, so IsAlive stays true until it ends.
+                _downloadThread = new Thread(token =>
                 {
-                    await DownloadFile(_serverConnection, token);
+                    DownloadFile(_serverConnection, token).Wait();
                     ShowIndicator = false;
                 });
                 // Created before Start, so StopTestDownload cancels this run's token.

@@ -1,6 +1,8 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CylaLia.Client.Net.Views.Settings;
+using CylaLia.Client.Net.ViewModels;
+using Splat;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Alerts;
 using System.Text.Json;
@@ -17,6 +19,11 @@ namespace CylaLia.Client.Net.Views.Settings
         /// </summary>
         public OptionsPageNew()
         {
+            // Tabs register their view model when first shown; those of an earlier visit would
+            // otherwise be saved again by SettingsCommands.SaveAll.
+            Locator.CurrentMutable.UnregisterAll<GeneralSettingsPageViewModel>();
+            Locator.CurrentMutable.UnregisterAll<DocumentsSettingsPageViewModel>();
+            Locator.CurrentMutable.UnregisterAll<ScannerSettingsPageViewModel>();
 			// Builds the TabView from XAML.
 			InitializeComponent();
         }

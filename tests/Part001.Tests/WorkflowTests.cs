@@ -1,0 +1,136 @@
+using CylaLia.Client.Net.Actions;
+using CylaLia.Client.Net.CTBusinessItem;
+using CylaLia.Client.Net.Factory;
+using CylaLia.Client.Net.Presenters;
+using CylaLia.Client.Net.UI.AppDescription;
+using CylaLia.Client.Net.UI.Workflows;
+using CylaLia.Client.Net.Views;
+using MauiHost;
+using Splat;
+using Xunit;
+
+namespace Part001.Tests;
+
+/// <summary>The GoodsReceipt workflow of the server stand-in, opened as its menu tile does.</summary>
+public class WorkflowTests
+{
+    static WorkflowsService Service => Locator.Current.GetService<WorkflowsService>()!;
+    static object? Field(string name) => Service.Workflow?.DataBinding.Object.Header.FirstOrDefault(p => p.Name == name)?.Value;
+
+    static Host Open(string user = "alice", string password = "alice1")
+    {
+        // A fresh process has no workflow service (with the last test's page as its workspace).
+        WorkflowsService.RemoveFromRootWorkItem();
+        var host = Wms.Start();
+        host.LogIn(user, password);
+        return Tile(host);
+    }
+
+    /// <summary>Taps the menu's first tile, Goods receipt.</summary>
+    static Host Tile(Host host)
+    {
+        host.Run("tap #3", "wait");
+        return host;
+    }
+
+    /// <summary>Fills the first step and goes to the second; its bottom bar is Back #5, Home #6, Save #7, Put away #8.</summary>
+    static string ToLines(Host host, string qty) => host.Run("type #1 ACME", "tap #5", "type #1 IT-1", "type #2 " + qty, "wait");
+
+    [Fact]
+    public void Draws_the_steps_checks_required_fields_and_moves_next_back_root_and_quit()
+    {
+        using var host = Open();
+        var screen = host.Screen();
+        Assert.Contains("> Goods receipt", screen);
+        Assert.Contains("#2 date dp = 2025-01-15", screen);
+        Assert.Contains("Next\n#5", screen.Replace(" ", ""));
+        Assert.Contains("Required fields are empty", host.Run("tap #5"));
+        host.Run("tap OK", "type #1 ACME", "date #2 2025-02-01");
+        screen = host.Run("tap #5", "wait");
+        Assert.Contains("Item code", screen);
+        Assert.Contains("ACME", screen);
+        Assert.Equal("ACME", Field("Supplier"));
+        Assert.Equal(new DateTime(2025, 2, 1), Field("DeliveryDate"));
+        Assert.Contains("= \"ACME\"", host.Run("tap #5", "wait"));
+        host.Run("tap #5", "wait");
+        Assert.Equal(1, Service.Workflow!.CurrentStep);
+        host.Run("tap #6", "wait");
+        Assert.Equal(0, Service.Workflow!.CurrentStep);
+        host.Run("tap #4", "wait");
+        Assert.Null(Service.Workflow);
+    }
+
+    [Fact]
+    public void Sends_the_entered_values_and_shows_what_the_server_returns()
+    {
+        using var host = Open();
+        Assert.Contains("The quantity must be at least 1", ToLines(host, "0") + host.Run("tap #7", "wait"));
+        host.Run("tap OK", "tap +", "tap +", "tap #7", "wait");
+        Assert.Equal(2.0, Convert.ToDouble(Field("Qty")));
+        Assert.Equal("IT-1", Field("ItemCode"));
+        Assert.Equal("Saved", Field("Status"));
+        Assert.False(string.IsNullOrEmpty(Field("DocNum") as string));
+        // Parameters resolved from the settings and the stack went along.
+        Assert.Equal("GoodsReceipt", Field("Sequence"));
+        Assert.NotNull(Field("Database"));
+        // The print action's condition (a printer set) does not hold: it was not sent.
+        Assert.Null(Field("Printed"));
+    }
+
+    [Fact]
+    public void A_question_is_denied_then_approved_by_the_responsible_user()
+    {
+        using var host = Open();
+        ToLines(host, "150");
+        Assert.Contains("above 100", host.Run("tap #7", "wait"));
+        Assert.IsType<QuestionPage>(host.CurrentPage);
+        host.Run("tap #2", "wait");
+        Assert.Null(Field("DocNum"));
+        host.Run("tap #7", "wait", "tap #1", "wait");
+        Assert.Contains("= \"bob\"", host.Screen());
+        host.Run("type #3 bob1", "tap #4", "wait");
+        Assert.Equal("Saved", Field("Status"));
+        Assert.Equal(150.0, Convert.ToDouble(Field("Qty")));
+    }
+
+    [Fact]
+    public void An_option_is_picked_and_the_next_workflow_opens_over_the_first()
+    {
+        using var host = Open();
+        ToLines(host, "3");
+        Assert.Contains("Rack A-01", host.Run("tap #8", "wait"));
+        Assert.Contains("B-02", host.Run("tap #2", "wait"));
+        Assert.Equal("GoodsReceiptDone", Service.Workflow!.Uid);
+        Assert.Equal("B-02", Field("Location"));
+        Assert.Equal(["GoodsReceipt", "GoodsReceiptDone"], Locator.Current.GetService<WorkflowStack>()!.Select(w => w.Uid));
+        host.Run("tap #1", "wait");
+        Assert.Equal("GoodsReceipt", Service.Workflow!.Uid);
+        Assert.Contains("Item code", host.Screen());
+    }
+
+    [Fact]
+    public void Telemetry_proxies_the_presenter()
+    {
+        using var host = Open();
+        host.Run("tap #4", "wait");
+        Preferences.Set("EnableTelemetry", true);
+        Tile(host);
+        var presenter = Locator.Current.GetService<WorkflowPresenter>("presenter:GoodsReceipt")!;
+        Assert.NotEqual(typeof(WorkflowPresenter), presenter.GetType());
+        Preferences.Set("EnableTelemetry", false);
+    }
+
+    [Theory]
+    [InlineData("", "true,true", false)]
+    [InlineData("AND", "true,false", true)]
+    [InlineData("OR", "true,true", true)]
+    [InlineData("OR", "false,true", false)]
+    public void Condition_compares_the_empty_state_of_fields(string compareType, string expected, bool applies)
+    {
+        var bi = new BusinessItem();
+        bi.Header.Add(new BusinessProperty { Name = "Supplier", DataType = CylaLia.Client.Net.CTBusinessObject.PropertyDataType.BOString, Value = "ACME" });
+        bi.Header.Add(new BusinessProperty { Name = "Printer", DataType = CylaLia.Client.Net.CTBusinessObject.PropertyDataType.BOString, Value = "" });
+        var action = new ActionDescription { Condition = new CylaLia.Client.Net.UI.Workflows.Condition { Field = "Supplier,Printer", Value = expected, Empty = true, CompareType = compareType } };
+        Assert.Equal(applies, ConditionAction.ToDoLoad(bi, action));
+    }
+}
