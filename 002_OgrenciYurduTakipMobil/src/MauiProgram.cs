@@ -1,6 +1,10 @@
 using OgrenciYurduTakipMobil.Pages;
 using OgrenciYurduTakipMobil.Services;
 using OgrenciYurduTakipMobil.ViewModels;
+using OgrenciYurduTakipMobil.Views.Admin;
+using OgrenciYurduTakipMobil.Views.Deletion;
+using OgrenciYurduTakipMobil.Views.Student.MyProfile;
+using OgrenciYurduTakipMobil.Views.Student.StudentChildren;
 
 namespace OgrenciYurduTakipMobil;
 
@@ -51,6 +55,24 @@ public static class MauiProgram
         builder.Services.AddTransient<EditStudentProfilePageViewModel>();
 
         builder.Services.AddTransient<LoginPage>();
+        builder.Services.AddTransient<StudentHomePageViewModel>();
+        builder.Services.AddTransient<StudentHomePage>();
+        builder.Services.AddTransient<AdminTabHostViewModel>();
+        builder.Services.AddTransient<AdminTabHostPage>();
+        builder.Services.AddTransient<StudentProfilePageViewModel>();
+        builder.Services.AddTransient<StudentLaundryPageViewModel>();
+        builder.Services.AddTransient<StudentProfilePage>();
+        builder.Services.AddTransient<StudentAnnouncementsPage>();
+        builder.Services.AddTransient<StudentMessagesPage>();
+        builder.Services.AddTransient<StudentMealsPage>();
+        builder.Services.AddTransient<StudentLaundryPage>();
+        builder.Services.AddTransient<ComplaintsPageViewModel>();
+        builder.Services.AddTransient<ComplaintsPage>();
+        builder.Services.AddTransient<StudentWeekendLeavePageViewModel>();
+        builder.Services.AddTransient<StudentWeekendLeavePage>();
+        builder.Services.AddTransient<DeleteAccountPageViewModel>();
+        builder.Services.AddTransient<DeleteAccountPage>();
+        builder.Services.AddTransient<PendingDeletionGatePage>();
 
         return builder.Build();
     }

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 DormServer.Build(args).Run();
 
@@ -112,7 +113,14 @@ public static class DormServer
         // ---- student
         var s = Group("api/student", Student);
         s.MapGet("profile", (HttpContext c) => Profile(Me(c)));
-        s.MapPut("profile", (HttpContext c, ProfileEdit e) => { e.ApplyTo(Me(c), admin: false); return Results.NoContent(); });
+        s.MapPut("profile", (HttpContext c, ProfileEdit e) =>
+        {
+            // A mobile number is 05 and nine digits; a national ID is eleven digits.
+            if (e.Phone is { } p && !Regex.IsMatch(p, @"^05\d{9}$") || e.NationalId is { } n && !Regex.IsMatch(n, @"^\d{11}$"))
+                return Results.BadRequest();
+            e.ApplyTo(Me(c), admin: false);
+            return Results.NoContent();
+        });
         s.MapPost("profile/photo", async (HttpContext c) =>
         {
             var file = (await c.Request.ReadFormAsync()).Files.FirstOrDefault();

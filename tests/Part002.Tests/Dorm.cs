@@ -14,9 +14,9 @@ static class Dorm
         return app.Urls.First();
     });
 
-    public static MauiHost.Host Start()
+    public static MauiHost.Host Start(string? dataFolder = null)
     {
         _ = Url.Value;
-        return MauiHost.Host.Start("002");
+        return MauiHost.Host.Start("002", dataFolder);
     }
 }

@@ -10,6 +10,13 @@ public class StudentTabItem : INotifyPropertyChanged
 
     private bool _isActive;
 
+    public StudentTabItem(string key, string title, string icon)
+    {
+        _key = key;
+        _title = title;
+        _icon = icon;
+    }
+
     public string Key => _key;
     public string Title => _title;
     public string Icon => _icon;

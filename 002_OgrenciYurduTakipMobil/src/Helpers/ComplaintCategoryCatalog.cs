@@ -22,6 +22,13 @@ public class ComplaintCategoryOption
     /// Computed on every read, not cached when the option is built.
     /// </summary>
     public string Display => ErrorMessages.Get(DisplayKey);
+
+    /// <summary>The Value, read where the option is a top category or a subcategory.</summary>
+    public string TopCategoryTr => Value;
+    public string SubCategoryTr => Value;
+
+    /// <summary>Only "Diğer" needs a description to say what it is about.</summary>
+    public bool IsDescriptionRequired => Value == ComplaintCategoryCatalog.OtherCategoryValue;
 }
 
 public static class ComplaintCategoryCatalog

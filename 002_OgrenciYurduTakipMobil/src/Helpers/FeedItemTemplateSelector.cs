@@ -1,4 +1,4 @@
-using OgrenciYurduTakipMobil.Models;
+using OgrenciYurduTakipMobil.ViewModels;
 
 namespace OgrenciYurduTakipMobil.Helpers;
 
@@ -16,8 +16,8 @@ public class FeedItemTemplateSelector : DataTemplateSelector
     {
         return item switch
         {
-            StudentFeedSurveyItemDto => SurveyTemplate ?? AnnouncementTemplate,
-            StudentFeedAnnouncementItemDto => AnnouncementTemplate,
+            StudentSurveyFeedItemViewModel => SurveyTemplate ?? AnnouncementTemplate,
+            StudentAnnouncementFeedItemViewModel => AnnouncementTemplate,
             _ => AnnouncementTemplate
         };
     }

@@ -19,12 +19,11 @@ namespace OgrenciYurduTakipMobil.ViewModels
         /// </summary>
         private static readonly Dictionary<string, string> _categoryGlyphs = new()
         {
-            { "Fiziksel Mekan (Bina)", "\ue7f1" },
-            { "Hijyen ve Temizlik", "\u2728" },
-            { "Norm ve Uyum Sorunu", "\ue7ef" },
-            { "Sosyal Hayat ve İletişim", "\ue7fa" },
-            { "İnsan Kaynakları ve Operasyon", "\ue7fd" },
-            { "Yönetim ve Zaman Yönetimi", "\ue800" }
+            { "Odalar hakkında", "\ue7f1" },
+            { "Sosyal Alan hakkında", "\ue7fa" },
+            { "Yurt Görevlileri hakkında", "\ue7fd" },
+            { "Personeller hakkında", "\ue800" },
+            { ComplaintCategoryCatalog.OtherCategoryValue, "\ue7ef" }
         };
 
         private ComplaintCategoryOption _selectedCategory;
@@ -151,5 +150,79 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand PullRefreshCommand => _pullRefreshCommand;
         public ICommand CreateComplaintCommand => _createComplaintCommand;
         public ICommand ToggleCreateCommand => _toggleCreateCommand;
+
+        public ComplaintsPageViewModel(ComplaintApiService complaintApiService, UserSessionService sessionService)
+        {
+            _complaintApiService = complaintApiService;
+            _sessionService = sessionService;
+            Title = "Şikayetlerim";
+            _categoryChips = new(ComplaintCategoryCatalog.Categories.Select(c => Chip(c, () => SelectedCategory = c)));
+            _subCategoryChips = [];
+            _loadCommand = new Command(async () => await LoadAsync());
+            _pullRefreshCommand = new Command(async () => await LoadAsync());
+            _createComplaintCommand = new Command(async () => await CreateAsync());
+            _toggleCreateCommand = new Command(() => IsCreating = !IsCreating);
+        }
+
+        private static CategoryChipViewModel Chip(ComplaintCategoryOption option, Action select) => new()
+        {
+            Value = option.Value,
+            DisplayKey = option.DisplayKey,
+            Glyph = _categoryGlyphs.GetValueOrDefault(option.Value),
+            SelectCommand = new Command(select)
+        };
+
+        private void RebuildSubCategoryChips()
+        {
+            _subCategoryChips.Clear();
+            foreach (var sub in ComplaintCategoryCatalog.GetSubcategories(SelectedCategory?.Value))
+                _subCategoryChips.Add(Chip(sub, () => SelectedSubCategory = sub));
+            OnPropertyChanged(nameof(HasSubCategoryChips));
+        }
+
+        private async Task LoadAsync() => await RunSafeAsync(async () =>
+        {
+            var complaints = await _complaintApiService.GetMyComplaintsAsync();
+            ActiveComplaints = new(complaints.Where(c => !c.IsResolved));
+            ResolvedComplaints = new(complaints.Where(c => c.IsResolved));
+            OnPropertyChanged(nameof(HasActiveComplaints));
+            OnPropertyChanged(nameof(HasResolvedComplaints));
+        });
+
+        /// <summary>
+        /// Category, then its subcategory (catalog rules), then the description if required; a
+        /// refusal only sets the message.
+        /// </summary>
+        private async Task CreateAsync()
+        {
+            var category = SelectedCategory?.Value;
+            var sub = SelectedSubCategory?.Value;
+            string error = category == null ? "Bir kategori seç."
+                : ComplaintCategoryCatalog.RequiresSubcategory(category) && !ComplaintCategoryCatalog.IsValidSubcategory(category, sub) ? "Bir alt kategori seç."
+                : IsDescriptionRequired && string.IsNullOrWhiteSpace(Description) ? "Şikayetini kısaca açıkla."
+                : null;
+            if (error != null)
+            {
+                IsSuccessMessage = false;
+                Message = error;
+                return;
+            }
+
+            await RunSafeAsync(async () =>
+            {
+                if (!await _complaintApiService.CreateComplaintAsync(category, sub, Description?.Trim()))
+                {
+                    IsSuccessMessage = false;
+                    Message = "Şikayet gönderilemedi.";
+                    return;
+                }
+                SelectedCategory = null;
+                Description = null;
+                IsCreating = false;
+                IsSuccessMessage = true;
+                Message = "Şikayetin iletildi.";
+                await LoadAsync();
+            }, showBusy: true);
+        }
     }
 }

@@ -2,6 +2,8 @@ using System.Collections.ObjectModel;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Windows.Input;
+using OgrenciYurduTakipMobil.Helpers;
+using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 
 namespace OgrenciYurduTakipMobil.ViewModels
@@ -105,6 +107,113 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand BackToEmailCommand { get; }
         public ICommand VerifyCodeCommand { get; }
         public ICommand AbortCommand { get; }
+
+        public DeleteAccountPageViewModel(AccountDeletionApiService apiService, UserSessionService sessionService,
+            FcmRegistrationService fcmRegistrationService, IServiceProvider serviceProvider)
+        {
+            _apiService = apiService;
+            _sessionService = sessionService;
+            _fcmRegistrationService = fcmRegistrationService;
+            _serviceProvider = serviceProvider;
+            Title = "Hesabı Sil";
+            ReasonOptions =
+            [
+                new(1, "Yurttan ayrılıyorum"),
+                new(2, "Uygulamayı artık kullanmıyorum"),
+                new(3, "Kişisel verilerimin silinmesini istiyorum"),
+                new(4, "Diğer")
+            ];
+
+            SelectReasonCommand = new Command<DeleteReasonOptionViewModel>(option =>
+            {
+                SelectedReasonValue = option.Value;
+                foreach (var o in ReasonOptions)
+                    o.IsSelected = o == option;
+            });
+            GoToEmailStepCommand = new Command(() =>
+            {
+                if (SelectedReasonValue == 0)
+                    ShowInlineBanner("Bir neden seç.", BannerSeverity.Error);
+                else
+                    CurrentStep = DeleteAccountStep.Email;
+            });
+            BackToReasonCommand = new Command(() => CurrentStep = DeleteAccountStep.Reason);
+            SendCodeCommand = new Command(async () => await SendCodeAsync());
+            BackToEmailCommand = new Command(() =>
+            {
+                StopCountdown();
+                CurrentStep = DeleteAccountStep.Email;
+            });
+            VerifyCodeCommand = new Command(async () => await VerifyCodeAsync());
+            AbortCommand = new Command(async () =>
+            {
+                StopCountdown();
+                await Application.Current!.Windows[0].Page!.Navigation.PopAsync();
+            });
+        }
+
+        private async Task SendCodeAsync() => await RunSafeAsync(async () =>
+        {
+            var result = await _apiService.StartAsync(new AccountDeletionStartRequestDto { Email = Email ?? string.Empty, Reason = SelectedReasonValue });
+            ShowInlineBanner(result.Message, result.Success ? BannerSeverity.Success : BannerSeverity.Error);
+            if (!result.Success)
+                return;
+            Code = null;
+            CurrentStep = DeleteAccountStep.Code;
+            await ShowStatusAsync();
+        }, showBusy: true);
+
+        /// <summary>
+        /// A right code logs out to the login page. A wrong one shows the attempts left; when none
+        /// are left, or the code expired, the server drops it and the flow goes back to the e-mail.
+        /// </summary>
+        private async Task VerifyCodeAsync() => await RunSafeAsync(async () =>
+        {
+            var result = await _apiService.VerifyAsync(new AccountDeletionVerifyRequestDto { Code = Code ?? string.Empty });
+            if (result.Success)
+            {
+                StopCountdown();
+                await LoginPageViewModel.LogoutAsync(_serviceProvider);
+                return;
+            }
+            ShowInlineBanner(result.Message, BannerSeverity.Error);
+            await ShowStatusAsync();
+        }, showBusy: true);
+
+        /// <summary>Attempts left and the countdown to the code's expiry, from the server's status.</summary>
+        private async Task ShowStatusAsync()
+        {
+            var status = await _apiService.GetStatusAsync();
+            StopCountdown();
+            if (status.State != 1)
+            {
+                AttemptsRemainingText = null;
+                CurrentStep = DeleteAccountStep.Email;
+                return;
+            }
+            AttemptsRemainingText = $"Kalan deneme hakkı: {status.AttemptsRemaining}";
+            _codeExpiresAt = status.CodeExpiresAt;
+            _countdownTimer = Application.Current!.Dispatcher.CreateTimer();
+            _countdownTimer.Interval = TimeSpan.FromSeconds(1);
+            _countdownTimer.Tick += (_, _) => UpdateCountdown();
+            UpdateCountdown();
+            _countdownTimer.Start();
+        }
+
+        private void UpdateCountdown()
+        {
+            var left = (_codeExpiresAt ?? AppTime.Local) - AppTime.Local;
+            CodeCountdownText = left > TimeSpan.Zero ? $"Kodun geçerlilik süresi: {left:mm\\:ss}" : "Kodun süresi doldu; yeniden kod iste.";
+            if (left <= TimeSpan.Zero)
+                _countdownTimer?.Stop();
+        }
+
+        private void StopCountdown()
+        {
+            _countdownTimer?.Stop();
+            _countdownTimer = null;
+            CodeCountdownText = null;
+        }
     }
 
     /// <summary>
@@ -116,6 +225,12 @@ namespace OgrenciYurduTakipMobil.ViewModels
         private readonly int _value;
         private readonly string _label;
         private bool _isSelected;
+
+        public DeleteReasonOptionViewModel(int value, string label)
+        {
+            _value = value;
+            _label = label;
+        }
 
         public int Value => _value;
         public string Label => _label;

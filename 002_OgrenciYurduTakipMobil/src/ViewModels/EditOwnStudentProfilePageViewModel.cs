@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 
 namespace OgrenciYurduTakipMobil.ViewModels
@@ -49,5 +50,46 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public string Phone { get => _phone; set => SetProperty(ref _phone, value); }
         public string NationalId { get => _nationalId; set => SetProperty(ref _nationalId, value); }
         public DateTime BirthDate { get => _birthDate; set => SetProperty(ref _birthDate, value); }
+
+        public EditOwnStudentProfilePageViewModel(StudentApiService studentApiService, UserSessionService sessionService)
+        {
+            _studentApiService = studentApiService;
+            _sessionService = sessionService;
+            LoadCommand = new Command(async () => await LoadAsync());
+            SaveCommand = new Command(async () => await SaveAsync());
+        }
+
+        private async Task LoadAsync()
+        {
+            await RunSafeAsync(async () =>
+            {
+                if (await _studentApiService.GetProfileAsync() is not { } p)
+                    return;
+                ReadOnlyFullName = p.FullName;
+                ReadOnlyRoomNumber = p.RoomNumber;
+                (StudentNumber, Department, University, ClassYear, Phone, NationalId) =
+                    (p.StudentNumber, p.Department, p.University, p.ClassYear, p.Phone, p.NationalId);
+                BirthDate = p.BirthDate ?? default;
+            });
+        }
+
+        /// <summary>
+        /// The server checks the phone and the national ID; a refusal leaves the form as typed.
+        /// </summary>
+        private async Task SaveAsync()
+        {
+            await RunSafeAsync(async () =>
+            {
+                var saved = await _studentApiService.UpdateOwnProfileAsync(new StudentProfileDto
+                {
+                    StudentNumber = StudentNumber, Department = Department, University = University, ClassYear = ClassYear,
+                    Phone = Phone, NationalId = NationalId, BirthDate = BirthDate == default ? null : BirthDate
+                });
+                if (saved)
+                    ShowInlineBanner("Profil bilgileriniz kaydedildi.", BannerSeverity.Success);
+                else
+                    ShowInlineBanner("Kaydedilemedi: telefon 05 ile başlayan 11 hane, T.C. kimlik numarası 11 hane olmalı.", BannerSeverity.Error);
+            }, showBusy: true);
+        }
     }
 }

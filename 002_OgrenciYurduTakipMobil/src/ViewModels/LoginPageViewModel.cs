@@ -1,5 +1,10 @@
 using OgrenciYurduTakipMobil.Helpers;
+using OgrenciYurduTakipMobil.Pages;
 using OgrenciYurduTakipMobil.Services;
+using OgrenciYurduTakipMobil.Views.Admin;
+using OgrenciYurduTakipMobil.Views.Deletion;
+using OgrenciYurduTakipMobil.Views.Student.MyProfile;
+using Microsoft.Extensions.DependencyInjection;
 using System.Globalization;
 using System.Windows.Input;
 
@@ -24,6 +29,7 @@ namespace OgrenciYurduTakipMobil.ViewModels
         private bool _isPasswordVisible;
         private bool _isLanguageMenuOpen;
         private string _studentCountText;
+        private int? _studentCount;
 
         // 🔥 COMMAND'LARI FIELD OLARAK SAKLA (her erişimde yeni command yaratmamak için)
         private readonly ICommand _loginCommandInstance;
@@ -31,6 +37,29 @@ namespace OgrenciYurduTakipMobil.ViewModels
         private readonly ICommand _toggleLanguageMenuInstance;
         private readonly ICommand _selectLanguageInstance;
         private readonly ICommand _toggleRememberMeInstance;
+
+        public LoginPageViewModel(AuthApiService authApiService, UserSessionService sessionService, IServiceProvider serviceProvider,
+            FcmRegistrationService fcmRegistrationService, AccountDeletionApiService accountDeletionApiService, PublicStatsApiService publicStatsApiService)
+        {
+            _authApiService = authApiService;
+            _sessionService = sessionService;
+            _serviceProvider = serviceProvider;
+            _fcmRegistrationService = fcmRegistrationService;
+            _accountDeletionApiService = accountDeletionApiService;
+            _publicStatsApiService = publicStatsApiService;
+
+            _loginCommandInstance = new Command(async () => await LoginAsync());
+            _togglePasswordCommandInstance = new Command(() => IsPasswordVisible = !IsPasswordVisible);
+            _toggleLanguageMenuInstance = new Command(() => IsLanguageMenuOpen = !IsLanguageMenuOpen);
+            _selectLanguageInstance = new Command<string>(SelectLanguage);
+            _toggleRememberMeInstance = new Command(() => RememberMe = !RememberMe);
+
+            _ = RunSafeAsync(async () =>
+            {
+                _studentCount = (await _publicStatsApiService.GetStudentCountAsync())?.Count;
+                ShowStudentCount();
+            }, silent: true);
+        }
 
         public string Username
         {
@@ -110,5 +139,71 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand ToggleLanguageMenuCommand => _toggleLanguageMenuInstance;
         public ICommand SelectLanguageCommand => _selectLanguageInstance;
         public ICommand ToggleRememberMeCommand => _toggleRememberMeInstance;
+
+        /// <summary>
+        /// Where a signed-in user lands: the student home (in a NavigationPage, so its pages push on
+        /// it) or the admin tab host.
+        /// </summary>
+        public static Page ShellFor(string? role, IServiceProvider serviceProvider) => role == "Admin"
+            ? serviceProvider.GetRequiredService<AdminTabHostPage>()
+            : new NavigationPage(serviceProvider.GetRequiredService<StudentHomePage>());
+
+        /// <summary>
+        /// Logs out (the push token is removed first, while the session still holds) and shows LoginPage.
+        /// </summary>
+        public static async Task LogoutAsync(IServiceProvider serviceProvider)
+        {
+            await serviceProvider.GetRequiredService<FcmRegistrationService>().UnregisterAsync();
+            await serviceProvider.GetRequiredService<UserSessionService>().LogoutAsync();
+            Application.Current!.Windows[0].Page = serviceProvider.GetRequiredService<LoginPage>();
+        }
+
+        /// <summary>
+        /// Signs in, stores the session (kept for the next start with remember-me), registers the
+        /// push token, then opens the pending-deletion gate or the shell of the user's role.
+        /// </summary>
+        private async Task LoginAsync()
+        {
+            if (string.IsNullOrWhiteSpace(Username) || string.IsNullOrWhiteSpace(Password))
+            {
+                Message = LocalizationService.GetString("Login_EmptyFields");
+                return;
+            }
+            Message = null;
+            try
+            {
+                var result = await _authApiService.LoginAsync(Username.Trim(), Password);
+                if (result is null)
+                {
+                    Message = LocalizationService.GetString("Login_WrongCredentials");
+                    return;
+                }
+                _sessionService.SetSession(result.UserId, result.FullName, result.Role, result.Token, RememberMe);
+                await _fcmRegistrationService.RegisterAsync();
+                // State 2: the deletion is verified and waits for its EffectiveAt.
+                var deletion = await _accountDeletionApiService.GetStatusAsync();
+                Application.Current!.Windows[0].Page = deletion.State == 2
+                    ? _serviceProvider.GetRequiredService<PendingDeletionGatePage>()
+                    : ShellFor(result.Role, _serviceProvider);
+            }
+            catch (Exception ex)
+            {
+                Message = ex.Message;
+            }
+        }
+
+        private void SelectLanguage(string language)
+        {
+            LocalizationService.SetLanguage(language);
+            IsLanguageMenuOpen = false;
+            OnPropertyChanged(nameof(CurrentLanguageCode));
+            ShowStudentCount();
+        }
+
+        private void ShowStudentCount()
+        {
+            if (_studentCount is { } count)
+                StudentCountText = string.Format(LocalizationService.GetString("Login_StudentCount"), count);
+        }
     }
 }

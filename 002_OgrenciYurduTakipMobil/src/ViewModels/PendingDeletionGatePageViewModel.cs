@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Windows.Input;
+using OgrenciYurduTakipMobil.Helpers;
 using OgrenciYurduTakipMobil.Services;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -49,5 +51,53 @@ namespace OgrenciYurduTakipMobil.ViewModels
 
         public ICommand CancelDeletionCommand { get; }
         public ICommand AcceptDeletionCommand { get; }
+
+        public PendingDeletionGatePageViewModel(AccountDeletionApiService apiService, UserSessionService sessionService,
+            FcmRegistrationService fcmRegistrationService, IServiceProvider serviceProvider)
+        {
+            _apiService = apiService;
+            _sessionService = sessionService;
+            _fcmRegistrationService = fcmRegistrationService;
+            _serviceProvider = serviceProvider;
+            Title = "Hesap silme talebi";
+
+            // Cancelling keeps the account: the student home opens.
+            CancelDeletionCommand = new Command(async () => await RunSafeAsync(async () =>
+            {
+                var result = await _apiService.CancelAsync();
+                if (!result.Success)
+                {
+                    ShowInlineBanner(result.Message, BannerSeverity.Error);
+                    return;
+                }
+                _timer?.Stop();
+                Application.Current!.Windows[0].Page = LoginPageViewModel.ShellFor(_sessionService.Role, _serviceProvider);
+            }, showBusy: true));
+            // Accepting lets the deletion run at EffectiveAt: the session ends here.
+            AcceptDeletionCommand = new Command(async () =>
+            {
+                _timer?.Stop();
+                await LoginPageViewModel.LogoutAsync(_serviceProvider);
+            });
+
+            _timer = Application.Current!.Dispatcher.CreateTimer();
+            _timer.Interval = TimeSpan.FromSeconds(1);
+            _timer.Tick += (_, _) => Tick();
+            _ = RunSafeAsync(async () =>
+            {
+                EffectiveAt ??= (await _apiService.GetStatusAsync()).EffectiveAt;
+                Tick();
+                _timer.Start();
+            });
+        }
+
+        private void Tick()
+        {
+            if (EffectiveAt is not { } at)
+                return;
+            var left = at - AppTime.Local;
+            EffectiveAtText = at.ToString("d MMMM yyyy HH:mm", CultureInfo.GetCultureInfo("tr-TR"));
+            CountdownText = left > TimeSpan.Zero ? $"{left.Days} gün {left:hh\\:mm\\:ss}" : "Hesabın silinmek üzere.";
+        }
     }
 }

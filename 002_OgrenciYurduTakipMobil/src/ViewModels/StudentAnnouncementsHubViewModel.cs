@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 using Microsoft.Maui.Storage;
 using System.Windows.Input;
@@ -118,4 +119,90 @@ public class StudentAnnouncementsHubViewModel : BaseViewModel
     public ICommand OpenAnnouncementCommand { get; }
     public ICommand CloseAnnouncementCommand { get; }
     public ICommand SubmitSurveyVoteCommand { get; }
+
+    public StudentAnnouncementsHubViewModel(StudentAnnouncementsApiService apiService, UserSessionService sessionService)
+    {
+        _apiService = apiService;
+        _sessionService = sessionService;
+        DismissWelcomeCommand = new Command(DismissWelcome);
+        LoadCommand = new Command(async () => await LoadAsync());
+        OpenAnnouncementCommand = new Command<StudentAnnouncementFeedItemViewModel>(OpenAnnouncement);
+        CloseAnnouncementCommand = new Command(() => { IsDetailOpen = false; SelectedAnnouncement = null; });
+        SubmitSurveyVoteCommand = new Command<StudentSurveyOptionFeedItemViewModel>(async o => await VoteAsync(o));
+    }
+
+    private string WelcomeDismissedKey => string.Format(WelcomeDismissedKeyFormat, _sessionService.UserId);
+
+    /// <summary>
+    /// Newest first; the unread flags come as loaded, then every announcement is reported seen.
+    /// </summary>
+    private async Task LoadAsync()
+    {
+        StudentFullName = _sessionService.FullName ?? StudentFullName;
+        OnPropertyChanged(nameof(WelcomeTitle));
+        IsWelcomeVisible = !Preferences.Default.Get(WelcomeDismissedKey, false);
+        await RunSafeAsync(async () =>
+        {
+            var feed = await _apiService.GetFeedAsync();
+            var items = feed.Announcements.Select(a => (StudentFeedItemViewModel)new StudentAnnouncementFeedItemViewModel
+            {
+                Id = a.Id, Title = a.Title, Content = a.Content, ImagePath = a.ImagePath, CreatedDate = a.CreatedDate,
+                UpdatedDate = a.UpdatedDate, SortDate = a.UpdatedDate ?? a.CreatedDate, IsUnread = a.IsUnread
+            }).Concat(feed.Surveys.Select(ToSurvey)).OrderByDescending(x => x.SortDate).ToList();
+            FeedItems.Clear();
+            foreach (var item in items)
+                FeedItems.Add(item);
+            OnPropertyChanged(nameof(HasFeedItems));
+            AnnouncementCount = feed.Announcements.Count;
+            SurveyCount = feed.Surveys.Count;
+            UnreadNotificationCount = feed.Announcements.Count(a => a.IsUnread);
+            StatusText = items.Count == 0 ? "Henuz duyuru veya anket yok." : $"{AnnouncementCount} duyuru, {SurveyCount} anket";
+            await _apiService.MarkSeenAsync(new StudentAnnouncementsSeenRequestDto { UserId = _sessionService.UserId });
+        });
+    }
+
+    private static StudentSurveyFeedItemViewModel ToSurvey(StudentFeedSurveyItemDto s)
+    {
+        var survey = new StudentSurveyFeedItemViewModel
+        {
+            Id = s.Id, Title = s.Title, CreatedDate = s.CreatedDate, EndDate = s.EndDate, SortDate = s.CreatedDate,
+            HasVoted = s.HasVoted, TotalVoteCount = s.TotalVoteCount
+        };
+        foreach (var o in s.Options)
+            survey.Options.Add(new StudentSurveyOptionFeedItemViewModel
+            {
+                ParentSurvey = survey, Id = o.Id, Text = o.Text, VoteCount = o.VoteCount, Percentage = o.Percentage, IsSelected = o.IsSelected
+            });
+        return survey;
+    }
+
+    private void OpenAnnouncement(StudentAnnouncementFeedItemViewModel item)
+    {
+        item.IsUnread = false;
+        SelectedAnnouncement = item;
+        IsDetailOpen = true;
+    }
+
+    /// <summary>
+    /// The server refuses a second vote and a closed survey; after a vote the feed is reloaded for
+    /// the new counts.
+    /// </summary>
+    private async Task VoteAsync(StudentSurveyOptionFeedItemViewModel option)
+    {
+        if (option.ParentSurvey is not { } survey)
+            return;
+        await RunSafeAsync(async () =>
+        {
+            if (await _apiService.VoteAsync(new StudentSurveyVoteRequestDto { UserId = _sessionService.UserId, SurveyId = survey.Id, SurveyOptionId = option.Id }))
+                await LoadAsync();
+            else
+                ShowInlineBanner("Oyunuz kaydedilemedi: anket kapanmis ya da daha once oy verilmis.", BannerSeverity.Error);
+        });
+    }
+
+    private void DismissWelcome()
+    {
+        Preferences.Default.Set(WelcomeDismissedKey, true);
+        IsWelcomeVisible = false;
+    }
 }

@@ -1,5 +1,7 @@
 using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
+using OgrenciYurduTakipMobil.Views.Student.StudentChildren;
+using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Windows.Input;
 
@@ -18,6 +20,31 @@ public class StudentHomePageViewModel : BaseViewModel
     private StudentProfileDto? _studentProfile;
     private int _unreadMessageCount;
     private int _unreadAnnouncementCount;
+
+    public StudentHomePageViewModel(StudentApiService studentApiService, StudentMessagesApiService studentMessagesApiService,
+        StudentAnnouncementsApiService announcementsApiService, UserSessionService sessionService, IServiceProvider serviceProvider)
+    {
+        _studentApiService = studentApiService;
+        _studentMessagesApiService = studentMessagesApiService;
+        _announcementsApiService = announcementsApiService;
+        _sessionService = sessionService;
+        _serviceProvider = serviceProvider;
+
+        LoadCommand = new Command(async () => await RunSafeAsync(LoadAsync, showBusy: true));
+        PullRefreshCommand = new Command(async () =>
+        {
+            await RunSafeAsync(LoadAsync);
+            IsRefreshing = false;
+        });
+        OpenComplaintsCommand = Open<ComplaintsPage>();
+        OpenMealsCommand = Open<StudentMealsPage>();
+        OpenAnnouncementsCommand = Open<StudentAnnouncementsPage>();
+        OpenMessagesCommand = Open<StudentMessagesPage>();
+        OpenWeekendLeaveCommand = Open<StudentWeekendLeavePage>();
+        OpenLaundryCommand = Open<StudentLaundryPage>();
+        OpenProfileCommand = Open<StudentProfilePage>();
+        LogoutCommand = new Command(async () => await LoginPageViewModel.LogoutAsync(_serviceProvider));
+    }
 
     /// <summary>
     /// The setter raises only StudentProfile; the name, room and department members are computed on
@@ -91,4 +118,21 @@ public class StudentHomePageViewModel : BaseViewModel
     public ICommand OpenWeekendLeaveCommand { get; }
     public ICommand OpenLaundryCommand { get; }
     public ICommand OpenProfileCommand { get; }
+    public ICommand LogoutCommand { get; }
+
+    /// <summary>
+    /// Reads the profile and both unread counts, then re-announces every member, the computed ones
+    /// included.
+    /// </summary>
+    private async Task LoadAsync()
+    {
+        _studentProfile = await _studentApiService.GetProfileAsync();
+        _unreadMessageCount = await _studentMessagesApiService.GetUnreadCountAsync();
+        _unreadAnnouncementCount = await _announcementsApiService.GetUnreadCountAsync();
+        OnPropertyChanged(string.Empty);
+    }
+
+    /// <summary>Pushes the page, resolved from the services, on the home page's navigation.</summary>
+    private Command Open<TPage>() where TPage : Page =>
+        new(async () => await Application.Current!.Windows[0].Page!.Navigation.PushAsync(_serviceProvider.GetRequiredService<TPage>()));
 }

@@ -64,4 +64,54 @@ public class StudentLaundryPageViewModel : BaseViewModel
     public ICommand RefreshCommand { get; }
     public ICommand PullRefreshCommand { get; }
     public ICommand ReportUsageCommand { get; }
+
+    public StudentLaundryPageViewModel(StudentLaundryApiService laundryApiService, StudentApiService studentApiService,
+        UserSessionService sessionService)
+    {
+        _laundryApiService = laundryApiService;
+        _studentApiService = studentApiService;
+        _sessionService = sessionService;
+        RefreshCommand = new Command(async () => await LoadAsync());
+        PullRefreshCommand = new Command(async () =>
+        {
+            await LoadAsync();
+            IsRefreshing = false;
+        });
+        ReportUsageCommand = new Command(async () => await ReportUsageAsync());
+    }
+
+    private async Task LoadAsync()
+    {
+        await RunSafeAsync(async () =>
+        {
+            LaundryDebt = (await _studentApiService.GetProfileAsync())?.LaundryDebt ?? 0m;
+            var usage = await _laundryApiService.GetMyUsageAsync();
+            UsageHistory.Clear();
+            foreach (var record in usage)
+                UsageHistory.Add(record);
+        });
+    }
+
+    /// <summary>
+    /// One report at a time; the debt and history are loaded again after it.
+    /// </summary>
+    private async Task ReportUsageAsync()
+    {
+        if (IsReporting)
+            return;
+        IsReporting = true;
+        try
+        {
+            await RunSafeAsync(async () =>
+            {
+                IsSuccessMessage = await _laundryApiService.ReportUsageAsync();
+                Message = IsSuccessMessage ? "Kullanim kaydedildi, borcunuza eklendi." : "Kullanim kaydedilemedi.";
+                await LoadAsync();
+            });
+        }
+        finally
+        {
+            IsReporting = false;
+        }
+    }
 }

@@ -21,7 +21,7 @@ public class StudentMealsPageViewModel : BaseViewModel
     /// <summary>
     /// Must match an entry in MealTypeOptions exactly, or neither mode flag turns on.
     /// </summary>
-    private string _selectedMealType = "Ogle Yemegi";
+    private string _selectedMealType = "Aksam Yemegi";
     private string _message = "";
     private bool _hasMenu;
     private int _totalCalories;
@@ -35,8 +35,7 @@ public class StudentMealsPageViewModel : BaseViewModel
     /// </summary>
     public ObservableCollection<string> MealTypeOptions { get; } = new()
     {
-        "Kabul",
-        "Ogle Yemegi",
+        "Kahvalti",
         "Aksam Yemegi"
     };
 
@@ -79,7 +78,7 @@ public class StudentMealsPageViewModel : BaseViewModel
     /// </summary>
     public bool IsDinnerMode => string.Equals(SelectedMealType, "Aksam Yemegi", StringComparison.OrdinalIgnoreCase);
 
-    public bool IsBreakfastMode => string.Equals(SelectedMealType, "Kabul", StringComparison.OrdinalIgnoreCase);
+    public bool IsBreakfastMode => string.Equals(SelectedMealType, "Kahvalti", StringComparison.OrdinalIgnoreCase);
 
     public string Message
     {
@@ -90,6 +89,47 @@ public class StudentMealsPageViewModel : BaseViewModel
     public ICommand RefreshCommand { get; }
     public ICommand SelectDayCommand { get; }
     public ICommand SetMealTypeCommand { get; }
+
+    public StudentMealsPageViewModel(StudentMealsApiService studentMealsApiService)
+    {
+        _studentMealsApiService = studentMealsApiService;
+        RefreshCommand = new Command(async () => await LoadAsync());
+        SelectDayCommand = new Command<StudentMealDayChipViewModel>(async chip =>
+        {
+            if (chip is null) return;
+            SelectedDate = chip.Date;
+            await LoadAsync();
+        });
+        SetMealTypeCommand = new Command<string>(async type =>
+        {
+            if (type is null) return;
+            SelectedMealType = type;
+            await LoadAsync();
+        });
+    }
+
+    /// <summary>
+    /// Slots hold one card per course of the meal (two at breakfast, four at dinner), an empty card
+    /// where the menu has none.
+    /// </summary>
+    private async Task LoadAsync()
+    {
+        OnPropertyChanged(nameof(SelectedDateText));
+        OnPropertyChanged(nameof(IsDinnerMode));
+        OnPropertyChanged(nameof(IsBreakfastMode));
+        await RunSafeAsync(async () =>
+        {
+            var page = await _studentMealsApiService.GetMenuAsync(SelectedDate, SelectedMealType);
+            Fill(DayChips, page.DayChips);
+            Fill(Items, page.Items);
+            Fill(Slots, Enumerable.Range(1, IsBreakfastMode ? 2 : 4).Select(i => page.Items.FirstOrDefault(x => x.SortOrder == i)
+                ?? new StudentMealCardItemViewModel { SortOrder = i, Category = "", MealName = "—", IsEmpty = true }));
+            HasMenu = page.HasMenu;
+            TotalCalories = page.TotalCalories;
+            OnPropertyChanged(nameof(TotalCaloriesText));
+            Message = page.HasMenu ? "" : "Bu gun icin menu girilmemis.";
+        });
+    }
 
     /// <summary>
     /// Keeps the same collection instance so bindings stay attached; raises one reset then one add

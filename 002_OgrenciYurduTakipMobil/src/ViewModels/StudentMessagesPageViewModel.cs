@@ -85,4 +85,79 @@ public class StudentMessagesPageViewModel : BaseViewModel
     public ICommand MarkReadCommand { get; }
     public ICommand ReplyCommand { get; }
     public ICommand DeleteResolvedCommand { get; }
+
+    public StudentMessagesPageViewModel(StudentMessagesApiService apiService, UserSessionService sessionService)
+    {
+        _apiService = apiService;
+        _sessionService = sessionService;
+        LoadCommand = new Command(async () => await LoadAsync());
+        OpenMessageCommand = new Command<StudentDirectMessageCardViewModel>(async m => await OpenMessageAsync(m));
+        CloseDetailCommand = new Command(CloseDetail);
+        MarkReadCommand = new Command(async () => await ActOnDetailAsync(id => _apiService.MarkReadAsync(id)));
+        ReplyCommand = new Command(async () =>
+        {
+            if (!string.IsNullOrWhiteSpace(ReplyText))
+                await ActOnDetailAsync(id => _apiService.ReplyAsync(id, ReplyText.Trim()));
+        });
+        DeleteResolvedCommand = new Command(async () => await RunSafeAsync(async () =>
+        {
+            await _apiService.DeleteResolvedAsync();
+            CloseDetail();
+            await LoadAsync();
+        }));
+    }
+
+    private async Task LoadAsync()
+    {
+        await RunSafeAsync(async () =>
+        {
+            var messages = await _apiService.GetMyMessagesAsync();
+            Messages.Clear();
+            foreach (var message in messages)
+                Messages.Add(message);
+            UnreadCount = messages.Count(x => x.IsUnread);
+            ResolvedCount = messages.Count - UnreadCount;
+            StatusText = messages.Count == 0 ? "Henuz mesajiniz yok." : $"{UnreadCount} yeni, {ResolvedCount} okunmus mesaj";
+            OnPropertyChanged(nameof(HasMessages));
+            OnPropertyChanged(nameof(HasUnreadMessages));
+            OnPropertyChanged(nameof(HasResolvedMessages));
+        });
+    }
+
+    private async Task OpenMessageAsync(StudentDirectMessageCardViewModel? card)
+    {
+        if (card is null)
+            return;
+        await RunSafeAsync(async () =>
+        {
+            SelectedMessageDetail = await _apiService.GetDetailAsync(card.MessageId);
+            ReplyText = "";
+            IsDetailOpen = SelectedMessageDetail is not null;
+        });
+    }
+
+    private void CloseDetail()
+    {
+        IsDetailOpen = false;
+        SelectedMessage = null;
+        SelectedMessageDetail = null;
+    }
+
+    /// <summary>
+    /// Marking read and replying both end with the detail and the list loaded again, so the new state
+    /// comes from the server.
+    /// </summary>
+    private async Task ActOnDetailAsync(Func<int, Task<bool>> action)
+    {
+        if (SelectedMessageDetail is not { } detail)
+            return;
+        await RunSafeAsync(async () =>
+        {
+            if (!await action(detail.MessageId))
+                ShowInlineBanner("Islem yapilamadi.", BannerSeverity.Error);
+            ReplyText = "";
+            SelectedMessageDetail = await _apiService.GetDetailAsync(detail.MessageId);
+            await LoadAsync();
+        });
+    }
 }

@@ -174,7 +174,11 @@ public class StudentWeekendLeaveSummaryItemViewModel : INotifyPropertyChanged
     public bool IsHighlighted
     {
         get => _isHighlighted;
-        set => _isHighlighted = value;
+        set
+        {
+            _isHighlighted = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsHighlighted)));
+        }
     }
 
     public bool IsEditable
@@ -188,7 +192,11 @@ public class StudentWeekendLeaveSummaryItemViewModel : INotifyPropertyChanged
     public string? CountdownText
     {
         get => _countdownText;
-        private set => _countdownText = value;
+        set
+        {
+            _countdownText = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CountdownText)));
+        }
     }
 }
 
@@ -210,10 +218,11 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     private bool _isSuccessStatus;
     private bool _isEditingExistingLeave;
     private int _editingLeaveId;
-    /// <summary>
-    /// Time of day 16:00. LoadAsync adds it to the next departure date to get the countdown target.
-    /// </summary>
     private static readonly TimeSpan CreationOpensAt = new(16, 0, 0);
+    /// <summary>
+    /// Time of day 13:20. LoadAsync adds it to the next departure date to get the countdown target,
+    /// the end of that leave's edit window.
+    /// </summary>
     private static readonly TimeSpan CreationClosesAt = new(13, 20, 0);
     private bool _isCreationOpen;
     private string? _creationClosedMessage;
@@ -235,13 +244,17 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public string? DestinationSearchText
     {
         get => _destinationSearchText;
-        set => _destinationSearchText = value;
+        set
+        {
+            if (SetProperty(ref _destinationSearchText, value))
+                ApplyDestinationFilter(value);
+        }
     }
 
     public bool IsDestinationOpen
     {
         get => _isDestinationOpen;
-        set => _isDestinationOpen = value;
+        set => SetProperty(ref _isDestinationOpen, value);
     }
 
     public double DestinationChevronRotation => IsDestinationOpen ? 180d : 0d;
@@ -271,13 +284,13 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public DateTime SelectedDepartureDate
     {
         get => _selectedDepartureDate;
-        set => _selectedDepartureDate = value;
+        set => SetProperty(ref _selectedDepartureDate, value);
     }
 
     public DateTime SelectedReturnDate
     {
         get => _selectedReturnDate;
-        set => _selectedReturnDate = value;
+        set => SetProperty(ref _selectedReturnDate, value);
     }
 
     public string? SelectedDestination
@@ -295,13 +308,13 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public DateTime MinSelectableDate
     {
         get => _minSelectableDate;
-        set => _minSelectableDate = value;
+        set => SetProperty(ref _minSelectableDate, value);
     }
 
     public DateTime MaxSelectableDate
     {
         get => _maxSelectableDate;
-        set => _maxSelectableDate = value;
+        set => SetProperty(ref _maxSelectableDate, value);
     }
 
     public bool HasStatus => !string.IsNullOrWhiteSpace(StatusText);
@@ -309,13 +322,17 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public string? StatusText
     {
         get => _statusText;
-        set => _statusText = value;
+        set
+        {
+            if (SetProperty(ref _statusText, value))
+                OnPropertyChanged(nameof(HasStatus));
+        }
     }
 
     public bool IsSuccessStatus
     {
         get => _isSuccessStatus;
-        set => _isSuccessStatus = value;
+        set => SetProperty(ref _isSuccessStatus, value);
     }
 
     public bool HasLeaves => UpcomingLeaves.Count > 0;
@@ -363,7 +380,7 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public string? CreationClosedMessage
     {
         get => _creationClosedMessage;
-        set => _creationClosedMessage = value;
+        set => SetProperty(ref _creationClosedMessage, value);
     }
 
     public ICommand ToggleCreateCommand { get; }
@@ -374,7 +391,7 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
     public bool IsCreating
     {
         get => _isCreating;
-        set => _isCreating = value;
+        set => SetProperty(ref _isCreating, value);
     }
 
     public ICommand LoadCommand { get; }
@@ -441,7 +458,8 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
             OnPropertyChanged(nameof(HasSelectedDestination));
         });
 
-        ToggleCreateCommand = new Command(() => IsCreationOpen = !IsCreationOpen);
+        ToggleCreateCommand = new Command(() => IsFormOpen = !IsFormOpen);
+        SelectDayCommand = new Command<StudentWeekendLeaveDayViewModel>(SelectDay);
         BeginEditLeaveCommand = new Command<StudentWeekendLeaveSummaryItemViewModel>(BeginEditLeave);
         CancelEditCommand = new Command(CancelEditLeave);
         DeleteLeaveCommand = new Command<StudentWeekendLeaveSummaryItemViewModel>(async item => await DeleteLeaveAsync(item));
@@ -513,9 +531,6 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
                 .Select(d => d.Date)
                 .OrderBy(d => d)
                 .ToList();
-            foreach (var month in _baseMonths)
-                month.Days = month.Days.Where(d => d.Date >= MinSelectableDate.Date && d.Date <= MaxSelectableDate.Date).ToList();
-
             var summary = data.Summary;
             OrderingWindowRules.Apply(summary, now: AppTime.NowWithServerOffset());
 
@@ -530,6 +545,8 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
                 MinSelectableDate = AppTime.Local.Date;
                 MaxSelectableDate = AppTime.Local.Date.AddDays(90);
             }
+            foreach (var month in _baseMonths)
+                month.Days = month.Days.Where(d => d.Date >= MinSelectableDate.Date && d.Date <= MaxSelectableDate.Date).ToList();
             _suppressPreview = true;
             if (SelectedDepartureDate.Date < MinSelectableDate.Date)
                 SelectedDepartureDate = MinSelectableDate;
@@ -563,6 +580,8 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
                     ?? "Rezervasyon tarihleri için yeni tarih ekranı eklenmedi.";
             }
 
+            FillUpcomingLeaves(summary.UpcomingLeaves);
+
             // Count sync failures are caught inside, so they never abort this load.
             await SyncMyReservationCountAsync(showActivity: showLoading);
 
@@ -588,10 +607,10 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
             if (nextUpcoming is not null)
             {
                 var depDate = nextUpcoming.DepartureDate.Date;
-                // Target is 16:00 on the departure day. For example, a departure today with server
-                // time at 15:00 leaves one hour. The timer starts only if the departure day and
+                // Target is 13:20 on the departure day. For example, a departure today with server
+                // time at 12:20 leaves one hour. The timer starts only if the departure day and
                 // the target are both not yet past.
-                var editWindowEnd = depDate.Add(CreationOpensAt);
+                var editWindowEnd = depDate.Add(CreationClosesAt);
                 var now = AppTime.NowWithServerOffset();
                 if (depDate >= now.Date && editWindowEnd >= now)
                     StartCountdownTimer(editWindowEnd, depDate);
@@ -623,7 +642,7 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
 
         if (string.IsNullOrWhiteSpace(SelectedDestination))
         {
-            StatusText = "Hedef olarak şunlardan biarini seç:";
+            StatusText = "Hedef olarak listeden birini seç.";
             IsSuccessStatus = false;
             return;
         }
@@ -698,6 +717,7 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
         {
             var serverCount = await _apiService.GetMyReservationCountAsync(showActivity);
             SavedReservationCountStore.Fold(serverCount);
+            OnPropertyChanged(nameof(ReservationCount));
         }
         catch
         {
