@@ -108,6 +108,28 @@ public class WorkflowTests
         Assert.Contains("Item code", host.Screen());
     }
 
+    /// <summary>Parameter placeholders read the document, the parent and root workflows on the stack, and settings.</summary>
+    [Fact]
+    public void Action_parameters_are_filled_from_the_document_the_stack_and_settings()
+    {
+        using var host = Open();
+        ToLines(host, "3");
+        host.Run("tap #8", "wait", "tap #2", "wait");
+        Assert.Equal("GoodsReceiptDone", Service.Workflow!.Uid);
+        Assert.Equal("GoodsReceipt", PresenterTools.GetRootWorkflow(Service, 0).Uid);
+        Assert.Equal("workflow:GoodsReceipt.object", PresenterTools.ProcessParameterSpecialString("workflow:[{Parent}].object"));
+        ActionParameter Fill(string value)
+        {
+            var parameter = new ActionParameter { Name = "p", Type = "uri", Value = value };
+            host.OnUiThread(() => { PresenterTools.ProcessActionParameters(null, new ActionDescription { Parameters = [parameter] }); return 0; });
+            return parameter;
+        }
+        Assert.Equal("B-02", Fill("header.Location").Value);
+        Assert.Contains("ACME", Fill("workflow:Root.object").Value);
+        Assert.Equal(Wms.Url, Fill("settings.serverAddress").Value);
+        Assert.Equal("plain", Fill("plain").Value);
+    }
+
     [Fact]
     public void Telemetry_proxies_the_presenter()
     {
