@@ -73,6 +73,16 @@ public static class MauiProgram
         builder.Services.AddTransient<DeleteAccountPageViewModel>();
         builder.Services.AddTransient<DeleteAccountPage>();
         builder.Services.AddTransient<PendingDeletionGatePage>();
+        builder.Services.AddTransient<AdminAnnouncementsPageViewModel>();
+        builder.Services.AddTransient<AdminAnnouncementsPage>();
+        builder.Services.AddTransient<AdminComplaintsPageViewModel>();
+        builder.Services.AddTransient<AdminComplaintsPage>();
+        builder.Services.AddTransient<AdminMealsPageViewModel>();
+        builder.Services.AddTransient<AdminMealsPage>();
+        builder.Services.AddTransient<AdminMessagesPage>();
+        builder.Services.AddTransient<AdminNotificationsPageViewModel>();
+        builder.Services.AddTransient<AdminNotificationsPage>();
+        builder.Services.AddTransient<AdminWeekendLeavePage>();
 
         return builder.Build();
     }

@@ -598,7 +598,7 @@ public class Db
     public Dictionary<int, Deletion> Deletions = [];
     public List<Message> Messages = [];
     public List<AdminNotice> Notices = [];
-    public List<SystemNotification> Notifications = [];
+    public List<SystemNotification> Notifications { get; set; } = [];
     public List<Complaint> Complaints = [];
     public List<Leave> Leaves = [];
     public List<LaundryUse> Laundry = [];

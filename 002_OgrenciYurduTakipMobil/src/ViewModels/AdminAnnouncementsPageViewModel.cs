@@ -11,7 +11,7 @@ namespace OgrenciYurduTakipMobil.ViewModels;
 /// </summary>
 public class AdminAnnouncementsPageViewModel : BaseViewModel
 {
-    private const string DefaultAnnouncementImagePath = "/images/announcement-templates/Template-Default.png";
+    private const string DefaultAnnouncementImagePath = "images/announcement-templates/Template-Default.png";
 
     private readonly AdminAnnouncementsApiService _apiService;
 
@@ -54,7 +54,11 @@ public class AdminAnnouncementsPageViewModel : BaseViewModel
     public string? Message
     {
         get => _message;
-        set => SetProperty(ref _message, value);
+        set
+        {
+            if (SetProperty(ref _message, value))
+                OnPropertyChanged(nameof(HasMessage));
+        }
     }
 
     public bool HasMessage => !string.IsNullOrWhiteSpace(Message);
@@ -246,6 +250,214 @@ public class AdminAnnouncementsPageViewModel : BaseViewModel
     public ICommand DeleteAnnouncementCommand { get; }
     public ICommand DeleteSurveyCommand { get; }
     public ICommand ClearSelectedImageCommand { get; }
+
+    public AdminAnnouncementsPageViewModel(AdminAnnouncementsApiService apiService)
+    {
+        _apiService = apiService;
+        ActiveAnnouncements = new();
+        InactiveAnnouncements = new();
+        ActiveSurveys = new();
+        TemplateOptions = new();
+        SurveyOptions = new();
+        VisibilityHourOptions = new() { 24, 48, 72, 168 };
+        _selectedVisibilityHours = 24;
+
+        RefreshCommand = new Command(async () => await RunSafeAsync(LoadAsync));
+        OpenAnnouncementFormCommand = new Command(OpenAnnouncementForm);
+        CloseAnnouncementFormCommand = new Command(() => IsAnnouncementFormOpen = false);
+        OpenSurveyFormCommand = new Command(OpenSurveyForm);
+        CloseSurveyFormCommand = new Command(() => IsSurveyFormOpen = false);
+        SaveAnnouncementCommand = new Command(async () => await RunSafeAsync(SaveAnnouncementAsync));
+        CreateSurveyCommand = new Command(async () => await RunSafeAsync(CreateSurveyAsync));
+        AddSurveyOptionCommand = new Command(AddSurveyOption);
+        SelectTemplateCommand = new Command<AnnouncementTemplateOptionItem?>(async t => await RunSafeAsync(() => SelectImageAsync(t)));
+        EditAnnouncementCommand = new Command<AdminAnnouncementItemDto>(EditAnnouncement);
+        ActivateAnnouncementCommand = new Command<AdminAnnouncementItemDto>(async a =>
+            await Act(() => _apiService.SetActiveAsync(a.Id, true), "Duyuru yayına alındı.", "Aktif duyuru limiti dolu."));
+        DeactivateAnnouncementCommand = new Command<AdminAnnouncementItemDto>(async a =>
+            await Act(() => _apiService.SetActiveAsync(a.Id, false), "Duyuru yayından kaldırıldı.", "Duyuru güncellenemedi."));
+        DeleteAnnouncementCommand = new Command<AdminAnnouncementItemDto>(async a =>
+            await Act(() => _apiService.DeleteAnnouncementAsync(a.Id), "Duyuru silindi.", "Duyuru silinemedi."));
+        DeleteSurveyCommand = new Command<AdminSurveyItemDto>(async v =>
+            await Act(() => _apiService.DeleteSurveyAsync(v.Id), "Anket silindi.", "Anket silinemedi."));
+        ClearSelectedImageCommand = new Command(ClearSelectedImage);
+    }
+
+    private async Task LoadAsync()
+    {
+        var page = await _apiService.GetPageAsync();
+        AdminUnreadNotificationCount = page.AdminUnreadNotificationCount;
+        ActiveAnnouncementCount = page.ActiveAnnouncementCount;
+        ActiveAnnouncementLimit = page.ActiveAnnouncementLimit;
+        ActiveSurveyCount = page.ActiveSurveyCount;
+        ActiveSurveyLimit = page.ActiveSurveyLimit;
+        ReplaceCollection(ActiveAnnouncements, page.ActiveAnnouncements);
+        ReplaceCollection(InactiveAnnouncements, page.InactiveAnnouncements);
+        ReplaceCollection(ActiveSurveys, page.ActiveSurveys);
+        ReplaceCollection(TemplateOptions, page.TemplateOptions.Select(t => new AnnouncementTemplateOptionItem
+            { Name = t.Name, ImagePath = t.ImagePath, IsSelected = t.ImagePath == _selectedTemplatePath }));
+    }
+
+    /// <summary>Shows the result, then loads the lists again so counts and limits come from the server.</summary>
+    private Task Act(Func<Task<bool>> call, string done, string failed) => RunSafeAsync(async () =>
+    {
+        var ok = await call();
+        (Message, IsErrorMessage) = (ok ? done : failed, !ok);
+        await LoadAsync();
+    });
+
+    private void SetEditingAnnouncement(int? id)
+    {
+        _editingAnnouncementId = id;
+        OnPropertyChanged(nameof(IsEditingAnnouncement));
+        OnPropertyChanged(nameof(AnnouncementFormHeader));
+        OnPropertyChanged(nameof(AnnouncementSubmitText));
+    }
+
+    /// <summary>A new announcement starts active, with the default template.</summary>
+    private void OpenAnnouncementForm()
+    {
+        if (IsAnnouncementLimitReached)
+        {
+            (Message, IsErrorMessage) = ("Aktif duyuru limiti dolu.", true);
+            return;
+        }
+        SetEditingAnnouncement(null);
+        (AnnouncementTitle, AnnouncementContent, AnnouncementIsActive) = ("", "", true);
+        _currentAnnouncementImagePath = null;
+        SelectTemplate(TemplateOptions.FirstOrDefault(t => t.ImagePath == DefaultAnnouncementImagePath), DefaultAnnouncementImagePath);
+        (IsSurveyFormOpen, IsAnnouncementFormOpen) = (false, true);
+    }
+
+    /// <summary>Keeps the announcement's image unless another template or image is chosen.</summary>
+    private void EditAnnouncement(AdminAnnouncementItemDto item)
+    {
+        SetEditingAnnouncement(item.Id);
+        (AnnouncementTitle, AnnouncementContent, AnnouncementIsActive) = (item.Title, item.Content, item.IsActive);
+        _currentAnnouncementImagePath = item.ImagePath;
+        SelectTemplate(null, null);
+        (IsSurveyFormOpen, IsAnnouncementFormOpen) = (false, true);
+    }
+
+    /// <summary>A template option selects that template; without one the admin picks a photo from the device.</summary>
+    private async Task SelectImageAsync(AnnouncementTemplateOptionItem? template)
+    {
+        if (template != null)
+        {
+            SelectTemplate(template, template.ImagePath);
+            return;
+        }
+        var picked = await MediaPicker.Default.PickPhotoAsync();
+        if (picked == null)
+            return;
+        _selectedImagePath = picked.FullPath;
+        SelectedImageName = picked.FileName;
+        AnnouncementPreviewImageSource = ImageSource.FromFile(picked.FullPath);
+    }
+
+    private void SelectTemplate(AnnouncementTemplateOptionItem? template, string? path)
+    {
+        foreach (var t in TemplateOptions)
+            t.IsSelected = t == template;
+        _selectedTemplatePath = path;
+        _selectedImagePath = null;
+        SelectedImageName = null;
+        ShowPreview();
+    }
+
+    private void ClearSelectedImage()
+    {
+        _selectedImagePath = null;
+        SelectedImageName = null;
+        ShowPreview();
+    }
+
+    private void ShowPreview()
+    {
+        var path = _selectedTemplatePath ?? _currentAnnouncementImagePath;
+        AnnouncementPreviewImageSource = string.IsNullOrWhiteSpace(path) ? null : ImageSource.FromUri(new Uri(OpenTakipApi.BaseUrl + path));
+    }
+
+    private async Task SaveAnnouncementAsync()
+    {
+        if (string.IsNullOrWhiteSpace(AnnouncementTitle) || string.IsNullOrWhiteSpace(AnnouncementContent))
+        {
+            (Message, IsErrorMessage) = ("Başlık ve içerik girin.", true);
+            return;
+        }
+        var request = new AdminAnnouncementUpsertRequestDto
+        {
+            Title = AnnouncementTitle.Trim(),
+            Content = AnnouncementContent.Trim(),
+            IsActive = AnnouncementIsActive,
+            SelectedTemplatePath = _selectedImagePath == null ? _selectedTemplatePath : null,
+            LocalImagePath = _selectedImagePath,
+        };
+        var ok = IsEditingAnnouncement
+            ? await _apiService.UpdateAnnouncementAsync(_editingAnnouncementId!.Value, request)
+            : await _apiService.CreateAnnouncementAsync(request);
+        (Message, IsErrorMessage) = (ok ? (IsEditingAnnouncement ? "Duyuru güncellendi." : "Duyuru kaydedildi.") : "Duyuru kaydedilemedi.", !ok);
+        if (!ok)
+            return;
+        IsAnnouncementFormOpen = false;
+        SetEditingAnnouncement(null);
+        await LoadAsync();
+    }
+
+    /// <summary>A survey starts with the two options it needs at least.</summary>
+    private void OpenSurveyForm()
+    {
+        if (!CanCreateSurvey)
+        {
+            (Message, IsErrorMessage) = ("Aktif anket limiti dolu.", true);
+            return;
+        }
+        SurveyTitle = "";
+        SelectedVisibilityHours = VisibilityHourOptions[0];
+        SurveyOptions.Clear();
+        AddSurveyOption();
+        AddSurveyOption();
+        (IsAnnouncementFormOpen, IsSurveyFormOpen) = (false, true);
+    }
+
+    /// <summary>Up to 4 options; one can be removed only while more than 2 remain.</summary>
+    private void AddSurveyOption()
+    {
+        if (!CanAddSurveyOption)
+            return;
+        var option = new SurveyOptionInputItem { Text = "" };
+        option.RemoveCommand = new Command(() =>
+        {
+            if (SurveyOptions.Count > 2)
+                SurveyOptions.Remove(option);
+            SurveyOptionsChanged();
+        });
+        SurveyOptions.Add(option);
+        SurveyOptionsChanged();
+    }
+
+    private void SurveyOptionsChanged()
+    {
+        foreach (var o in SurveyOptions)
+            o.CanRemove = SurveyOptions.Count > 2;
+        OnPropertyChanged(nameof(CanAddSurveyOption));
+    }
+
+    private async Task CreateSurveyAsync()
+    {
+        var options = SurveyOptions.Select(o => o.Text?.Trim()).Where(t => !string.IsNullOrEmpty(t)).ToList();
+        if (string.IsNullOrWhiteSpace(SurveyTitle) || options.Count is < 2 or > 4)
+        {
+            (Message, IsErrorMessage) = ("Anket başlığı ve 2-4 seçenek girin.", true);
+            return;
+        }
+        var ok = await _apiService.CreateSurveyAsync(new AdminSurveyCreateRequestDto { Title = SurveyTitle.Trim(), VisibilityHours = SelectedVisibilityHours, Options = options! });
+        (Message, IsErrorMessage) = (ok ? "Anket oluşturuldu." : "Anket oluşturulamadı.", !ok);
+        if (!ok)
+            return;
+        IsSurveyFormOpen = false;
+        await LoadAsync();
+    }
 
     /// <summary>
     /// The target is cleared before the source is enumerated. A lazy source built over the target

@@ -38,4 +38,34 @@ public class AdminComplaintsPageViewModel : BaseViewModel
     public bool HasMessage => !string.IsNullOrWhiteSpace(Message);
 
     public ICommand RefreshCommand { get; }
+
+    public AdminComplaintsPageViewModel(ComplaintApiService complaintApiService)
+    {
+        _complaintApiService = complaintApiService;
+        ActiveComplaints = new();
+        ResolvedComplaints = new();
+        RefreshCommand = new Command(async () => await RunSafeAsync(LoadAsync));
+    }
+
+    private async Task LoadAsync()
+    {
+        var complaints = await _complaintApiService.GetAllComplaintsAsync();
+        ActiveComplaints.Clear();
+        ResolvedComplaints.Clear();
+        foreach (var complaint in complaints)
+            (complaint.IsResolved ? ResolvedComplaints : ActiveComplaints).Add(complaint);
+        Message = complaints.Count == 0 ? "Henüz şikayet yok." : $"{ActiveComplaints.Count} aktif, {ResolvedComplaints.Count} çözülmüş şikayet";
+        HighlightTarget(complaints);
+    }
+
+    /// <summary>The complaint opened from elsewhere (a room's detail) is marked and shown to the page once.</summary>
+    private void HighlightTarget(List<ComplaintItemDto> complaints)
+    {
+        if (complaints.FirstOrDefault(c => c.Id == TargetComplaintId) is not { } target)
+            return;
+        HighlightedComplaintId = target.Id;
+        TargetComplaintId = null;
+        OnPropertyChanged(nameof(HighlightedComplaintId));
+        ComplaintHighlightRequested?.Invoke(this, target);
+    }
 }

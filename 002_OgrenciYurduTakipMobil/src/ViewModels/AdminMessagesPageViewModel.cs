@@ -140,6 +140,92 @@ public class AdminMessagesPageViewModel : BaseViewModel
     public ICommand SelectStudentCommand { get; }
     public ICommand SendMessageCommand { get; }
     public ICommand ClearNotificationsCommand { get; }
+
+    public AdminMessagesPageViewModel(AdminMessagesApiService apiService, UserSessionService sessionService)
+    {
+        _apiService = apiService;
+        _sessionService = sessionService;
+        LoadCommand = new Command(async () => await RunSafeAsync(LoadAsync));
+        PullRefreshCommand = new Command(async () =>
+        {
+            await RunSafeAsync(LoadAsync);
+            IsRefreshing = false;
+        });
+        SearchStudentsCommand = new Command(async () => await RunSafeAsync(async () =>
+        {
+            Fill(StudentResults, await _apiService.SearchStudentsAsync(SearchTerm));
+            StatusText = HasStudentResults ? $"{StudentResults.Count} öğrenci bulundu" : "Öğrenci bulunamadı.";
+        }));
+        SelectStudentCommand = new Command<AdminStudentSearchCardViewModel>(async student =>
+        {
+            foreach (var s in StudentResults)
+                s.IsSelected = s == student;
+            SelectedStudent = student;
+            Fill(HistoryItems, []);
+            if (IsHistoryExpanded)
+                await RunSafeAsync(LoadHistoryAsync);
+        });
+        ToggleHistoryCommand = new Command(async () =>
+        {
+            if (SelectedStudent == null)
+                return;
+            IsHistoryExpanded = !IsHistoryExpanded;
+            if (IsHistoryExpanded)
+                await RunSafeAsync(LoadHistoryAsync);
+            else
+                Fill(HistoryItems, []);
+        });
+        SendMessageCommand = new Command(async () => await RunSafeAsync(SendMessageAsync));
+        ClearNotificationsCommand = new Command(async () => await RunSafeAsync(async () =>
+        {
+            await _apiService.ClearNotificationsAsync();
+            Fill(StudentResults, []);
+            Fill(HistoryItems, []);
+            IsHistoryExpanded = false;
+            await LoadAsync();
+        }));
+    }
+
+    private async Task LoadAsync()
+    {
+        Fill(Notifications, await _apiService.GetNotificationsAsync());
+        TotalNotificationCount = Notifications.Count;
+        PendingNotificationCount = Notifications.Count(n => n.IsUnread);
+        StatusText = HasNotifications ? $"{PendingNotificationCount} yeni, {TotalNotificationCount} bildirim" : "Bildirim yok.";
+    }
+
+    private async Task LoadHistoryAsync() => Fill(HistoryItems, await _apiService.GetHistoryAsync(SelectedStudent.StudentUserId));
+
+    private async Task SendMessageAsync()
+    {
+        if (!CanSendMessage || string.IsNullOrWhiteSpace(MessageContent))
+        {
+            StatusText = "Öğrenci seçin ve mesajı yazın.";
+            return;
+        }
+        var ok = await _apiService.SendMessageAsync(SelectedStudent.StudentUserId, MessageContent.Trim());
+        StatusText = ok ? "Mesaj gönderildi." : "Mesaj gönderilemedi.";
+        if (!ok)
+            return;
+        MessageContent = "";
+        if (IsHistoryExpanded)
+            await LoadHistoryAsync();
+    }
+
+    /// <summary>Fills the list, names each card's state, and raises what reads the lists' counts.</summary>
+    private void Fill<T>(ObservableCollection<T> target, IEnumerable<T> items)
+    {
+        target.Clear();
+        foreach (var item in items)
+        {
+            if (item is AdminMessageNotificationCardViewModel card)
+                (card.StatusText, card.StatusClass) = card.IsRepliedStatus ? ("Yanıtlandı", "replied") : card.IsReadStatus ? ("Okundu", "read") : ("Gönderildi", "sent");
+            target.Add(item);
+        }
+        OnPropertyChanged(nameof(HasHistory));
+        OnPropertyChanged(nameof(HasStudentResults));
+        OnPropertyChanged(nameof(CanClearNotifications));
+    }
 }
 
 /// <summary>

@@ -44,6 +44,7 @@ public class AdminNotificationsPageViewModel : BaseViewModel
             OnPropertyChanged(nameof(IsFilterAll));
             OnPropertyChanged(nameof(IsFilterUnread));
             OnPropertyChanged(nameof(IsFilterRead));
+            ApplyFilters();
         }
     }
 
@@ -63,6 +64,7 @@ public class AdminNotificationsPageViewModel : BaseViewModel
             
             OnPropertyChanged(nameof(TypeFilter));
             OnPropertyChanged(nameof(HasTypeFilter));
+            ApplyFilters();
         }
     }
     public bool IsFilterAll => CurrentFilter == "all";
@@ -75,4 +77,51 @@ public class AdminNotificationsPageViewModel : BaseViewModel
     public ICommand DeleteCommand { get; }
     public ICommand SetFilterCommand { get; }
     public ICommand ClearTypeFilterCommand { get; }
+
+    public AdminNotificationsPageViewModel(AdminNotificationsApiService service)
+    {
+        _service = service;
+        RefreshCommand = new Command(async () => await RunSafeAsync(LoadAsync));
+        PullRefreshCommand = new Command(async () =>
+        {
+            await RunSafeAsync(LoadAsync);
+            IsRefreshing = false;
+        });
+        DeleteCommand = new Command<AdminNotificationItemDto>(async n => await RunSafeAsync(async () =>
+        {
+            if (!await _service.DeleteAsync(n.Id))
+                ShowInlineBanner("Bildirim silinemedi.", BannerSeverity.Error);
+            await LoadAsync();
+        }));
+        SetFilterCommand = new Command<string>(f => CurrentFilter = f);
+        ClearTypeFilterCommand = new Command(() => TypeFilter = null);
+    }
+
+    private async Task LoadAsync()
+    {
+        var page = await _service.GetAsync();
+        _allNotifications.Clear();
+        _allNotifications.AddRange(page.Notifications);
+        // Refilling the list would clear the picked type, so it is refilled only when the types change.
+        var types = _allNotifications.Where(n => n.HasNotificationType).Select(n => n.NotificationType!).Distinct().Order().ToList();
+        if (!TypeOptions.SequenceEqual(types))
+        {
+            TypeOptions.Clear();
+            foreach (var type in types)
+                TypeOptions.Add(type);
+        }
+        OnPropertyChanged(nameof(TotalCount));
+        OnPropertyChanged(nameof(UnreadCount));
+        OnPropertyChanged(nameof(ReadCount));
+        ApplyFilters();
+    }
+
+    /// <summary>Shows the notifications of the read state and the type picked.</summary>
+    private void ApplyFilters()
+    {
+        Notifications.Clear();
+        foreach (var n in _allNotifications.Where(n => (CurrentFilter == "unread" ? !n.IsRead : CurrentFilter != "read" || n.IsRead)
+                     && (!HasTypeFilter || n.NotificationType == TypeFilter)))
+            Notifications.Add(n);
+    }
 }

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Input;
+using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 
 namespace OgrenciYurduTakipMobil.ViewModels
@@ -78,6 +79,47 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand LoadCommand { get; }
         public ICommand DeleteLeaveCommand { get; }
         public ICommand SetStateCommand { get; }
+
+        public AdminWeekendLeavePageViewModel(AdminWeekendLeaveApiService apiService)
+        {
+            _apiService = apiService;
+            Leaves = new();
+            DestinationOptions = new();
+            LoadCommand = new Command(async () => await RunSafeAsync(LoadAsync));
+            DeleteLeaveCommand = new Command<AdminWeekendLeaveCardViewModel>(async leave => await RunSafeAsync(async () =>
+            {
+                if (!await _apiService.DeleteAsync(leave.Id))
+                    ShowInlineBanner("İzin silinemedi.", BannerSeverity.Error);
+                await LoadAsync();
+            }));
+            // The same state again clears the filter.
+            SetStateCommand = new Command<string>(async state =>
+            {
+                SelectedState = state == SelectedState ? null : state;
+                await RunSafeAsync(LoadAsync);
+            });
+        }
+
+        /// <summary>Loads the leaves through the search term, destination and state filters; the counters are over all.</summary>
+        private async Task LoadAsync()
+        {
+            var overview = await _apiService.GetOverviewAsync(SearchTerm, SelectedDestination, SelectedState);
+            TodayAwayCount = overview.TodayAwayCount;
+            WeekTotalCount = overview.WeekTotalCount;
+            ReturningTodayCount = overview.ReturningTodayCount;
+            UpcomingCount = overview.UpcomingCount;
+            Leaves.Clear();
+            foreach (var leave in overview.Leaves)
+                Leaves.Add(new AdminWeekendLeaveCardViewModel(leave));
+            OnPropertyChanged(nameof(HasLeaves));
+            // Refilling the list would clear the picked destination, so it is refilled only when it changes.
+            if (!DestinationOptions.SequenceEqual(overview.Destinations))
+            {
+                DestinationOptions.Clear();
+                foreach (var destination in overview.Destinations)
+                    DestinationOptions.Add(destination);
+            }
+        }
     }
 
     /// <summary>
@@ -124,5 +166,17 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public int TotalDays { get; }
         public string DurationText { get; }
         public string MetaText { get; }
+
+        public AdminWeekendLeaveCardViewModel(AdminWeekendLeaveItemDto dto)
+        {
+            (_id, _studentUserId, _studentFullName, _roomNumber, _department, _destination) =
+                (dto.Id, dto.StudentUserId, dto.StudentFullName, dto.RoomNumber, dto.Department, dto.Destination);
+            (_departureDate, _returnDate, _isActiveNow, _isUpcoming, _isCompleted, _statusText) =
+                (dto.DepartureDate, dto.ReturnDate, dto.IsActiveNow, dto.IsUpcoming, dto.IsCompleted, dto.StatusText);
+            RangeText = DepartureDate.ToString("d MMM ddd", TrCulture) + " - " + ReturnDate.ToString("d MMM ddd", TrCulture);
+            TotalDays = (ReturnDate.Date - DepartureDate.Date).Days + 1;
+            DurationText = $"{TotalDays} gün";
+            MetaText = $"Oda {RoomNumber} • {Department} • {Destination}";
+        }
     }
 }
