@@ -4,6 +4,7 @@ using CylaLia.Client.Net.Exceptions;
 using CylaLia.Client.Net.Logs;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Presenters;
+using CylaLia.Client.Net.Scanner;
 using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.ViewModels.Barcoder;
 using CylaLia.Client.Net.Views.Barcoder;
@@ -49,6 +50,7 @@ namespace CylaLia.Client.Net
             Locator.CurrentMutable.RegisterConstant(new PageMessage(), typeof(IMessage));
             Locator.CurrentMutable.RegisterConstant(new ActionsService(), typeof(ActionsService));
             Locator.CurrentMutable.RegisterConstant(new MainPagePresenter(), typeof(MainPagePresenter));
+            Locator.CurrentMutable.RegisterConstant(new BarcodeScanner(), typeof(BarcodeScanner));
 
             var app = builder.Build();
             Services = app.Services;

@@ -176,6 +176,10 @@ public sealed class Host : IDisposable
             case "date" when DateTime.TryParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date):
                 Act(target, t => t.Element is DatePicker, t => ((DatePicker)t.Element).Date = date);
                 break;
+            case "scroll":
+                // The list scrolls until the item is the last one shown, as a finger would.
+                Act(Unquote(rest), t => t.Element is Element { Parent: ItemsView }, t => { var e = (Element)t.Element; ((ItemsView)e.Parent).SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = ((ItemsView)e.Parent).ItemsSource.Cast<object>().ToList().IndexOf(e.BindingContext) }); });
+                break;
             case "back":
                 OnUiThread(Back);
                 break;
@@ -195,7 +199,7 @@ public sealed class Host : IDisposable
                 break;
             default:
                 Report("host: unknown command: " + line + Environment.NewLine
-                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, back, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
+                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, back, scroll <item>, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
                 break;
         }
     }

@@ -72,23 +72,26 @@ public static class WmsServer
         app.MapGet("api/CompanyList", (string userNameWMS, string passwordWMS, HttpResponse response) =>
             Paged(response, multiTenant && Find(userNameWMS, passwordWMS, null) == null ? [] : companies.Select(c => Item(
                 ("ServerName", c.ServerName), ("CompanyName", c.CompanyName), ("Version", c.Version), ("DatabaseName", c.DatabaseName)))));
-        app.MapGet("Api/GetWMSSettings", (HttpRequest request) => Session(request) == null ? Results.StatusCode(403) : Results.Ok(server["Settings"]));
+        app.MapGet("Api/GetWMSSettings", (HttpRequest request) => Session(request) == null ? Results.StatusCode(403) : Results.Ok(ScaleRoutes.Settings(server["Settings"], request)));
         app.MapMenu(Session);
         app.MapSettings();
         app.MapBarcoder();
         app.MapWorkflows();
+        app.MapLists();
+        app.MapItems();
+        app.MapScales();
         return app;
     }
 
     /// <summary>A SimpleBusinessItem of string properties (DataType 3 = BOString).</summary>
-    static object Item(params (string Name, string Value)[] header) => new
+    internal static object Item(params (string Name, string Value)[] header) => new
     {
         Header = header.Select(p => new { p.Name, DataType = 3, p.Value, Required = false, FormatString = "" }),
         UserFields = Array.Empty<object>(),
     };
 
     /// <summary>Rows in one page, with the X-Pagination response header the client reads; no rows is 204.</summary>
-    static IResult Paged(HttpResponse response, IEnumerable<object> rows)
+    internal static IResult Paged(HttpResponse response, IEnumerable<object> rows)
     {
         var list = rows.ToList();
         response.Headers["X-Pagination"] = JsonSerializer.Serialize(new { TotalCount = list.Count, TotalPages = 1, PrevPageLink = "", NextPageLink = "" });

@@ -97,6 +97,13 @@ public class StudentRequestsTests
         using var host = Dorm.Start();
         var vm = await Open<StudentWeekendLeavePage, StudentWeekendLeavePageViewModel>(host);
         var api = host.Services.GetRequiredService<StudentWeekendLeaveApiService>();
+        async Task ClearLeaves()
+        {
+            foreach (var leave in (await api.GetMyRequestsAsync()).Summary.UpcomingLeaves)
+                await api.DeleteAsync(leave.Id);
+        }
+        // Another test (the admin's weekend-leave list) may have left a leave on the shared server.
+        await ClearLeaves();
         var first = vm.CalendarMonths.SelectMany(m => m.Days).First(d => !d.IsLocked).Date;
         try
         {
@@ -118,8 +125,7 @@ public class StudentRequestsTests
         }
         finally
         {
-            foreach (var leave in (await api.GetMyRequestsAsync()).Summary.UpcomingLeaves)
-                await api.DeleteAsync(leave.Id);
+            await ClearLeaves();
         }
     }
 

@@ -219,7 +219,7 @@ public class ActionsService
         if (!string.IsNullOrEmpty(fileToUpload))
         {
             string link = serverConnection.HttpUploadFile(
-                $"{serverConnection.ServerAddress}/api/attachments/loafile",
+                "api/attachments/loafile",
                 fileToUpload);
 
             // The returned link is stored in the current workflow's "Attachment" field. An empty

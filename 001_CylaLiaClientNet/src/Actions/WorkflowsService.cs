@@ -136,14 +136,17 @@ namespace CylaLia.Client.Net.Actions
                 this.Scanner.Initialize();
                 this.Scanner.BarcodeScan += new BarcodeScanner.BarcodeScanEventHandler(Scanner_BarcodeScan);
             }
-            // Scans can also arrive as ScannerMessage through the messenger. They take the same
-            // locked path as the hardware event.
-            WeakReferenceMessenger.Default.Register<ScannerMessage>(
-            this,
-            async (r, m) =>
+            else
             {
-                await OnMessageReceived(m.Value);
-            });
+                // Without a scanner, scans arrive as ScannerMessage through the messenger. They
+                // take the same locked path as the hardware event.
+                WeakReferenceMessenger.Default.Register<ScannerMessage>(
+                this,
+                async (r, m) =>
+                {
+                    await OnMessageReceived(m.Value);
+                });
+            }
         }
 
         private async Task OnMessageReceived(char[] message)

@@ -36,7 +36,7 @@ namespace CylaLia.Client.Net.Datasources
         private string nextLink;
         private string prevLink;
         private static Logger log = LogManager.GetLogger("Acb remote Data source");
-        private static CT_Application ctApp = Locator.Current.GetService<CT_Application>();
+        private static CT_Application ctApp => Locator.Current.GetService<CT_Application>();
         /// <summary>
         /// if true, loads all items
         /// </summary>
@@ -222,7 +222,7 @@ namespace CylaLia.Client.Net.Datasources
                 _totalRows = (int)jsonObject["TotalCount"];
                 _totalPages = (int)jsonObject["TotalPages"];
                 prevLink = (string)jsonObject["PrevPageLink"];
-                nextLink = (string)jsonObject["NextPageLink"];
+                nextLink = (string)jsonObject["NextPageLink"] ?? "";
                 // The next link is passed through the same address and page-size corrections
                 // before it is used again.
                 nextLink = ConnectionTools.CorrectServerAddress(nextLink);
@@ -253,7 +253,7 @@ namespace CylaLia.Client.Net.Datasources
                 _totalRows = (int)jsonObject["TotalCount"];
                 _totalPages = (int)jsonObject["TotalPages"];
                 prevLink = (string)jsonObject["PrevPageLink"];
-                nextLink = (string)jsonObject["NextPageLink"];
+                nextLink = (string)jsonObject["NextPageLink"] ?? "";
                 nextLink = ConnectionTools.CorrectServerAddress(nextLink);
                 nextLink = ConnectionTools.AddBiggerPageSizee(nextLink);
                 sbitems = System.Text.Json.JsonSerializer.Deserialize<SimpleBusinessItem[]>(str);
@@ -286,7 +286,7 @@ namespace CylaLia.Client.Net.Datasources
             // Keeps fetching until the buffer holds TotalCount rows, so Open loads every page up
             // front. Each pass appends, so with TotalCount 2500 and 1000-row pages it recurses
             // three times.
-            if(_buffer.Count < _totalRows)
+            if(_buffer.Count < _totalRows && !string.IsNullOrEmpty(nextLink))
             {
                 GetDataChunk(nextLink);
             }
@@ -359,7 +359,7 @@ namespace CylaLia.Client.Net.Datasources
         {
             // Compares the first header property with the value, ignoring case, across the loaded
             // rows only.
-            return _buffer.Count(sbi => sbi.Header[0].ToString().Equals(value.ToString(), StringComparison.InvariantCultureIgnoreCase)) > 0;
+            return _buffer.Count(sbi => sbi.Header[0].Value?.ToString().Equals(value.ToString(), StringComparison.InvariantCultureIgnoreCase)) > 0;
         }
 
         public int GetItemsCount()

@@ -24,7 +24,7 @@ namespace CylaLia.Client.Net.Datasources
     public class RemoteDataSource : IDataConnector
     {
         static NLog.Logger log = NLog.LogManager.GetLogger("Remote Data source");
-        static CT_Application ctApp = Locator.Current.GetService<CT_Application>();
+        static CT_Application ctApp => Locator.Current.GetService<CT_Application>();
         public bool LoadAll { get; set; }
 
         //Internal fields
@@ -141,9 +141,12 @@ namespace CylaLia.Client.Net.Datasources
             {
                 try
                 {
+                    var first = _buffer.Count;
                     this.GetDataChunk(this.nextLink);
                     if (_buffer.Count == 0)
                         return false;
+                    // The cursor moves to the first row of the page just added.
+                    _currentIdx = first;
                 }
                 catch (Exception ex)
                 {
@@ -183,7 +186,7 @@ namespace CylaLia.Client.Net.Datasources
                     var valueStr = param.Value.ToString();
                     // An encoded "||" inside a value is split by inserting a quote, so the server
                     // does not read it as the OR separator.
-                    valueStr = valueStr.Replace("%7C%7C", "%7C'%7C");
+                    valueStr = valueStr.Replace("%7C%7C", "%7C'%7C").Replace("'", "''");
                     qry_filter += String.Format("substring('{0}', {1})", valueStr, param.Key);
                     i += 1;
                 }
@@ -212,7 +215,7 @@ namespace CylaLia.Client.Net.Datasources
                 _totalRows = (int)headerJson["TotalCount"];
                 _totalPages = (int)headerJson["TotalPages"];
                 prevLink = (string)headerJson["PrevPageLink"];
-                nextLink = (string)headerJson["NextPageLink"];
+                nextLink = (string)headerJson["NextPageLink"] ?? "";
 
                 // The server's next-page link is passed through CorrectServerAddress before it is
                 // reused.
@@ -295,7 +298,7 @@ namespace CylaLia.Client.Net.Datasources
                     _totalRows = (int)headerJson["TotalCount"];
                     _totalPages = (int)headerJson["TotalPages"];
                     prevLink = (string)headerJson["PrevPageLink"];
-                    nextLink = (string)headerJson["NextPageLink"];
+                    nextLink = (string)headerJson["NextPageLink"] ?? "";
 
                     nextLink = ConnectionTools.CorrectServerAddress(nextLink);
 

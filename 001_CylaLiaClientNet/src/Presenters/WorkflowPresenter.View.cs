@@ -4,17 +4,22 @@ using CylaLia.Client.Net.Datasources;
 using CylaLia.Client.Net.Exceptions;
 using CylaLia.Client.Net.Factory;
 using CylaLia.Client.Net.Factory.Mappers;
+using CylaLia.Client.Net.Models.Enums;
 using CylaLia.Client.Net.Translations;
 using CylaLia.Client.Net.UI.AppDescription;
+using CylaLia.Client.Net.ViewModels;
 using CylaLia.Client.Net.ViewModels.Details;
+using CylaLia.Client.Net.Views;
 using CylaLia.Client.Net.Views.Controls;
 using CylaLia.Client.Net.WeightScale;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Splat;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace CylaLia.Client.Net.Presenters
 {
@@ -123,6 +128,18 @@ namespace CylaLia.Client.Net.Presenters
                 }
                 helper.SetBottomBarDataRow(barRow);
             }
+
+            // The tooltip bar holds the workflow's own buttons; the expander opens and closes it.
+            var toolTips = PageController.GetToolTipButtons(workflow.ToolTips ?? Array.Empty<Item>());
+            foreach (var row in toolTips)
+            {
+                var icon = IconsMapper.Manager.GetIconButtonData(row.Item);
+                var button = new CT_ImageButtonWithLabel { TitleText = string.IsNullOrEmpty(row.Item.Specyfic?.MauiText) ? icon.LabelText : Translator.CurrentTranslator.Translate(row.Item.Specyfic.MauiText), Image = icon.IconFileName };
+                button.OnClick += (s, e) => RunControlActions(s, row.Item.Uid);
+                RegisterActions(row.Item);
+                PageController.AddToolTipButton(button, row.Column);
+            }
+            PageController.SetToolTipGridColumns(toolTips.FirstOrDefault()?.MaxColumns ?? 0);
         }
 
         /// <summary>
@@ -153,11 +170,18 @@ namespace CylaLia.Client.Net.Presenters
                 case Button button:
                     button.Clicked += (s, e) => RunControlActions(s, item.Uid);
                     break;
+                case ImageButton calculatorButton when item.Uid == "btnCalculator":
+                    calculatorButton.Clicked += (s, e) => OpenCalculator();
+                    break;
                 case ImageButton imageButton:
                     imageButton.Clicked += (s, e) => RunControlActions(s, item.Uid);
                     break;
                 case CT_Expander expander:
-                    expander.OnClick += (s, e) => RunControlActions(s, item.Uid);
+                    expander.OnClick += (s, e) =>
+                    {
+                        PageController.ToggleToolTipVisibility();
+                        RunControlActions(s, item.Uid);
+                    };
                     break;
                 case CT_ImageButtonWithLabel imageButtonWithLabel:
                     imageButtonWithLabel.OnClick += (s, e) => RunControlActions(s, item.Uid);
@@ -176,6 +200,30 @@ namespace CylaLia.Client.Net.Presenters
                         };
                     break;
             }
+        }
+
+        /// <summary>
+        /// The calculator beside the quantity (the lblQty, tbxQty, btnCalculator row), opened modally
+        /// with the units of the item's code; Copy sets the quantity, Add adds to it.
+        /// </summary>
+        private async void OpenCalculator()
+        {
+            var bi = WorkflowService.Workflow.DataBinding?.Object;
+            var vm = new CalculatorViewModel
+            {
+                ItemCode = bi?.Header["ItemCode"]?.ToString(),
+                UomType = bi?.Header["UomType"]?.ToString(),
+                ItemUomCode = bi?.Header["UomCode"]?.ToString(),
+                QtyPropertyName = "tbxQty",
+                RefreshQuantity = (value, operation, name) => MainThread.InvokeOnMainThreadAsync(() =>
+                {
+                    var qty = PageController.GetAllControls().OfType<ICT_NumericUpDown>().FirstOrDefault(c => name.Equals(((View)c).GetValue(CTControl.CTNameProperty)?.ToString(), StringComparison.InvariantCultureIgnoreCase));
+                    if (qty != null)
+                        qty.ViewModel.Value = (operation == CalculatorOperationAfterCloseEnum.Add ? qty.ViewModel.Value : 0) + (decimal)value;
+                }),
+            };
+            await Task.Run(vm.LoadUoMData);
+            await Locator.Current.GetService<INavigation>().PushModalAsync(new CalculatorPage(vm));
         }
 
         /// <summary>

@@ -273,31 +273,17 @@ public class CalculatorViewModel : INotifyPropertyChanged
             }
         }
 
-		// When ItemUomCode matches a target unit, only UomFromSelected is set and UomToSelected is
-		// left as it was. Otherwise both default to the first entry of their lists.
-		if (UomsTo.Any() && !string.IsNullOrEmpty(ItemUomCode))
+        // Both default to the first entry of their lists; the target is the item's own unit
+        // (ItemUomCode, matched without regard to case) when the list has it.
+        if (UomsFrom.Any())
         {
-            var defaultPlanningUom = UomsTo.Where(x => x.UoMCode.Equals(ItemUomCode, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
-            if (defaultPlanningUom != null)
-            {
-                UomFromSelected = defaultPlanningUom;
-
-            }
-		}
-		else
-		{
-			if (UomsFrom.Any())
-			{
-				UomFromSelected = UomsFrom.FirstOrDefault();
-
-			}
-			if (UomsTo.Any())
-			{
-				UomToSelected = UomsTo.FirstOrDefault();
-
-			}
-		}
-	}
+            UomFromSelected = UomsFrom.FirstOrDefault();
+        }
+        if (UomsTo.Any())
+        {
+            UomToSelected = UomsTo.FirstOrDefault(x => x.UoMCode.Equals(ItemUomCode ?? string.Empty, StringComparison.InvariantCultureIgnoreCase)) ?? UomsTo.FirstOrDefault();
+        }
+    }
 
 
     private void ClearDigits()

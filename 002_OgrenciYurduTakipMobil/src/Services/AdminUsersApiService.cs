@@ -19,7 +19,7 @@ public class AdminUsersApiService
     }
 
     public async Task<AdminUsersPageDto> GetPageAsync(int? selectedUserId = null) =>
-        (await _apiClient.Client.GetFromJsonAsync<AdminUsersPageDto>($"api/admin/users?selectedUserId={selectedUserId}"))!;
+        (await _apiClient.Client.GetFromJsonAsync<AdminUsersPageDto>(selectedUserId is null ? "api/admin/users" : $"api/admin/users?selectedUserId={selectedUserId}"))!;
 
     /// <summary>A free user name and every room's occupancy.</summary>
     public async Task<AdminUsersNewStudentFormDto> GetNewStudentFormAsync() =>

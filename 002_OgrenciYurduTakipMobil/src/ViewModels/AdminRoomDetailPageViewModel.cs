@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Microsoft.Extensions.DependencyInjection;
 using OgrenciYurduTakipMobil.Models;
+using OgrenciYurduTakipMobil.Views.Admin;
 
 namespace OgrenciYurduTakipMobil.ViewModels;
 
@@ -14,6 +16,34 @@ public class AdminRoomDetailPageViewModel : BaseViewModel
     private int _occupancy;
     private bool _hasProblem;
     private bool _isComplaintListVisible;
+
+    public AdminRoomDetailPageViewModel(IServiceProvider serviceProvider)
+    {
+        _serviceProvider = serviceProvider;
+        Students = new();
+        Complaints = new();
+        ToggleComplaintListCommand = new Command(() => IsComplaintListVisible = !IsComplaintListVisible);
+        OpenComplaintCommand = new Command<AdminRoomsComplaintSummaryDto>(async complaint =>
+        {
+            var page = _serviceProvider.GetRequiredService<AdminComplaintsPage>();
+            ((AdminComplaintsPageViewModel)page.BindingContext).TargetComplaintId = complaint.Id;
+            await AdminTabHostViewModel.Push(page);
+        });
+        OpenStudentCommand = new Command<AdminRoomsStudentDto>(async student => await AdminStudentDetailPageViewModel.OpenAsync(_serviceProvider, student.UserId));
+    }
+
+    /// <summary>Shows the room as the rooms page read it.</summary>
+    public void Initialize(AdminRoomsCellDto room)
+    {
+        (RoomNumber, Floor, Capacity, Occupancy, HasProblem) = (room.RoomNumber, room.Floor, room.Capacity, room.Occupancy, room.HasUnresolvedComplaint);
+        Students.Clear();
+        Complaints.Clear();
+        room.Students.ForEach(Students.Add);
+        room.Complaints.ForEach(Complaints.Add);
+        OnPropertyChanged(nameof(ComplaintCount));
+        OnPropertyChanged(nameof(HasStudents));
+        OnPropertyChanged(nameof(StudentCountLabel));
+    }
 
     public ObservableCollection<AdminRoomsStudentDto> Students { get; }
     public ObservableCollection<AdminRoomsComplaintSummaryDto> Complaints { get; }

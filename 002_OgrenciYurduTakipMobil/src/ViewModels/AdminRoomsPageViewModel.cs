@@ -1,7 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Microsoft.Extensions.DependencyInjection;
 using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
+using OgrenciYurduTakipMobil.Views.Bina;
 
 namespace OgrenciYurduTakipMobil.ViewModels;
 
@@ -14,6 +16,21 @@ public class AdminRoomsPageViewModel : BaseViewModel
     private int _availableRoomCount;
     private int _problemRoomCount;
     private int _unresolvedComplaintCount;
+
+    public AdminRoomsPageViewModel(AdminRoomsApiService api, IServiceProvider serviceProvider)
+    {
+        _api = api;
+        _serviceProvider = serviceProvider;
+        Rooms = new();
+        RefreshCommand = new Command(async () => await LoadAsync());
+        PullRefreshCommand = new Command(async () => { await LoadAsync(); IsRefreshing = false; });
+        OpenRoomCommand = new Command<AdminRoomCellViewModel>(async cell =>
+        {
+            var page = _serviceProvider.GetRequiredService<AdminRoomDetailPage>();
+            ((AdminRoomDetailPageViewModel)page.BindingContext).Initialize(cell.Source);
+            await AdminTabHostViewModel.Push(page);
+        });
+    }
 
     public ObservableCollection<AdminRoomCellViewModel> Rooms { get; }
 
@@ -52,6 +69,16 @@ public class AdminRoomsPageViewModel : BaseViewModel
     public ICommand RefreshCommand { get; }
     public ICommand PullRefreshCommand { get; }
     public ICommand OpenRoomCommand { get; }
+
+    private async Task LoadAsync() => await RunSafeAsync(async () =>
+    {
+        var page = await _api.GetRoomsAsync();
+        (TotalRoomCount, AvailableRoomCount, ProblemRoomCount, UnresolvedComplaintCount) =
+            (page.TotalRoomCount, page.AvailableRoomCount, page.ProblemRoomCount, page.UnresolvedComplaintCount);
+        Rooms.Clear();
+        foreach (var room in page.Rooms.OrderBy(r => r.Floor).ThenBy(r => r.Slot))
+            Rooms.Add(new AdminRoomCellViewModel(room));
+    });
 }
 
 /// <summary>
@@ -62,6 +89,14 @@ public class AdminRoomCellViewModel
 {
     private readonly AdminRoomsCellDto _source;
     private readonly List<RoomOccupancySlot> _occupancySlots;
+
+    /// <summary>One slot per bed: the first Occupancy are filled; all are marked in a problem room.</summary>
+    public AdminRoomCellViewModel(AdminRoomsCellDto source)
+    {
+        _source = source;
+        _occupancySlots = Enumerable.Range(0, source.Capacity)
+            .Select(i => new RoomOccupancySlot { IsFilled = i < source.Occupancy, IsProblem = source.HasUnresolvedComplaint }).ToList();
+    }
 
     public AdminRoomsCellDto Source => _source;
     /// <summary>

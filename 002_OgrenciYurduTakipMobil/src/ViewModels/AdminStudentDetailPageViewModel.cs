@@ -1,7 +1,11 @@
 using System.Globalization;
 using System.Windows.Input;
+using Microsoft.Extensions.DependencyInjection;
+using OgrenciYurduTakipMobil.Helpers;
 using OgrenciYurduTakipMobil.Models;
+using OgrenciYurduTakipMobil.Pages;
 using OgrenciYurduTakipMobil.Services;
+using OgrenciYurduTakipMobil.Views.Admin;
 
 namespace OgrenciYurduTakipMobil.ViewModels;
 
@@ -19,6 +23,45 @@ public class AdminStudentDetailPageViewModel : BaseViewModel
     private bool _isPasswordResetError;
     private bool _isIncreasingMaintenance;
     private string _maintenanceIncreaseAmount = string.Empty;
+
+    public AdminStudentDetailPageViewModel(AdminUsersApiService adminUsersApiService, AccountDeletionApiService accountDeletionApiService, IServiceProvider serviceProvider)
+    {
+        _adminUsersApiService = adminUsersApiService;
+        _accountDeletionApiService = accountDeletionApiService;
+        _serviceProvider = serviceProvider;
+        RefreshCommand = new Command(async () => await LoadAsync());
+        PullRefreshCommand = new Command(async () => { await LoadAsync(); IsRefreshing = false; });
+        TabSelectedCommand = RefreshCommand;
+        EditStudentCommand = new Command(async () => await OpenWithStudentAsync<EditStudentProfilePage, EditStudentProfilePageViewModel>((vm, s) => vm.Load(s)));
+        ManageTutanaklarCommand = new Command(async () => await OpenWithStudentAsync<AdminTutanaklarPage, AdminTutanaklarPageViewModel>((vm, s) => vm.Initialize(s)));
+        OpenPasswordResetCommand = new Command(() =>
+        {
+            PasswordResetNew = PasswordResetConfirm = PasswordResetMessage = string.Empty;
+            IsPasswordResetOpen = true;
+        });
+        ClosePasswordResetCommand = new Command(() => IsPasswordResetOpen = false);
+        GeneratePasswordResetCommand = new Command(() => PasswordResetNew = PasswordResetConfirm = AdminUsersPageViewModel.GeneratePassword());
+        SubmitPasswordResetCommand = new Command(async () => await SubmitPasswordResetAsync());
+        DeleteProfileCommand = new Command(async () => await DeleteProfileAsync());
+        ToggleIncreaseMaintenanceCommand = new Command(() => IsIncreasingMaintenance = !IsIncreasingMaintenance);
+        ConfirmIncreaseMaintenanceCommand = new Command(async () =>
+        {
+            if (!decimal.TryParse(MaintenanceIncreaseAmount, out var amount) || amount <= 0)
+                ShowInlineBanner("Geçerli bir tutar girin.", BannerSeverity.Error);
+            else if (await ChangeAsync(() => _adminUsersApiService.IncreaseMaintenanceDebtAsync(UserId, amount)))
+                (IsIncreasingMaintenance, MaintenanceIncreaseAmount) = (false, string.Empty);
+        });
+        ClearMaintenanceDebtCommand = new Command(async () => await ChangeAsync(() => _adminUsersApiService.ClearMaintenanceDebtAsync(UserId)));
+        ClearLaundryDebtCommand = new Command(async () => await ChangeAsync(() => _adminUsersApiService.ClearLaundryDebtAsync(UserId)));
+    }
+
+    /// <summary>Shows the student's detail page (it loads the student when it appears).</summary>
+    public static Task OpenAsync(IServiceProvider serviceProvider, int userId)
+    {
+        var page = serviceProvider.GetRequiredService<StudentManagementPage>();
+        ((AdminStudentDetailPageViewModel)page.BindingContext).UserId = userId;
+        return AdminTabHostViewModel.Push(page);
+    }
 
     public int UserId
     {
@@ -169,4 +212,58 @@ public class AdminStudentDetailPageViewModel : BaseViewModel
     public ICommand ConfirmIncreaseMaintenanceCommand { get; }
     public ICommand ClearMaintenanceDebtCommand { get; }
     public ICommand ClearLaundryDebtCommand { get; }
+
+    private async Task LoadAsync() => await RunSafeAsync(async () =>
+        SelectedStudent = await _adminUsersApiService.GetStudentDetailAsync(UserId));
+
+    /// <summary>Runs one change on the server and reads the student again; false (and the banner) when refused.</summary>
+    private async Task<bool> ChangeAsync(Func<Task<bool>> change)
+    {
+        var done = false;
+        await RunSafeAsync(async () =>
+        {
+            done = await change();
+            ShowInlineBanner(done ? "Kaydedildi." : "İşlem yapılamadı.", done ? BannerSeverity.Success : BannerSeverity.Error);
+            SelectedStudent = await _adminUsersApiService.GetStudentDetailAsync(UserId);
+        });
+        return done;
+    }
+
+    private async Task OpenWithStudentAsync<TPage, TViewModel>(Action<TViewModel, AdminUsersStudentDetailViewModel> init) where TPage : Page
+    {
+        if (SelectedStudent is not { } student)
+            return;
+        var page = _serviceProvider.GetRequiredService<TPage>();
+        init((TViewModel)page.BindingContext, student);
+        await AdminTabHostViewModel.Push(page);
+    }
+
+    private async Task SubmitPasswordResetAsync()
+    {
+        if (PasswordResetNew != PasswordResetConfirm)
+        {
+            (IsPasswordResetError, PasswordResetMessage) = (true, "Şifreler eşleşmiyor.");
+            return;
+        }
+        await RunSafeAsync(async () =>
+        {
+            var done = await _adminUsersApiService.ResetPasswordAsync(UserId, PasswordResetNew);
+            IsPasswordResetError = !done;
+            PasswordResetMessage = done ? "Şifre güncellendi." : "Şifre en az 6 karakter olmalı.";
+        });
+    }
+
+    private async Task DeleteProfileAsync()
+    {
+        if (SelectedStudent is not { } student
+            || !await ConfirmDialog.ShowAsync("Profili sil", $"{student.FullName} silinsin mi?", "Sil", "Vazgeç", ConfirmKind.Destructive, string.Empty))
+            return;
+        await RunSafeAsync(async () =>
+        {
+            if (await _adminUsersApiService.DeleteStudentAsync(UserId))
+                await Application.Current!.Windows[0].Page!.Navigation.PopAsync();
+            else
+                ShowInlineBanner("Profil silinemedi.", BannerSeverity.Error);
+        });
+    }
 }

@@ -1,5 +1,7 @@
 using OgrenciYurduTakipMobil.Controls;
+using Microsoft.Extensions.DependencyInjection;
 using OgrenciYurduTakipMobil.Services;
+using OgrenciYurduTakipMobil.Views.Admin;
 using System.Windows.Input;
 
 namespace OgrenciYurduTakipMobil.ViewModels;
@@ -36,7 +38,20 @@ public class AdminTabHostViewModel : BaseViewModel
         new("deletions", "Silme Talepleri", "\uf235"),
     ];
 
-    /// <summary>Marks the new tab active and the previous one not.</summary>
+    /// <summary>The page each tab opens.</summary>
+    private static readonly Dictionary<string, Type> TabPages = new()
+    {
+        ["users"] = typeof(AdminUsersPage),
+        ["announcements"] = typeof(AdminAnnouncementsPage),
+        ["complaints"] = typeof(AdminComplaintsPage),
+        ["meals"] = typeof(AdminMealsPage),
+        ["messages"] = typeof(AdminMessagesPage),
+        ["notifications"] = typeof(AdminNotificationsPage),
+        ["weekendleave"] = typeof(AdminWeekendLeavePage),
+        ["deletions"] = typeof(AdminPendingDeletionsPage),
+    };
+
+    /// <summary>Marks the new tab active and the previous one not, and opens its page (again too).</summary>
     public StudentTabItem SelectedTab
     {
         get => _selectedTab;
@@ -47,8 +62,12 @@ public class AdminTabHostViewModel : BaseViewModel
             _selectedTab.IsActive = false;
             value.IsActive = true;
             SetProperty(ref _selectedTab, value);
+            _ = Push((Page)_serviceProvider.GetRequiredService(TabPages[value.Key]));
         }
     }
+
+    /// <summary>Pushes the page on the admin's navigation, the tab host's NavigationPage.</summary>
+    public static Task Push(Page page) => Application.Current!.Windows[0].Page!.Navigation.PushAsync(page);
 
     public ICommand LogoutCommand { get; }
 }

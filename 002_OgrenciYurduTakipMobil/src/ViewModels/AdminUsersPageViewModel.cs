@@ -1,5 +1,7 @@
 using System.Collections.ObjectModel;
+using System.Security.Cryptography;
 using System.Windows.Input;
+using Microsoft.Extensions.DependencyInjection;
 using OgrenciYurduTakipMobil.Helpers;
 using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
@@ -63,6 +65,24 @@ namespace OgrenciYurduTakipMobil.ViewModels
         private readonly ICommand _selectRoomCommand;
         private readonly ICommand _generateNewStudentPasswordCommand;
         private readonly ICommand _openRoomsCommand;
+
+        public AdminUsersPageViewModel(AdminUsersApiService adminUsersApiService, IServiceProvider serviceProvider)
+        {
+            _adminUsersApiService = adminUsersApiService;
+            _serviceProvider = serviceProvider;
+            _students = new();
+            _filteredStudents = new();
+            _roomFloors = new();
+            _refreshCommand = new Command(async () => await LoadAsync());
+            _pullRefreshCommand = new Command(async () => { await LoadAsync(); IsRefreshing = false; });
+            _openNewStudentCommand = new Command(async () => await OpenNewStudentAsync());
+            _closeNewStudentCommand = new Command(() => IsCreateStudentFormOpen = false);
+            _saveNewStudentCommand = new Command(async () => await SaveNewStudentAsync());
+            _selectStudentCommand = new Command<AdminUsersStudentListItemViewModel>(async s => await AdminStudentDetailPageViewModel.OpenAsync(_serviceProvider, s.UserId));
+            _selectRoomCommand = new Command<AdminRoomOccupancyDto>(SelectRoom);
+            _generateNewStudentPasswordCommand = new Command(() => NewStudentPassword = NewStudentConfirmPassword = GeneratePassword());
+            _openRoomsCommand = new Command(async () => await AdminTabHostViewModel.Push(_serviceProvider.GetRequiredService<AdminRoomsPage>()));
+        }
 
         public ObservableCollection<AdminUsersStudentListItemViewModel> Students => _students;
         public ObservableCollection<AdminUsersStudentListItemViewModel> FilteredStudents => _filteredStudents;
@@ -201,6 +221,91 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand SelectRoomCommand => _selectRoomCommand;
         public ICommand GenerateNewStudentPasswordCommand => _generateNewStudentPasswordCommand;
         public ICommand OpenRoomsCommand => _openRoomsCommand;
+
+        /// <summary>
+        /// An 8-character password of letters and digits, without look-alikes (0/O, 1/l/I).
+        /// </summary>
+        internal static string GeneratePassword() =>
+            new(RandomNumberGenerator.GetItems<char>("abcdefghjkmnpqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789", 8));
+
+        private async Task LoadAsync() => await RunSafeAsync(async () =>
+        {
+            var page = await _adminUsersApiService.GetPageAsync();
+            _students.Clear();
+            foreach (var student in page.Students)
+                _students.Add(student);
+            AdminUnreadNotificationCount = page.AdminUnreadNotificationCount;
+            ApplySearchFilter();
+        });
+
+        /// <summary>
+        /// Lists the students whose name, room or department holds the search text (any case); blank
+        /// text lists them all.
+        /// </summary>
+        private void ApplySearchFilter()
+        {
+            var term = SearchText?.Trim() ?? string.Empty;
+            _filteredStudents.Clear();
+            foreach (var student in _students.Where(s => term.Length == 0
+                || new[] { s.FullName, s.RoomNumber, s.Department }.Any(x => x?.Contains(term, StringComparison.CurrentCultureIgnoreCase) == true)))
+                _filteredStudents.Add(student);
+            OnPropertyChanged(nameof(HasResults));
+            OnPropertyChanged(nameof(HasNoResults));
+        }
+
+        /// <summary>Opens an empty form with the user name the server offers and the rooms by floor.</summary>
+        private async Task OpenNewStudentAsync() => await RunSafeAsync(async () =>
+        {
+            var form = await _adminUsersApiService.GetNewStudentFormAsync();
+            NewStudentFullName = NewStudentRoomNumber = NewStudentPassword = NewStudentConfirmPassword = null;
+            NewStudentPhone = NewStudentClassYear = NewStudentUniversity = NewStudentDepartment = NewStudentNationalId = null;
+            GeneratedUsername = form.GeneratedUsername;
+            _roomFloors.Clear();
+            foreach (var floor in form.RoomOccupancies.GroupBy(r => r.Floor).OrderBy(g => g.Key))
+            {
+                var group = new AdminRoomFloorGroupViewModel { Floor = floor.Key, FloorLabel = $"{floor.Key}. Kat" };
+                foreach (var room in floor)
+                    group.Rooms.Add(room);
+                _roomFloors.Add(group);
+            }
+            IsCreateStudentFormOpen = true;
+        });
+
+        private void SelectRoom(AdminRoomOccupancyDto room)
+        {
+            foreach (var r in _roomFloors.SelectMany(f => f.Rooms))
+                r.IsSelected = r == room;
+            NewStudentRoomNumber = room.RoomNumber;
+        }
+
+        /// <summary>The server checks the form; its message is shown either way.</summary>
+        private async Task SaveNewStudentAsync() => await RunSafeAsync(async () =>
+        {
+            var result = await _adminUsersApiService.CreateStudentAsync(new CreateStudentRequestDto
+            {
+                GeneratedUsername = GeneratedUsername,
+                FullName = NewStudentFullName ?? string.Empty,
+                RoomNumber = NewStudentRoomNumber ?? string.Empty,
+                Password = NewStudentPassword ?? string.Empty,
+                ConfirmPassword = NewStudentConfirmPassword ?? string.Empty,
+                Phone = NewStudentPhone,
+                ClassYear = NewStudentClassYear,
+                University = NewStudentUniversity,
+                Department = NewStudentDepartment,
+                BirthDate = NewStudentBirthDate,
+                NationalId = NewStudentNationalId,
+                CollectionStatus = NewStudentCollectionStatus,
+                ProfileImagePath = NewStudentProfileImagePath,
+            });
+            if (!result.Success)
+            {
+                ShowInlineBanner(result.Message, BannerSeverity.Error);
+                return;
+            }
+            ShowInlineBanner($"{result.Message} Kullanıcı adı: {result.Username}, şifre: {NewStudentPassword}", BannerSeverity.Success);
+            IsCreateStudentFormOpen = false;
+            await LoadAsync();
+        });
     }
 
     /// <summary>
@@ -211,7 +316,7 @@ namespace OgrenciYurduTakipMobil.ViewModels
     {
         private int _floor;
         private string _floorLabel = string.Empty;
-        private readonly ObservableCollection<AdminRoomOccupancyDto> _rooms;
+        private readonly ObservableCollection<AdminRoomOccupancyDto> _rooms = new();
 
         public int Floor
         {

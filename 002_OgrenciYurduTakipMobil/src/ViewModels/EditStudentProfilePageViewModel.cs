@@ -1,4 +1,5 @@
 using OgrenciYurduTakipMobil.Helpers;
+using OgrenciYurduTakipMobil.Models;
 using OgrenciYurduTakipMobil.Services;
 using System.Windows.Input;
 
@@ -41,7 +42,7 @@ namespace OgrenciYurduTakipMobil.ViewModels
 
         /// <summary>
         /// These setters raise no change notification even though the class derives from
-        /// BaseViewModel. Values written after binding are not pushed to the view.
+        /// BaseViewModel, so Load and Save re-announce every member after writing them.
         /// </summary>
         public int UserId { get => _userId; set => _userId = value; }
         public int StudentProfileId { get => _studentProfileId; set => _studentProfileId = value; }
@@ -63,5 +64,36 @@ namespace OgrenciYurduTakipMobil.ViewModels
 
         private readonly ICommand _saveCommand;
         public ICommand SaveCommand => _saveCommand;
+
+        public EditStudentProfilePageViewModel(AdminUsersApiService adminUsersApiService)
+        {
+            _adminUsersApiService = adminUsersApiService;
+            _saveCommand = new Command(async () => await SaveAsync());
+        }
+
+        /// <summary>Fills the form from the student the detail page shows.</summary>
+        public void Load(AdminUsersStudentDetailViewModel s)
+        {
+            (UserId, StudentProfileId, FullName, StudentNumber, RoomNumber, Department, University, ClassYear) =
+                (s.UserId, s.StudentProfileId, s.FullName, s.StudentNumber, s.RoomNumber, s.Department, s.University, s.ClassYear);
+            (Phone, NationalId, BirthDate, CollectionStatus, LaundryDebt, MaintenanceDebt, StudentNote, ProfileImagePath) =
+                (s.Phone, s.NationalId, s.BirthDate, s.CollectionStatus, (decimal)s.LaundryDebt, (decimal)s.MaintenanceDebt, s.StudentNote, s.ProfileImagePath);
+            OnPropertyChanged(string.Empty);
+        }
+
+        /// <summary>Saved, it goes back to the detail page, which reads the student again.</summary>
+        private async Task SaveAsync() => await RunSafeAsync(async () =>
+        {
+            var saved = await _adminUsersApiService.UpdateStudentProfileAsync(UserId, new StudentProfileDto
+            {
+                UserId = UserId, StudentProfileId = StudentProfileId, FullName = FullName, StudentNumber = StudentNumber, RoomNumber = RoomNumber,
+                Department = Department, University = University, ClassYear = ClassYear, Phone = Phone, NationalId = NationalId, BirthDate = BirthDate,
+                CollectionStatus = CollectionStatus, LaundryDebt = LaundryDebt, MaintenanceDebt = MaintenanceDebt, StudentNote = StudentNote, ProfileImagePath = ProfileImagePath,
+            });
+            if (saved)
+                await Application.Current!.Windows[0].Page!.Navigation.PopAsync();
+            Message = saved ? "Kaydedildi." : "Kaydedilemedi.";
+            OnPropertyChanged(string.Empty);
+        });
     }
 }

@@ -141,11 +141,11 @@ namespace OgrenciYurduTakipMobil.ViewModels
         public ICommand ToggleRememberMeCommand => _toggleRememberMeInstance;
 
         /// <summary>
-        /// Where a signed-in user lands: the student home (in a NavigationPage, so its pages push on
-        /// it) or the admin tab host.
+        /// Where a signed-in user lands: the student home or the admin tab host, each in a
+        /// NavigationPage, so its pages push on it.
         /// </summary>
         public static Page ShellFor(string? role, IServiceProvider serviceProvider) => role == "Admin"
-            ? serviceProvider.GetRequiredService<AdminTabHostPage>()
+            ? new NavigationPage(serviceProvider.GetRequiredService<AdminTabHostPage>())
             : new NavigationPage(serviceProvider.GetRequiredService<StudentHomePage>());
 
         /// <summary>

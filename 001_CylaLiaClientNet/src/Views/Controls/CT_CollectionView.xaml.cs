@@ -335,13 +335,12 @@ public partial class CT_CollectionView : ContentView
     }
 
     /// <summary>
-    /// Index equal to the item count passes this check although the last valid row is count - 1.
     /// The short delay lets pending layout settle before scrolling, and ScrollTo runs on the main
     /// thread because callers may await this from elsewhere.
     /// </summary>
     public async Task SetActiveItemIndex(int index)
     {
-        if (index < 0 || index > GetItemsCount())
+        if (index < 0 || index >= GetItemsCount())
         {
             return;
         }

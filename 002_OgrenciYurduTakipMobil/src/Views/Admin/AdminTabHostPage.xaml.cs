@@ -9,4 +9,11 @@ public partial class AdminTabHostPage : ContentPage
         InitializeComponent();
         BindingContext = viewModel;
     }
+
+    /// <summary>No tab stays selected while the host shows, so tapping the last one opens it again.</summary>
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        TabList.SelectedItem = null;
+    }
 }
