@@ -1,6 +1,7 @@
 using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.Factory;
+using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Presenters;
 using CylaLia.Client.Net.UI.AppDescription;
 using CylaLia.Client.Net.UI.Workflows;
@@ -131,15 +132,33 @@ public class WorkflowTests
     }
 
     [Fact]
-    public void Telemetry_proxies_the_presenter()
+    public void Telemetry_proxies_the_presenter_and_writes_its_spans_to_the_trace_log()
     {
-        using var host = Open();
-        host.Run("tap #4", "wait");
+        WorkflowsService.RemoveFromRootWorkItem();
+        using var host = Wms.Start();
+        var manager = typeof(ServerConnection).Assembly.GetType("CylaLia.Client.Net.Logs.CTLogManager")!;
+        var folder = (string)manager.GetProperty("LogsFolder")!.GetValue(manager.GetProperty("Manager")!.GetValue(null))!;
+        var log = Path.Combine(folder, DateTime.Now.ToString("yyyy-MM-dd") + "_trace.log");
+        var before = File.Exists(log) ? File.ReadAllText(log).Length : 0;
         Preferences.Set("EnableTelemetry", true);
-        Tile(host);
-        var presenter = Locator.Current.GetService<WorkflowPresenter>("presenter:GoodsReceipt")!;
-        Assert.NotEqual(typeof(WorkflowPresenter), presenter.GetType());
-        Preferences.Set("EnableTelemetry", false);
+        try
+        {
+            host.LogIn("alice", "alice1");
+            Tile(host);
+            var presenter = Locator.Current.GetService<WorkflowPresenter>("presenter:GoodsReceipt")!;
+            Assert.NotEqual(typeof(WorkflowPresenter), presenter.GetType());
+            // The exporter is batched (every 5 s), then NLog writes asynchronously.
+            for (var i = 0; i < 40 && !(File.Exists(log) && File.ReadAllText(log)[before..].Contains("GetCurrentView")); i++)
+            {
+                Thread.Sleep(250);
+                NLog.LogManager.Flush();
+            }
+            Assert.Contains("GetCurrentView", File.ReadAllText(log)[before..]);
+        }
+        finally
+        {
+            Preferences.Set("EnableTelemetry", false);
+        }
     }
 
     [Theory]

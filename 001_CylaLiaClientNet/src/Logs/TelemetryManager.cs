@@ -30,12 +30,13 @@ namespace CylaLia.Client.Net.Logs
             if (settings is null)
                 return;
 
+            // Spans always go to the trace log; the OTLP endpoint below is optional.
             var tracerBuilder = Sdk.CreateTracerProviderBuilder()
                 .AddSource(TelemetrySourceName)
+                .AddLogFileActivityExporter()
                 .SetResourceBuilder(ResourceBuilder.CreateDefault()
                     .AddService(TelemetrySourceName, WMSSettings.GetClientVersion(), null, true));
 
-            // Without an endpoint the provider is built with no exporter.
             if (!string.IsNullOrEmpty(settings.OpenTelemetryEndpointAddress))
             {
                 tracerBuilder = tracerBuilder.AddOtlpExporter(opt =>
