@@ -144,6 +144,8 @@ public class WorkflowTests
         try
         {
             host.LogIn("alice", "alice1");
+            // A presenter an earlier run left registered is reused: cancel the workflow (#4) first.
+            Tile(host).Run("tap #4", "wait");
             Tile(host);
             var presenter = Locator.Current.GetService<WorkflowPresenter>("presenter:GoodsReceipt")!;
             Assert.NotEqual(typeof(WorkflowPresenter), presenter.GetType());
