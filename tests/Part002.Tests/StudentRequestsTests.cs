@@ -13,22 +13,26 @@ namespace Part002.Tests;
 /// <summary>The student's requests: complaints, weekend leave, account deletion and its gate.</summary>
 public class StudentRequestsTests
 {
-    /// <summary>Signs the student in through the services and shows the page as the student home pushes it.</summary>
-    static async Task<TViewModel> Open<TPage, TViewModel>(MauiHost.Host host) where TPage : Page
+    /// <summary>Logs the student in on the login page and opens the page from the student home (or where the login routes).</summary>
+    static TViewModel Open<TViewModel>(MauiHost.Host host, string? homeButton = null)
     {
-        var login = (await host.Services.GetRequiredService<AuthApiService>().LoginAsync("ogrenci1", "ogrenci123"))!;
-        host.Services.GetRequiredService<UserSessionService>().SetSession(login.UserId, login.FullName, login.Role, login.Token, rememberMe: false);
-        var page = host.OnUiThread(() => host.Services.GetRequiredService<TPage>());
-        host.OnUiThread(() => host.Window.Page = new NavigationPage(page));
+        host.Run("type Kullanıcı ogrenci1");
+        host.Run("type Şifre ogrenci123");
+        host.Run("tap \"Giriş yap\"");
         host.Run("wait");
-        return (TViewModel)page.BindingContext;
+        if (homeButton != null)
+        {
+            host.Run("tap \"" + homeButton + "\"");
+            host.Run("wait");
+        }
+        return (TViewModel)host.CurrentPage.BindingContext;
     }
 
     [Fact]
     public async Task A_complaint_needs_its_subcategory_or_description_then_shows_in_the_active_list()
     {
         using var host = Dorm.Start();
-        var vm = await Open<ComplaintsPage, ComplaintsPageViewModel>(host);
+        var vm = Open<ComplaintsPageViewModel>(host, "Şikayetlerim");
 
         host.Run("tap \"Yeni şikayet\"");
         host.Run("tap Diğer");
@@ -51,7 +55,7 @@ public class StudentRequestsTests
     public async Task A_weekend_leave_is_picked_on_the_calendar_saved_edited_and_deleted()
     {
         using var host = Dorm.Start();
-        var vm = await Open<StudentWeekendLeavePage, StudentWeekendLeavePageViewModel>(host);
+        var vm = Open<StudentWeekendLeavePageViewModel>(host, "Hafta Sonu İzni");
         var open = vm.CalendarMonths.SelectMany(m => m.Days).Where(d => !d.IsLocked).ToList();
         void Pick(DateTime from, DateTime to)
         {
@@ -95,7 +99,7 @@ public class StudentRequestsTests
     public async Task With_two_leaves_ahead_creation_is_closed_and_a_third_is_refused()
     {
         using var host = Dorm.Start();
-        var vm = await Open<StudentWeekendLeavePage, StudentWeekendLeavePageViewModel>(host);
+        var vm = Open<StudentWeekendLeavePageViewModel>(host, "Hafta Sonu İzni");
         var api = host.Services.GetRequiredService<StudentWeekendLeaveApiService>();
         async Task ClearLeaves()
         {
@@ -135,7 +139,7 @@ public class StudentRequestsTests
         using var host = Dorm.Start();
         var deletion = host.Services.GetRequiredService<AccountDeletionApiService>();
         var session = host.Services.GetRequiredService<UserSessionService>();
-        var vm = await Open<DeleteAccountPage, DeleteAccountPageViewModel>(host);
+        var vm = Open<DeleteAccountPageViewModel>(host, "Hesabımı sil");
         try
         {
             host.Run("tap Devam");
@@ -158,7 +162,7 @@ public class StudentRequestsTests
             Assert.False(session.IsLoggedIn);
 
             // Logged in again with the deletion pending: the gate (as the login routes there).
-            await Open<PendingDeletionGatePage, PendingDeletionGatePageViewModel>(host);
+            Open<PendingDeletionGatePageViewModel>(host);
             Assert.Matches(@"Kalan süre: 6 gün \d\d:\d\d:\d\d", host.Screen());
             host.Run("tap \"Silme talebini iptal et\"");
             host.Run("wait");
@@ -166,7 +170,9 @@ public class StudentRequestsTests
             Assert.Equal(0, (await deletion.GetStatusAsync()).State);
 
             await deletion.StartAsync(new() { Email = "ayse@example.com", Reason = 1 });
-            await Open<PendingDeletionGatePage, PendingDeletionGatePageViewModel>(host);
+            var gate = host.OnUiThread(() => host.Services.GetRequiredService<PendingDeletionGatePage>());
+            host.OnUiThread(() => host.Window.Page = new NavigationPage(gate));
+            host.Run("wait");
             host.Run("tap \"Kabul et ve çıkış yap\"");
             host.Run("wait");
             Assert.IsType<LoginPage>(host.CurrentPage);
@@ -174,7 +180,7 @@ public class StudentRequestsTests
         }
         finally
         {
-            await Open<PendingDeletionGatePage, PendingDeletionGatePageViewModel>(host);
+            Open<object>(host);
             await deletion.CancelAsync();
         }
     }
@@ -183,7 +189,7 @@ public class StudentRequestsTests
     public async Task Three_wrong_codes_drop_the_request_and_the_flow_goes_back_to_the_email()
     {
         using var host = Dorm.Start();
-        var vm = await Open<DeleteAccountPage, DeleteAccountPageViewModel>(host);
+        var vm = Open<DeleteAccountPageViewModel>(host, "Hesabımı sil");
         host.Run("tap \"Uygulamayı artık kullanmıyorum\"");
         host.Run("tap Devam");
         host.Run("type E-posta ayse@example.com");

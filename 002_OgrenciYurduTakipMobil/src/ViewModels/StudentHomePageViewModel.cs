@@ -43,6 +43,7 @@ public class StudentHomePageViewModel : BaseViewModel
         OpenWeekendLeaveCommand = Open<StudentWeekendLeavePage>();
         OpenLaundryCommand = Open<StudentLaundryPage>();
         OpenProfileCommand = Open<StudentProfilePage>();
+        OpenDeleteAccountCommand = Open<DeleteAccountPage>();
         LogoutCommand = new Command(async () => await LoginPageViewModel.LogoutAsync(_serviceProvider));
     }
 
@@ -118,6 +119,7 @@ public class StudentHomePageViewModel : BaseViewModel
     public ICommand OpenWeekendLeaveCommand { get; }
     public ICommand OpenLaundryCommand { get; }
     public ICommand OpenProfileCommand { get; }
+    public ICommand OpenDeleteAccountCommand { get; }
     public ICommand LogoutCommand { get; }
 
     /// <summary>
