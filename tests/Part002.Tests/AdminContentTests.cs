@@ -11,27 +11,6 @@ namespace Part002.Tests;
 /// <summary>The admin's content pages (issue 15), each opened from the admin tab host after a login on the login page.</summary>
 public class AdminContentTests
 {
-    static T Service<T>(MauiHost.Host host) where T : notnull => host.Services.GetRequiredService<T>();
-
-    static T Vm<T>(MauiHost.Host host) => (T)host.CurrentPage.BindingContext;
-
-    /// <summary>Logs the admin in on the login page and opens the tab's page from the tab host.</summary>
-    static string Tab(MauiHost.Host host, string tab)
-    {
-        host.Run("type Kullanıcı admin");
-        host.Run("type Şifre admin123");
-        host.Run("tap \"Giriş yap\"");
-        host.Run("tap \"" + tab + "\"");
-        return host.Run("wait");
-    }
-
-    /// <summary>Switches the signed-in user through the services, to act as the other side while the page stays open.</summary>
-    static void SignIn(MauiHost.Host host, string user, string password)
-    {
-        var r = Service<AuthApiService>(host).LoginAsync(user, password).GetAwaiter().GetResult()!;
-        Service<UserSessionService>(host).SetSession(r.UserId, r.FullName, r.Role, r.Token, false);
-    }
-
     /// <summary>The n-th element whose line starts with the text, or the first button after a row's text: rows repeat them.</summary>
     static string Nth(string screen, string text, int n = 0) =>
         "#" + Regex.Matches(screen, @"#(\d+) " + Regex.Escape(text)).ElementAt(n).Groups[1].Value;
@@ -42,8 +21,8 @@ public class AdminContentTests
     public async Task Announcement_with_a_template_is_edited_deactivated_and_deleted_and_a_survey_gets_the_students_vote()
     {
         using var host = Dorm.Start();
-        Tab(host, "Duyurular");
-        var vm = Vm<AdminAnnouncementsPageViewModel>(host);
+        host.Open("admin", "admin123", "Duyurular");
+        var vm = host.Vm<AdminAnnouncementsPageViewModel>();
         host.Run("tap \"Yeni duyuru\"");
         Assert.Equal(ApiSettings.BaseUrl + "images/announcement-templates/Template-Default.png", ((UriImageSource)vm.AnnouncementPreviewImageSource).Uri.AbsoluteUri);
         host.Run("type Başlık Asansör bakımı");
@@ -52,9 +31,9 @@ public class AdminContentTests
         var screen = host.Run("tap \"Duyuruyu Kaydet\"");
         Assert.Contains("Duyuru kaydedildi.", screen);
         Assert.Equal("images/announcement-templates/Template-Default.png", vm.ActiveAnnouncements.Single(a => a.Title == "Asansör bakımı").ImagePath);
-        SignIn(host, "ogrenci1", "ogrenci123");
-        Assert.Contains((await Service<StudentAnnouncementsApiService>(host).GetFeedAsync()).Announcements, a => a.Title == "Asansör bakımı");
-        SignIn(host, "admin", "admin123");
+        host.As("ogrenci1", "ogrenci123");
+        Assert.Contains((await host.Service<StudentAnnouncementsApiService>().GetFeedAsync()).Announcements, a => a.Title == "Asansör bakımı");
+        host.As("admin", "admin123");
 
         Assert.Contains("Duyuruyu Düzenle", host.Run("tap " + After(screen, "Asansör bakımı", "Düzenle")));
         host.Run("type Başlık Asansör bakımı (cuma)");
@@ -62,9 +41,9 @@ public class AdminContentTests
         screen = host.Run("tap " + After(host.Run("screen"), "Asansör bakımı (cuma)", "Yayından kaldır"));
         Assert.Contains("Duyuru yayından kaldırıldı.", screen);
         Assert.Contains(vm.InactiveAnnouncements, a => a.Title == "Asansör bakımı (cuma)");
-        SignIn(host, "ogrenci1", "ogrenci123");
-        Assert.DoesNotContain((await Service<StudentAnnouncementsApiService>(host).GetFeedAsync()).Announcements, a => a.Title.StartsWith("Asansör"));
-        SignIn(host, "admin", "admin123");
+        host.As("ogrenci1", "ogrenci123");
+        Assert.DoesNotContain((await host.Service<StudentAnnouncementsApiService>().GetFeedAsync()).Announcements, a => a.Title.StartsWith("Asansör"));
+        host.As("admin", "admin123");
         Assert.Contains("Duyuru silindi.", host.Run("tap " + After(screen, "Asansör bakımı (cuma)", "Sil")));
         Assert.DoesNotContain(vm.InactiveAnnouncements, a => a.Title.StartsWith("Asansör"));
 
@@ -76,11 +55,11 @@ public class AdminContentTests
         host.Run("type " + Nth(screen, "entry [Seçenek]", 1) + " Öğle");
         host.Run("type " + Nth(screen, "entry [Seçenek]", 2) + " Akşam");
         Assert.Contains("Anket oluşturuldu.", host.Run("tap \"Anketi oluştur\""));
-        SignIn(host, "ogrenci1", "ogrenci123");
-        var survey = (await Service<StudentAnnouncementsApiService>(host).GetFeedAsync()).Surveys.Single(s => s.Title == "Çamaşırhane saatleri?");
+        host.As("ogrenci1", "ogrenci123");
+        var survey = (await host.Service<StudentAnnouncementsApiService>().GetFeedAsync()).Surveys.Single(s => s.Title == "Çamaşırhane saatleri?");
         Assert.Equal(["Sabah", "Öğle", "Akşam"], survey.Options.Select(o => o.Text));
-        Assert.True(await Service<StudentAnnouncementsApiService>(host).VoteAsync(new StudentSurveyVoteRequestDto { SurveyId = survey.Id, SurveyOptionId = survey.Options[2].Id }));
-        SignIn(host, "admin", "admin123");
+        Assert.True(await host.Service<StudentAnnouncementsApiService>().VoteAsync(new StudentSurveyVoteRequestDto { SurveyId = survey.Id, SurveyOptionId = survey.Options[2].Id }));
+        host.As("admin", "admin123");
         screen = host.Run("tap Yenile");
         Assert.Contains("Anket: Çamaşırhane saatleri?\n  1 Oy", screen);
         Assert.Equal(1, vm.ActiveSurveys.Single(s => s.Id == survey.Id).Options[2].VoteCount);
@@ -93,8 +72,8 @@ public class AdminContentTests
     public void Survey_options_stay_between_two_and_four_and_a_full_limit_keeps_the_form_closed()
     {
         using var host = Dorm.Start();
-        Tab(host, "Duyurular");
-        var vm = Vm<AdminAnnouncementsPageViewModel>(host);
+        host.Open("admin", "admin123", "Duyurular");
+        var vm = host.Vm<AdminAnnouncementsPageViewModel>();
         host.Run("tap \"Yeni anket\"");
         Assert.Equal((2, false, true), (vm.SurveyOptions.Count, vm.SurveyOptions[0].CanRemove, vm.CanAddSurveyOption));
         host.Run("tap \"Seçenek ekle\"");
@@ -120,14 +99,14 @@ public class AdminContentTests
     public async Task Complaint_filed_by_the_student_is_listed_and_a_target_complaint_is_highlighted()
     {
         using var host = Dorm.Start();
-        SignIn(host, "ogrenci1", "ogrenci123");
+        host.As("ogrenci1", "ogrenci123");
         var rooms = ComplaintCategoryCatalog.Categories[0];
-        Assert.True(await Service<ComplaintApiService>(host).CreateComplaintAsync(rooms.Value, null, "Banyo musluğu damlatıyor."));
-        var screen = Tab(host, "Şikayetler");
+        Assert.True(await host.Service<ComplaintApiService>().CreateComplaintAsync(rooms.Value, null, "Banyo musluğu damlatıyor."));
+        var screen = host.Open("admin", "admin123", "Şikayetler");
         Assert.Contains("Banyo musluğu damlatıyor.", screen);
         Assert.Contains("Ayşe Yılmaz", screen);
 
-        var vm = Vm<AdminComplaintsPageViewModel>(host);
+        var vm = host.Vm<AdminComplaintsPageViewModel>();
         var filed = vm.ActiveComplaints.First(c => c.Description == "Banyo musluğu damlatıyor.");
         ComplaintItemDto? shown = null;
         vm.ComplaintHighlightRequested += (s, c) => shown = c;
@@ -140,8 +119,8 @@ public class AdminContentTests
     public async Task Meal_definition_goes_into_tomorrows_dinner_which_the_student_sees_and_the_admin_edits()
     {
         using var host = Dorm.Start();
-        Tab(host, "Yemekler");
-        var vm = Vm<AdminMealsPageViewModel>(host);
+        host.Open("admin", "admin123", "Yemekler");
+        var vm = host.Vm<AdminMealsPageViewModel>();
         host.Run("type \"Yemek adı\" Ezogelin Çorbası");
         host.Run("pick Kategori Çorba");
         host.Run("type Kalori 180");
@@ -161,10 +140,10 @@ public class AdminContentTests
         Assert.Contains("Kayıtlı menü düzenleniyor", screen);
         Assert.Contains("Ezogelin Çorbası (Çorba, 180 kcal)", host.Run("tap \"Gün detayı\""));
         host.Run("tap Tamam");
-        SignIn(host, "ogrenci1", "ogrenci123");
-        var menu = await Service<StudentMealsApiService>(host).GetMenuAsync(tomorrow, AdminMealsApiService.MealTypes.Dinner);
+        host.As("ogrenci1", "ogrenci123");
+        var menu = await host.Service<StudentMealsApiService>().GetMenuAsync(tomorrow, AdminMealsApiService.MealTypes.Dinner);
         Assert.Equal(["Ezogelin Çorbası", "Tavuk Sote", "Pirinç Pilavı", "Sütlaç"], menu.Items.Select(i => i.MealName));
-        SignIn(host, "admin", "admin123");
+        host.As("admin", "admin123");
 
         host.Run("pick Çorba Mercimek Çorbası");
         Assert.Contains("Menü güncellendi.", host.Run("tap \"Menüyü kaydet\""));
@@ -179,8 +158,8 @@ public class AdminContentTests
     public void Breakfast_needs_both_slots_and_the_menu_search_keeps_the_picks()
     {
         using var host = Dorm.Start();
-        Tab(host, "Yemekler");
-        var vm = Vm<AdminMealsPageViewModel>(host);
+        host.Open("admin", "admin123", "Yemekler");
+        var vm = host.Vm<AdminMealsPageViewModel>();
         host.Run("tap " + DateTime.Today.AddDays(3).Day);
         var screen = host.Run("tap Kahvalti");
         Assert.Contains("picker [Kahvaltılık 2]", screen);
@@ -198,18 +177,18 @@ public class AdminContentTests
     public async Task Message_to_the_student_is_answered_shown_in_the_history_and_notifications_are_cleared()
     {
         using var host = Dorm.Start();
-        Tab(host, "Mesajlar");
-        var vm = Vm<AdminMessagesPageViewModel>(host);
+        host.Open("admin", "admin123", "Mesajlar");
+        var vm = host.Vm<AdminMessagesPageViewModel>();
         host.Run("type \"Öğrenci ara\" Ayşe");
         host.Run("tap Ara");
         Assert.Contains("Ayşe Yılmaz • Oda: 101", host.Run("tap \"Ayşe Yılmaz\""));
         host.Run("type Mesajınız Yarın oda kontrolü var.");
         Assert.Contains("Mesaj gönderildi.", host.Run("tap Gönder"));
 
-        SignIn(host, "ogrenci1", "ogrenci123");
-        var messages = Service<StudentMessagesApiService>(host);
+        host.As("ogrenci1", "ogrenci123");
+        var messages = host.Service<StudentMessagesApiService>();
         Assert.True(await messages.ReplyAsync((await messages.GetMyMessagesAsync())[0].MessageId, "Tamam, hazır olacağım."));
-        SignIn(host, "admin", "admin123");
+        host.As("admin", "admin123");
         var screen = host.Run("tap Yenile");
         Assert.Contains("Yanıt: Tamam, hazır olacağım.", screen);
         Assert.Contains("Öğrenci yanıtladı", screen);
@@ -226,8 +205,8 @@ public class AdminContentTests
     public void Notifications_filter_by_read_state_and_type_and_one_is_deleted()
     {
         using var host = Dorm.Start();
-        var screen = Tab(host, "Bildirimler");
-        var vm = Vm<AdminNotificationsPageViewModel>(host);
+        var screen = host.Open("admin", "admin123", "Bildirimler");
+        var vm = host.Vm<AdminNotificationsPageViewModel>();
         Assert.Contains("Oda değişikliği talebi", screen);
         Assert.Contains("Yoklama tamamlandı", screen);
 
@@ -252,17 +231,17 @@ public class AdminContentTests
     public async Task Weekend_leave_of_the_student_is_filtered_by_destination_and_state_and_deleted()
     {
         using var host = Dorm.Start();
-        SignIn(host, "admin", "admin123");
-        var admin = Service<AdminWeekendLeaveApiService>(host);
+        host.As("admin", "admin123");
+        var admin = host.Service<AdminWeekendLeaveApiService>();
         foreach (var leave in (await admin.GetOverviewAsync()).Leaves)
             await admin.DeleteAsync(leave.Id);
-        SignIn(host, "ogrenci1", "ogrenci123");
+        host.As("ogrenci1", "ogrenci123");
         var saturday = DateTime.Today.AddDays(6 - (int)DateTime.Today.DayOfWeek is var d and > 0 ? d : 7);
-        Assert.True((await Service<StudentWeekendLeaveApiService>(host).CreateAsync(saturday, saturday.AddDays(1), "Bursa")).Success);
-        Assert.True((await Service<StudentWeekendLeaveApiService>(host).CreateAsync(saturday.AddDays(7), saturday.AddDays(7), "Ev")).Success);
+        Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday, saturday.AddDays(1), "Bursa")).Success);
+        Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday.AddDays(7), saturday.AddDays(7), "Ev")).Success);
 
-        var screen = Tab(host, "Hafta Sonu İzinleri");
-        var vm = Vm<AdminWeekendLeavePageViewModel>(host);
+        var screen = host.Open("admin", "admin123", "Hafta Sonu İzinleri");
+        var vm = host.Vm<AdminWeekendLeavePageViewModel>();
         Assert.Contains("Yaklaşan: 2", screen);
         Assert.Contains("Ayşe Yılmaz", screen);
         Assert.Contains("2 gün", screen);

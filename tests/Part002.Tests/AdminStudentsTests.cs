@@ -13,32 +13,10 @@ namespace Part002.Tests;
 /// <summary>The admin's students, student detail and records, rooms and pending deletions (issue 14), from the admin's login and tab.</summary>
 public class AdminStudentsTests
 {
-    /// <summary>Logs the admin in on the login page and opens the tab.</summary>
-    static string Admin(MauiHost.Host host, string tab)
-    {
-        host.Run("type Kullanıcı admin");
-        host.Run("type Şifre admin123");
-        host.Run("tap \"Giriş yap\"");
-        host.Run("tap \"" + tab + "\"");
-        return host.Run("wait");
-    }
-
-    static T Vm<T>(MauiHost.Host host) => (T)host.CurrentPage.BindingContext;
-
-    static T Service<T>(MauiHost.Host host) where T : notnull => host.Services.GetRequiredService<T>();
-
-    /// <summary>Signs in through the services; the session it replaces is returned to be set back.</summary>
-    static async Task<LoginResultDto> As(MauiHost.Host host, string user, string password)
-    {
-        var login = (await Service<AuthApiService>(host).LoginAsync(user, password))!;
-        Service<UserSessionService>(host).SetSession(login.UserId, login.FullName, login.Role, login.Token, false);
-        return login;
-    }
-
     /// <summary>Registers a student in room 102 through the admin's services (the session must be the admin's).</summary>
     static async Task<(int Id, string User, string Name)> NewStudent(MauiHost.Host host)
     {
-        var users = Service<AdminUsersApiService>(host);
+        var users = host.Service<AdminUsersApiService>();
         var user = (await users.GetNewStudentFormAsync()).GeneratedUsername;
         var result = await users.CreateStudentAsync(new() { GeneratedUsername = user, FullName = "Deneme " + user, RoomNumber = "102", Password = "deneme1", ConfirmPassword = "deneme1" });
         return (result.UserId!.Value, user, "Deneme " + user);
@@ -48,9 +26,9 @@ public class AdminStudentsTests
     public async Task Search_finds_a_student_or_shows_the_empty_state_and_a_registered_student_logs_in()
     {
         using var host = Dorm.Start();
-        Admin(host, "Öğrenciler");
+        host.Open("admin", "admin123", "Öğrenciler");
         Assert.IsType<AdminUsersPage>(host.CurrentPage);
-        var vm = Vm<AdminUsersPageViewModel>(host);
+        var vm = host.Vm<AdminUsersPageViewModel>();
         Assert.Equal(["Ayşe Yılmaz"], vm.FilteredStudents.Select(s => s.FullName));
         Assert.DoesNotContain("Aramaya uyan öğrenci yok.", host.Run("type \"Öğrenci ara\" ayşe"));
         Assert.Contains("Aramaya uyan öğrenci yok.", host.Run("type \"Öğrenci ara\" zzz"));
@@ -63,18 +41,18 @@ public class AdminStudentsTests
         host.Run("tap 201");
         var screen = host.Run("tap Kaydet");
         Assert.Contains($"Öğrenci kaydedildi. Kullanıcı adı: {user}, şifre: {vm.NewStudentPassword}", screen);
-        Assert.NotNull(await Service<AuthApiService>(host).LoginAsync(user, vm.NewStudentPassword!));
+        Assert.NotNull(await host.Service<AuthApiService>().LoginAsync(user, vm.NewStudentPassword!));
         var created = vm.Students.Single(s => s.FullName == "Kayıt Deneme");
         Assert.Equal("201", created.RoomNumber);
-        await Service<AdminUsersApiService>(host).DeleteStudentAsync(created.UserId);
+        await host.Service<AdminUsersApiService>().DeleteStudentAsync(created.UserId);
     }
 
     [Fact]
     public void Search_matches_name_room_or_department_in_any_case_and_the_form_shows_the_servers_refusal()
     {
         using var host = Dorm.Start();
-        Admin(host, "Öğrenciler");
-        var vm = Vm<AdminUsersPageViewModel>(host);
+        host.Open("admin", "admin123", "Öğrenciler");
+        var vm = host.Vm<AdminUsersPageViewModel>();
         var ayse = vm.Students.Single(s => s.FullName == "Ayşe Yılmaz");
         foreach (var term in new[] { "AYŞE", ayse.RoomNumber, ayse.Department.ToLowerInvariant() })
         {
@@ -98,12 +76,12 @@ public class AdminStudentsTests
     public async Task A_student_gets_a_new_password_debt_changes_a_profile_edit_and_is_deleted()
     {
         using var host = Dorm.Start();
-        Admin(host, "Öğrenciler");
+        host.Open("admin", "admin123", "Öğrenciler");
         var (id, user, name) = await NewStudent(host);
         host.Run("tap Yenile");
         host.Run("tap \"" + name + "\"");
         Assert.IsType<StudentManagementPage>(host.CurrentPage);
-        var vm = Vm<AdminStudentDetailPageViewModel>(host);
+        var vm = host.Vm<AdminStudentDetailPageViewModel>();
         Assert.Contains("102", host.Run("wait"));
 
         host.Run("tap İşlemler");
@@ -111,7 +89,7 @@ public class AdminStudentsTests
         host.Run("tap \"Şifre üret\"");
         Assert.Contains("Şifre güncellendi.", host.Run("tap \"Şifreyi güncelle\""));
         var password = vm.PasswordResetNew;
-        Assert.NotNull(await Service<AuthApiService>(host).LoginAsync(user, password));
+        Assert.NotNull(await host.Service<AuthApiService>().LoginAsync(user, password));
 
         host.Run("tap \"Aidat borcu ekle\"");
         host.Run("type Tutar 150");
@@ -127,11 +105,11 @@ public class AdminStudentsTests
         Assert.Contains("Telefon: 05551112233", host.Run("wait"));
         Assert.Equal("₺190", vm.TotalDebtText);
 
-        var admin = Service<UserSessionService>(host).Token;
-        await As(host, user, password);
-        var profile = (await Service<StudentApiService>(host).GetProfileAsync())!;
+        var admin = host.Service<UserSessionService>().Token;
+        host.As(user, password);
+        var profile = (await host.Service<StudentApiService>().GetProfileAsync())!;
         Assert.Equal((150m, 40m, "05551112233"), (profile.MaintenanceDebt, profile.LaundryDebt, profile.Phone));
-        Service<UserSessionService>(host).SetSession(1, "Yurt Müdürü", "Admin", admin!, false);
+        host.Service<UserSessionService>().SetSession(1, "Yurt Müdürü", "Admin", admin!, false);
 
         host.Run("tap \"Aidat borcunu sıfırla\"");
         host.Run("tap \"Çamaşır borcunu sıfırla\"");
@@ -141,18 +119,18 @@ public class AdminStudentsTests
         host.Run("tap Sil");
         Assert.IsType<AdminUsersPage>(host.CurrentPage);
         Assert.DoesNotContain(name, host.Run("wait"));
-        Assert.Null(await Service<AuthApiService>(host).LoginAsync(user, password));
+        Assert.Null(await host.Service<AuthApiService>().LoginAsync(user, password));
     }
 
     [Fact]
     public void A_note_an_attendance_a_late_arrival_and_a_late_payment_are_added_edited_and_deleted()
     {
         using var host = Dorm.Start();
-        Admin(host, "Öğrenciler");
+        host.Open("admin", "admin123", "Öğrenciler");
         host.Run("tap \"Ayşe Yılmaz\"");
         host.Run("tap Tutanaklar");
         Assert.IsType<AdminTutanaklarPage>(host.CurrentPage);
-        var vm = Vm<AdminTutanaklarPageViewModel>(host);
+        var vm = host.Vm<AdminTutanaklarPageViewModel>();
         Assert.Contains("\n101 · ", host.Run("wait"));
 
         void Segment(string button, string create, string add, params string[] fields)
@@ -199,9 +177,9 @@ public class AdminStudentsTests
     public void Bad_record_input_a_bad_debt_amount_and_unmatched_passwords_are_refused()
     {
         using var host = Dorm.Start();
-        Admin(host, "Öğrenciler");
+        host.Open("admin", "admin123", "Öğrenciler");
         host.Run("tap \"Ayşe Yılmaz\"");
-        var detail = Vm<AdminStudentDetailPageViewModel>(host);
+        var detail = host.Vm<AdminStudentDetailPageViewModel>();
         host.Run("tap \"Aidat borcu ekle\"");
         host.Run("type Tutar -5");
         Assert.Contains("Geçerli bir tutar girin.", host.Run("tap Ekle"));
@@ -217,7 +195,7 @@ public class AdminStudentsTests
         Assert.True(detail.IsPasswordResetError);
 
         host.Run("tap Tutanaklar");
-        var vm = Vm<AdminTutanaklarPageViewModel>(host);
+        var vm = host.Vm<AdminTutanaklarPageViewModel>();
         host.Run("tap \"Yeni not\"");
         Assert.Contains("Not başlığı gerekli.", host.Run("tap \"Notu ekle\""));
         host.Run("tap \"Geç kalma\"");
@@ -238,14 +216,14 @@ public class AdminStudentsTests
     public async Task The_rooms_grid_shows_a_problem_room_whose_detail_leads_to_its_student()
     {
         using var host = Dorm.Start();
-        await As(host, "ogrenci1", "ogrenci123");
-        Assert.True(await Service<ComplaintApiService>(host).CreateComplaintAsync("Diğer", null, "Kapı kolu kırık"));
-        await Service<UserSessionService>(host).LogoutAsync();
-        Admin(host, "Öğrenciler");
+        host.As("ogrenci1", "ogrenci123");
+        Assert.True(await host.Service<ComplaintApiService>().CreateComplaintAsync("Diğer", null, "Kapı kolu kırık"));
+        await host.Service<UserSessionService>().LogoutAsync();
+        host.Open("admin", "admin123", "Öğrenciler");
         host.Run("tap Odalar");
         Assert.IsType<AdminRoomsPage>(host.CurrentPage);
         var screen = host.Run("wait");
-        var cell = Vm<AdminRoomsPageViewModel>(host).Rooms.Single(r => r.RoomNumber == "101");
+        var cell = host.Vm<AdminRoomsPageViewModel>().Rooms.Single(r => r.RoomNumber == "101");
         Assert.True(cell.HasProblem);
         Assert.Contains($"Şikayet: {cell.ComplaintCount}", screen);
         Assert.Equal(cell.Occupancy, cell.OccupancySlots.Count(s => s.IsFilled));
@@ -256,33 +234,33 @@ public class AdminStudentsTests
         Assert.Contains("Diğer", host.Run("tap \"Şikayet Detaylarını Gör\""));
         host.Run("tap \"Ayşe Yılmaz\"");
         Assert.IsType<StudentManagementPage>(host.CurrentPage);
-        Assert.Equal("Ayşe Yılmaz", Vm<AdminStudentDetailPageViewModel>(host).SelectedStudent!.FullName);
+        Assert.Equal("Ayşe Yılmaz", host.Vm<AdminStudentDetailPageViewModel>().SelectedStudent!.FullName);
     }
 
     [Fact]
     public async Task A_deletion_the_student_started_is_listed_and_opens_the_student()
     {
         using var host = Dorm.Start();
-        await As(host, "admin", "admin123");
+        host.As("admin", "admin123");
         var (id, user, name) = await NewStudent(host);
-        await As(host, user, "deneme1");
+        host.As(user, "deneme1");
         var console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
-        try { await Service<AccountDeletionApiService>(host).StartAsync(new() { Email = user + "@example.com", Reason = 1 }); }
+        try { await host.Service<AccountDeletionApiService>().StartAsync(new() { Email = user + "@example.com", Reason = 1 }); }
         finally { Console.SetOut(console); }
         var code = Regex.Match(output.ToString(), @"deletion code for \S+: (\d+)").Groups[1].Value;
-        Assert.True((await Service<AccountDeletionApiService>(host).VerifyAsync(new() { Code = code })).Success);
-        await Service<UserSessionService>(host).LogoutAsync();
+        Assert.True((await host.Service<AccountDeletionApiService>().VerifyAsync(new() { Code = code })).Success);
+        await host.Service<UserSessionService>().LogoutAsync();
 
-        var screen = Admin(host, "Silme Talepleri");
+        var screen = host.Open("admin", "admin123", "Silme Talepleri");
         Assert.IsType<AdminPendingDeletionsPage>(host.CurrentPage);
         Assert.Contains(name, screen);
         Assert.Contains("Neden: Yurttan ayrılıyorum", screen);
         Assert.Contains("6 gün 23 saat kaldı", screen);
         host.Run("tap \"" + name + "\"");
         Assert.IsType<StudentManagementPage>(host.CurrentPage);
-        Assert.Equal(id, Vm<AdminStudentDetailPageViewModel>(host).SelectedStudent!.UserId);
-        await Service<AdminUsersApiService>(host).DeleteStudentAsync(id);
+        Assert.Equal(id, host.Vm<AdminStudentDetailPageViewModel>().SelectedStudent!.UserId);
+        await host.Service<AdminUsersApiService>().DeleteStudentAsync(id);
     }
 }

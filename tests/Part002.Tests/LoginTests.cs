@@ -12,28 +12,18 @@ namespace Part002.Tests;
 /// <summary>Login (issue 11), run on LoginPage as the program starts, and the shells it opens.</summary>
 public class LoginTests
 {
-    static string LogIn(MauiHost.Host host, string user, string password, bool remember = false)
-    {
-        host.Run("type Kullanıcı " + user);
-        host.Run("type Şifre " + password);
-        if (remember)
-            host.Run("tap \"Beni hatırla\"");
-        host.Run("tap \"Giriş yap\"");
-        return host.Run("wait");
-    }
-
     [Fact]
     public void Student_and_admin_each_land_in_their_shell()
     {
         using (var host = Dorm.Start())
         {
-            LogIn(host, "ogrenci1", "ogrenci123");
+            host.LogIn("ogrenci1", "ogrenci123");
             Assert.IsType<StudentHomePage>(host.CurrentPage);
             Assert.IsType<NavigationPage>(host.Window.Page);
         }
         using (var host = Dorm.Start())
         {
-            var screen = LogIn(host, "admin", "admin123");
+            var screen = host.LogIn("admin", "admin123");
             Assert.IsType<AdminTabHostPage>(host.CurrentPage);
             Assert.Contains("Yurt Müdürü", screen);
             Assert.Contains("Silme Talepleri", screen);
@@ -44,8 +34,8 @@ public class LoginTests
     public void An_empty_field_or_a_wrong_password_shows_the_message()
     {
         using var host = Dorm.Start();
-        Assert.Contains("Kullanıcı adı ve şifre gerekli.", LogIn(host, "ogrenci1", ""));
-        Assert.Contains("Kullanıcı adı veya şifre hatalı.", LogIn(host, "ogrenci1", "yanlis"));
+        Assert.Contains("Kullanıcı adı ve şifre gerekli.", host.LogIn("ogrenci1", ""));
+        Assert.Contains("Kullanıcı adı veya şifre hatalı.", host.LogIn("ogrenci1", "yanlis"));
         Assert.IsType<LoginPage>(host.CurrentPage);
     }
 
@@ -94,7 +84,7 @@ public class LoginTests
     {
         var data = Directory.CreateTempSubdirectory().FullName;
         using (var host = Dorm.Start(data))
-            LogIn(host, "ogrenci1", "ogrenci123", remember: true);
+            host.LogIn("ogrenci1", "ogrenci123", remember: true);
         using (var host = Dorm.Start(data))
         {
             Assert.IsType<StudentHomePage>(host.CurrentPage);
@@ -112,7 +102,7 @@ public class LoginTests
         Assert.True(await host.Services.GetRequiredService<AdminMessagesApiService>().SendMessageAsync(2, "Oda kontrolü yarın"));
         await session.LogoutAsync();
 
-        var screen = LogIn(host, "ogrenci1", "ogrenci123");
+        var screen = host.LogIn("ogrenci1", "ogrenci123");
         var profile = (await host.Services.GetRequiredService<StudentApiService>().GetProfileAsync())!;
         var messages = await host.Services.GetRequiredService<StudentMessagesApiService>().GetUnreadCountAsync();
         var announcements = await host.Services.GetRequiredService<StudentAnnouncementsApiService>().GetUnreadCountAsync();
@@ -133,7 +123,7 @@ public class LoginTests
         var data = Directory.CreateTempSubdirectory().FullName;
         using (var host = Dorm.Start(data))
         {
-            LogIn(host, "ogrenci1", "ogrenci123", remember: true);
+            host.LogIn("ogrenci1", "ogrenci123", remember: true);
             host.Run("tap \"Çıkış yap\"");
             Assert.IsType<LoginPage>(host.CurrentPage);
         }

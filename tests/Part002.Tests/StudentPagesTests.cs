@@ -11,33 +11,15 @@ namespace Part002.Tests;
 /// <summary>The student's pages (issue 12), each opened from the student home after a login on the login page.</summary>
 public class StudentPagesTests
 {
-    /// <summary>Signs in through the services, to act as the admin or come back as the student.</summary>
-    static MauiHost.Host As(MauiHost.Host host, string user, string password)
-    {
-        var r = host.Services.GetRequiredService<AuthApiService>().LoginAsync(user, password).GetAwaiter().GetResult()!;
-        host.Services.GetRequiredService<UserSessionService>().SetSession(r.UserId, r.FullName, r.Role, r.Token, false);
-        return host;
-    }
+    static MauiHost.Host Admin(MauiHost.Host host) { host.As("admin", "admin123"); return host; }
 
-    static MauiHost.Host Admin(MauiHost.Host host) => As(host, "admin", "admin123");
-
-    static MauiHost.Host Student(MauiHost.Host host) => As(host, "ogrenci1", "ogrenci123");
-
-    /// <summary>Logs the student in on the login page and opens the page from the student home, as the program does.</summary>
-    static string Open(MauiHost.Host host, string homeButton)
-    {
-        host.Run("type Kullanıcı ogrenci1");
-        host.Run("type Şifre ogrenci123");
-        host.Run("tap \"Giriş yap\"");
-        host.Run("tap \"" + homeButton + "\"");
-        return host.Run("wait");
-    }
+    static MauiHost.Host Student(MauiHost.Host host) { host.As("ogrenci1", "ogrenci123"); return host; }
 
     [Fact]
     public void Profile_shows_the_masked_id_and_debts_and_an_uploaded_photo_replaces_the_old()
     {
         using var host = Dorm.Start();
-        var screen = Open(host, "Profilim");
+        var screen = host.Open("ogrenci1", "ogrenci123", "Profilim");
         Assert.Contains("Ayşe Yılmaz", screen);
         Assert.Contains("T.C. kimlik no: 12*******01", screen);
         Assert.Contains("Çamaşır borcu:", screen);
@@ -61,7 +43,7 @@ public class StudentPagesTests
     public void Own_profile_edit_is_saved_and_shown_and_a_bad_phone_or_id_is_refused()
     {
         using var host = Dorm.Start();
-        Open(host, "Profilim");
+        host.Open("ogrenci1", "ogrenci123", "Profilim");
         host.Run("tap \"Profili düzenle\"");
         Assert.IsType<OwnProfileEditPage>(host.CurrentPage);
         var vm = (EditOwnStudentProfilePageViewModel)host.CurrentPage.BindingContext;
@@ -93,7 +75,7 @@ public class StudentPagesTests
         using (var host = Dorm.Start())
         {
             Preferences.Default.Remove("welcome_dismissed_2");
-            var screen = Open(host, "Duyurular");
+            var screen = host.Open("ogrenci1", "ogrenci123", "Duyurular");
             Assert.Contains("Hos geldiniz, Ayşe Yılmaz!", screen);
             Assert.Contains("Anket: Yemekhane saatleri uygun mu?", screen);
             Assert.Contains("2 okunmamış duyuru", screen);
@@ -109,7 +91,7 @@ public class StudentPagesTests
         }
         using (var host = Dorm.Start())
         {
-            var screen = Open(host, "Duyurular");
+            var screen = host.Open("ogrenci1", "ogrenci123", "Duyurular");
             Assert.DoesNotContain("Hos geldiniz, Ayşe Yılmaz!", screen);
             Assert.Contains("0 okunmamış duyuru", screen);
             Assert.DoesNotContain("Okunmamış", screen);
@@ -124,7 +106,7 @@ public class StudentPagesTests
         foreach (var m in await api.GetMyMessagesAsync())
             await api.MarkReadAsync(m.MessageId);
         await api.DeleteResolvedAsync();
-        Assert.Contains("Henuz mesajiniz yok.", Open(host, "Mesaj"));
+        Assert.Contains("Henuz mesajiniz yok.", host.Open("ogrenci1", "ogrenci123", "Mesaj"));
         Admin(host);
         var admin = host.Services.GetRequiredService<AdminMessagesApiService>();
         Assert.True(await admin.SendMessageAsync(2, "Oda kontrolü yarın saat 10'da."));
@@ -152,7 +134,7 @@ public class StudentPagesTests
     public async Task Meals_show_todays_dinner_an_empty_day_and_another_days_breakfast()
     {
         using var host = Dorm.Start();
-        var screen = Open(host, "Yemek Menüsü");
+        var screen = host.Open("ogrenci1", "ogrenci123", "Yemek Menüsü");
         Assert.Contains("Akşam yemeği", screen);
         Assert.Contains("Mercimek Çorbası", screen);
         Assert.Contains("Toplam 1040 kcal", screen);
@@ -176,7 +158,7 @@ public class StudentPagesTests
     public void Laundry_usage_report_adds_to_the_debt_and_the_history()
     {
         using var host = Dorm.Start();
-        Assert.Contains("Henüz kullanım yok.", Open(host, "Çamaşırhane"));
+        Assert.Contains("Henüz kullanım yok.", host.Open("ogrenci1", "ogrenci123", "Çamaşırhane"));
         var vm = (StudentLaundryPageViewModel)host.CurrentPage.BindingContext;
         var debt = vm.LaundryDebt;
 

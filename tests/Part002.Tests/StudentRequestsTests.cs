@@ -16,16 +16,11 @@ public class StudentRequestsTests
     /// <summary>Logs the student in on the login page and opens the page from the student home (or where the login routes).</summary>
     static TViewModel Open<TViewModel>(MauiHost.Host host, string? homeButton = null)
     {
-        host.Run("type Kullanıcı ogrenci1");
-        host.Run("type Şifre ogrenci123");
-        host.Run("tap \"Giriş yap\"");
-        host.Run("wait");
-        if (homeButton != null)
-        {
-            host.Run("tap \"" + homeButton + "\"");
-            host.Run("wait");
-        }
-        return (TViewModel)host.CurrentPage.BindingContext;
+        if (homeButton == null)
+            host.LogIn("ogrenci1", "ogrenci123");
+        else
+            host.Open("ogrenci1", "ogrenci123", homeButton);
+        return host.Vm<TViewModel>();
     }
 
     [Fact]
