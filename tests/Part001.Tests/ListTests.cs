@@ -8,8 +8,6 @@ namespace Part001.Tests;
 /// <summary>The ListDemo workflow of the server stand-in (menu tile "Lists"): remote, multi-select and local lists, a combo, the tooltip bar.</summary>
 public class ListTests
 {
-    static object? Field(string name) => Locator.Current.GetService<WorkflowsService>()!.Workflow?.DataBinding.Object.Header.FirstOrDefault(p => p.Name == name)?.Value;
-
     static int Rows(string screen) => screen.Split('\n').Count(l => l.StartsWith('#') && l.Contains(" item"));
 
     /// <summary>Opens the Lists tile; with an item code, chooses it on step 1 (a single row after filtering) and goes on to step 2.</summary>
@@ -39,8 +37,8 @@ public class ListTests
         Assert.Contains("IT-011", screen);
         Assert.Equal(2, Rows(host.Run("type #1 pal", "wait")));
         host.Run("tap #3", "tap #5", "wait");
-        Assert.Equal("IT-012", Field("ItemCode"));
-        Assert.Equal("Sent", Field("Status"));
+        Assert.Equal("IT-012", Wms.Field("ItemCode"));
+        Assert.Equal("Sent", Wms.Field("Status"));
     }
 
     [Fact]
@@ -51,7 +49,7 @@ public class ListTests
         Assert.Equal(3, Rows(screen));
         Assert.DoesNotContain("A-03", screen);
         host.Run("tap #2", "tap #4", "tap #6", "wait");
-        Assert.Equal("A-01;B-01", Field("Bins"));
+        Assert.Equal("A-01;B-01", Wms.Field("Bins"));
         using var other = Open("IT-003");
         Assert.Equal(0, Rows(other.Screen()));
     }
@@ -63,7 +61,7 @@ public class ListTests
         host.Run("tap #6", "wait");
         Assert.Contains("swipe [Delete]", host.Screen());
         host.Run("tap #6", "tap #8", "wait");
-        Assert.Equal(("Opened", "2"), (Field("LastAction"), Field("Line")));
+        Assert.Equal(("Opened", "2"), (Wms.Field("LastAction"), Wms.Field("Line")));
         Assert.Contains("Checked", host.Run("tap #13", "wait"));
         Assert.Contains("Deleted", host.Run("tap #3", "wait"));
     }
@@ -78,9 +76,9 @@ public class ListTests
         var file = Path.GetTempFileName();
         Assert.Contains("pick a file", host.Run("pick #2 2", "tap #4"));
         host.Run(file, "wait");
-        Assert.Contains("/attachments/", Field("Attachment") as string);
+        Assert.Contains("/attachments/", Wms.Field("Attachment") as string);
         Assert.DoesNotContain("Attach", host.Run("tap #1"));
         host.Run("tap #5", "wait");
-        Assert.Equal(("B-01", "Saved"), (Field("Bin"), Field("Status")));
+        Assert.Equal(("B-01", "Saved"), (Wms.Field("Bin"), Wms.Field("Status")));
     }
 }

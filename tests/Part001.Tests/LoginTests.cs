@@ -56,6 +56,9 @@ static class Wms
     public static List<Page> Stack(this Host host) => host.OnUiThread(() => host.Window.Page!.Navigation.NavigationStack.ToList());
 
     public static string User => Locator.Current.GetService<ConnectionUser>()!.UserNameWMS;
+
+    /// <summary>A field of the open workflow's business item.</summary>
+    public static object? Field(string name) => Locator.Current.GetService<WorkflowsService>()!.Workflow?.DataBinding.Object.Header.FirstOrDefault(p => p.Name == name)?.Value;
 }
 
 public class LoginTests

@@ -15,7 +15,6 @@ namespace Part001.Tests;
 /// <summary>The ItemCount workflow of the server stand-in: scanner, weight scale, calculator and WMS form details.</summary>
 public class TerminalTests
 {
-    static object? Field(string name) => Locator.Current.GetService<WorkflowsService>()!.Workflow.DataBinding.Object.Header[name];
 
     /// <summary>Logs in (holding LeftCtrl for secret mode if asked, the scale switched on if asked) and taps the Item count tile.</summary>
     static Host Open(bool secret = false, bool scale = false)
@@ -35,7 +34,7 @@ public class TerminalTests
     {
         using var host = Open();
         Assert.Contains("= \"IT-100\"", host.Run("scan 5901234123457", "wait"));
-        Assert.Equal("PCS", Field("UomCode"));
+        Assert.Equal("PCS", Wms.Field("UomCode"));
         Assert.Contains("Unknown barcode 999", host.Run("scan 999", "wait"));
         host.Run("tap OK", "tap #7", "wait");
         // The Note step has no scanner action: the scan lands in the field that had focus.

@@ -16,7 +16,6 @@ namespace Part001.Tests;
 public class WorkflowTests
 {
     static WorkflowsService Service => Locator.Current.GetService<WorkflowsService>()!;
-    static object? Field(string name) => Service.Workflow?.DataBinding.Object.Header.FirstOrDefault(p => p.Name == name)?.Value;
 
     static Host Open(string user = "alice", string password = "alice1")
     {
@@ -50,8 +49,8 @@ public class WorkflowTests
         screen = host.Run("tap #5", "wait");
         Assert.Contains("Item code", screen);
         Assert.Contains("ACME", screen);
-        Assert.Equal("ACME", Field("Supplier"));
-        Assert.Equal(new DateTime(2025, 2, 1), Field("DeliveryDate"));
+        Assert.Equal("ACME", Wms.Field("Supplier"));
+        Assert.Equal(new DateTime(2025, 2, 1), Wms.Field("DeliveryDate"));
         Assert.Contains("= \"ACME\"", host.Run("tap #5", "wait"));
         host.Run("tap #5", "wait");
         Assert.Equal(1, Service.Workflow!.CurrentStep);
@@ -67,15 +66,15 @@ public class WorkflowTests
         using var host = Open();
         Assert.Contains("The quantity must be at least 1", ToLines(host, "0") + host.Run("tap #7", "wait"));
         host.Run("tap OK", "tap +", "tap +", "tap #7", "wait");
-        Assert.Equal(2.0, Convert.ToDouble(Field("Qty")));
-        Assert.Equal("IT-1", Field("ItemCode"));
-        Assert.Equal("Saved", Field("Status"));
-        Assert.False(string.IsNullOrEmpty(Field("DocNum") as string));
+        Assert.Equal(2.0, Convert.ToDouble(Wms.Field("Qty")));
+        Assert.Equal("IT-1", Wms.Field("ItemCode"));
+        Assert.Equal("Saved", Wms.Field("Status"));
+        Assert.False(string.IsNullOrEmpty(Wms.Field("DocNum") as string));
         // Parameters resolved from the settings and the stack went along.
-        Assert.Equal("GoodsReceipt", Field("Sequence"));
-        Assert.NotNull(Field("Database"));
+        Assert.Equal("GoodsReceipt", Wms.Field("Sequence"));
+        Assert.NotNull(Wms.Field("Database"));
         // The print action's condition (a printer set) does not hold: it was not sent.
-        Assert.Null(Field("Printed"));
+        Assert.Null(Wms.Field("Printed"));
     }
 
     [Fact]
@@ -86,12 +85,12 @@ public class WorkflowTests
         Assert.Contains("above 100", host.Run("tap #7", "wait"));
         Assert.IsType<QuestionPage>(host.CurrentPage);
         host.Run("tap #2", "wait");
-        Assert.Null(Field("DocNum"));
+        Assert.Null(Wms.Field("DocNum"));
         host.Run("tap #7", "wait", "tap #1", "wait");
         Assert.Contains("= \"bob\"", host.Screen());
         host.Run("type #3 bob1", "tap #4", "wait");
-        Assert.Equal("Saved", Field("Status"));
-        Assert.Equal(150.0, Convert.ToDouble(Field("Qty")));
+        Assert.Equal("Saved", Wms.Field("Status"));
+        Assert.Equal(150.0, Convert.ToDouble(Wms.Field("Qty")));
     }
 
     [Fact]
@@ -102,7 +101,7 @@ public class WorkflowTests
         Assert.Contains("Rack A-01", host.Run("tap #8", "wait"));
         Assert.Contains("B-02", host.Run("tap #2", "wait"));
         Assert.Equal("GoodsReceiptDone", Service.Workflow!.Uid);
-        Assert.Equal("B-02", Field("Location"));
+        Assert.Equal("B-02", Wms.Field("Location"));
         Assert.Equal(["GoodsReceipt", "GoodsReceiptDone"], Locator.Current.GetService<WorkflowStack>()!.Select(w => w.Uid));
         host.Run("tap #1", "wait");
         Assert.Equal("GoodsReceipt", Service.Workflow!.Uid);
