@@ -15,7 +15,6 @@ namespace Part001.Tests;
 /// <summary>The ItemCount workflow of the server stand-in: scanner, weight scale, calculator and WMS form details.</summary>
 public class TerminalTests
 {
-
     /// <summary>Logs in (holding LeftCtrl for secret mode if asked, the scale switched on if asked) and taps the Item count tile.</summary>
     static Host Open(bool secret = false, bool scale = false)
     {
