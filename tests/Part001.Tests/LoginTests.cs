@@ -51,7 +51,8 @@ static class Wms
     /// <summary>Runs the commands in turn; returns what the last one printed.</summary>
     public static string Run(this Host host, params string[] commands) => commands.Aggregate("", (_, c) => host.Run(c));
 
-    public static string LogIn(this Host host, string user, string password) => host.Run("type #3 " + user, "type #4 " + password, "tap \"Log in\"");
+    /// <summary>Logs in on the login page and waits for what follows (the main menu is built in the background).</summary>
+    public static string LogIn(this Host host, string user, string password) => host.Run("type #3 " + user, "type #4 " + password, "tap \"Log in\"", "wait");
 
     public static List<Page> Stack(this Host host) => host.OnUiThread(() => host.Window.Page!.Navigation.NavigationStack.ToList());
 

@@ -57,7 +57,7 @@ public class MainMenuTests
         Assert.False(Rows<StartGridGridDataRow>());
         Assert.Equal("LIST", Preferences.Get("MainMenuLastLayout", ""));
         // A list tile opens the submenu, which is drawn as a list too.
-        host.Run("tap #4");
+        host.Run("tap #4", "wait");
         Assert.Equal(StartGridLayout.List, Grid(host).ViewModel.Sections[0].CurrentLayout);
         host.Run("tap #1", "tap #1");
         Assert.Equal(StartGridLayout.Grid, Grid(host).ViewModel.Sections[0].CurrentLayout);
@@ -68,7 +68,7 @@ public class MainMenuTests
     public void Opens_a_submenu_goes_back_and_exits()
     {
         using var host = Menu();
-        var screen = host.Run("tap #4");
+        var screen = host.Run("tap #4", "wait");
         var submenu = Grid(host).ViewModel;
         Assert.True(submenu.IsSubmenu);
         Assert.Equal("Inventory", submenu.Sections[0].Title);
