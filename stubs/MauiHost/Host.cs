@@ -180,6 +180,9 @@ public sealed class Host : IDisposable
                 // The list scrolls until the item is the last one shown, as a finger would.
                 Act(Unquote(rest), t => t.Element is Element { Parent: ItemsView }, t => { var e = (Element)t.Element; ((ItemsView)e.Parent).SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = ((ItemsView)e.Parent).ItemsSource.Cast<object>().ToList().IndexOf(e.BindingContext) }); });
                 break;
+            case "draw":
+                Act(target, t => t.Element is GraphicsView, t => Draw((IGraphicsView)t.Element, text));
+                break;
             case "back":
                 OnUiThread(Back);
                 break;
@@ -199,7 +202,7 @@ public sealed class Host : IDisposable
                 break;
             default:
                 Report("host: unknown command: " + line + Environment.NewLine
-                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, back, scroll <item>, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
+                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, draw <target> <x,y> <x,y>…, back, scroll <item>, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
                 break;
         }
     }
@@ -262,6 +265,19 @@ public sealed class Host : IDisposable
             Report("host: the picker has no item '" + item + "'");
         else
             picker.SelectedIndex = index;
+    }
+
+    /// <summary>One stroke of a finger: down at the first point, moved through the others, lifted at the last.</summary>
+    static void Draw(IGraphicsView view, string points)
+    {
+        var touches = points.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+            .Select(p => p.Split(',')).Select(p => new PointF(float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture))).ToList();
+        if (touches.Count == 0)
+            return;
+        view.StartInteraction([touches[0]]);
+        foreach (var touch in touches.Skip(1))
+            view.DragInteraction([touch]);
+        view.EndInteraction([touches[^1]], true);
     }
 
     static void Check(VisualElement element)

@@ -180,6 +180,9 @@ sealed class Screen
             case ListView list:
                 RenderItems(list, list.ItemsSource, null);
                 break;
+            case GraphicsView graphics:
+                Act(graphics, Named("drawing", graphics) + " = " + Ink.Of(graphics) + Disabled(graphics));
+                break;
             case SwipeView swipe:
                 foreach (var item in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(s => s).OfType<SwipeItem>().Where(i => i.IsVisible))
                     Act(item, "swipe [" + item.Text + "]", ((Microsoft.Maui.ISwipeItem)item).OnInvoked, item.Text);
@@ -295,5 +298,29 @@ sealed class Screen
         }
         if (root != null)
             Taps(root);
+    }
+}
+
+/// <summary>What a GraphicsView's drawable draws, told as text: its paths are counted on a canvas that draws nothing.</summary>
+class Ink : System.Reflection.DispatchProxy
+{
+    int _strokes, _points;
+
+    public static string Of(GraphicsView view)
+    {
+        var canvas = Create<ICanvas, Ink>();
+        view.Drawable?.Draw(canvas, new RectF(0, 0, (float)view.Width, (float)view.Height));
+        var ink = (Ink)(object)canvas;
+        return ink._strokes == 0 ? "blank" : ink._strokes + " strokes, " + ink._points + " points";
+    }
+
+    protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+    {
+        if (method.Name == nameof(ICanvas.DrawPath) && args[0] is PathF path)
+        {
+            _strokes++;
+            _points += path.Count;
+        }
+        return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 }

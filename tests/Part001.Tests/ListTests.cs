@@ -74,11 +74,22 @@ public class ListTests
         Assert.DoesNotContain("Attach", host.Screen());
         Assert.Contains("Attach", host.Run("tap #1"));
         var file = Path.GetTempFileName();
-        Assert.Contains("pick a file", host.Run("pick #2 2", "tap #4"));
+        Assert.Contains("pick a file", host.Run("pick #3 2", "tap #5"));
         host.Run(file, "wait");
         Assert.Contains("/attachments/", Wms.Field("Attachment") as string);
         Assert.DoesNotContain("Attach", host.Run("tap #1"));
-        host.Run("tap #5", "wait");
+        host.Run("tap #6", "wait");
         Assert.Equal(("B-01", "Saved"), (Wms.Field("Bin"), Wms.Field("Status")));
+    }
+
+    [Fact]
+    public void Signs_on_the_signature_pad_where_a_stroke_starts_inside_it()
+    {
+        using var host = Open("IT-001");
+        host.Run("tap #6", "wait", "tap #15", "wait");
+        Assert.Contains("drawing MyGraphView = blank", host.Screen());
+        Assert.Contains("= 1 strokes, 3 points", host.Run("draw MyGraphView 10,10 20,20 30,15"));
+        // A touch below the 400-high pad starts no stroke: its moves extend the last one.
+        Assert.Contains("= 1 strokes, 4 points", host.Run("draw MyGraphView 5,500 10,20"));
     }
 }
