@@ -39,6 +39,11 @@ public class ListTests
         host.Run("tap #3", "tap #5", "wait");
         Assert.Equal("IT-012", Wms.Field("ItemCode"));
         Assert.Equal("Sent", Wms.Field("Status"));
+        // The reply is shown again: the list loads pages until the chosen row (on page 3) is there,
+        // and Next goes on with it; Back shows it chosen again.
+        Assert.Contains("#13 item (selected)\n  IT-012", host.Screen());
+        Assert.Contains("Choose bins", host.Run("tap #16", "wait"));
+        Assert.Contains("#13 item (selected)\n  IT-012", host.Run("tap #2", "wait"));
     }
 
     [Fact]

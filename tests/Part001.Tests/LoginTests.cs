@@ -36,15 +36,18 @@ static class Wms
         return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
     }
 
-    /// <summary>Starts the program as a fresh process would (its singletons empty), its serverAddress setting pointing at the stand-in.</summary>
-    public static Host Start(string? address = null)
+    /// <summary>Starts the program as a fresh process would (its singletons empty), its serverAddress setting pointing at the stand-in, or again on the data of an earlier start.</summary>
+    public static Host Start(string? address = null, string? data = null)
     {
         const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
         typeof(ExceptionManager).GetField("_Manager", statics)!.SetValue(null, null);
         typeof(ReloadMainForm).GetField("_manager", statics)!.SetValue(null, null);
         typeof(CompanyManager).GetProperty("_manager", statics)!.SetValue(null, null);
-        var data = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"serverAddress\": \"" + (address ?? Url) + "\"}}");
+        if (data == null)
+        {
+            data = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"serverAddress\": \"" + (address ?? Url) + "\"}}");
+        }
         return Host.Start("001", data);
     }
 

@@ -33,7 +33,7 @@ public class WorkflowTests
         return host;
     }
 
-    /// <summary>Fills the first step and goes to the second; its bottom bar is Back #5, Home #6, Save #7, Put away #8.</summary>
+    /// <summary>Fills the first step and goes to the second (printer #5); its bottom bar is Back #6, Home #7, Save #8, Put away #9.</summary>
     static string ToLines(Host host, string qty) => host.Run("type #1 ACME", "tap #5", "type #1 IT-1", "type #2 " + qty, "wait");
 
     [Fact]
@@ -51,10 +51,10 @@ public class WorkflowTests
         Assert.Contains("ACME", screen);
         Assert.Equal("ACME", Wms.Field("Supplier"));
         Assert.Equal(new DateTime(2025, 2, 1), Wms.Field("DeliveryDate"));
-        Assert.Contains("= \"ACME\"", host.Run("tap #5", "wait"));
+        Assert.Contains("= \"ACME\"", host.Run("tap #6", "wait"));
         host.Run("tap #5", "wait");
         Assert.Equal(1, Service.Workflow!.CurrentStep);
-        host.Run("tap #6", "wait");
+        host.Run("tap #7", "wait");
         Assert.Equal(0, Service.Workflow!.CurrentStep);
         host.Run("tap #4", "wait");
         Assert.Null(Service.Workflow);
@@ -64,17 +64,19 @@ public class WorkflowTests
     public void Sends_the_entered_values_and_shows_what_the_server_returns()
     {
         using var host = Open();
-        Assert.Contains("The quantity must be at least 1", ToLines(host, "0") + host.Run("tap #7", "wait"));
-        host.Run("tap OK", "tap +", "tap +", "tap #7", "wait");
+        Assert.Contains("The quantity must be at least 1", ToLines(host, "0") + host.Run("tap #8", "wait"));
+        host.Run("tap OK", "tap +", "tap +", "tap #8", "wait");
         Assert.Equal(2.0, Convert.ToDouble(Wms.Field("Qty")));
         Assert.Equal("IT-1", Wms.Field("ItemCode"));
         Assert.Equal("Saved", Wms.Field("Status"));
-        Assert.False(string.IsNullOrEmpty(Wms.Field("DocNum") as string));
+        var number = int.Parse((string)Wms.Field("DocNum")!);
         // Parameters resolved from the settings and the stack went along.
         Assert.Equal("GoodsReceipt", Wms.Field("Sequence"));
         Assert.NotNull(Wms.Field("Database"));
-        // The print action's condition (a printer set) does not hold: it was not sent.
-        Assert.Null(Wms.Field("Printed"));
+        // The print action's condition (a printer set) does not hold: it was not sent. With a
+        // printer it is, and the step shows the server's answer: the next number and status.
+        Assert.Contains("Document\n" + number + "\nStatus\nSaved", host.Screen());
+        Assert.Contains("Document\n" + (number + 1) + "\nStatus\nPrinted", host.Run("type #5 P1", "tap #8", "wait"));
     }
 
     [Fact]
@@ -82,11 +84,11 @@ public class WorkflowTests
     {
         using var host = Open();
         ToLines(host, "150");
-        Assert.Contains("above 100", host.Run("tap #7", "wait"));
+        Assert.Contains("above 100", host.Run("tap #8", "wait"));
         Assert.IsType<QuestionPage>(host.CurrentPage);
         host.Run("tap #2", "wait");
         Assert.Null(Wms.Field("DocNum"));
-        host.Run("tap #7", "wait", "tap #1", "wait");
+        host.Run("tap #8", "wait", "tap #1", "wait");
         Assert.Contains("= \"bob\"", host.Screen());
         host.Run("type #3 bob1", "tap #4", "wait");
         Assert.Equal("Saved", Wms.Field("Status"));
@@ -98,7 +100,7 @@ public class WorkflowTests
     {
         using var host = Open();
         ToLines(host, "3");
-        Assert.Contains("Rack A-01", host.Run("tap #8", "wait"));
+        Assert.Contains("Rack A-01", host.Run("tap #9", "wait"));
         Assert.Contains("B-02", host.Run("tap #2", "wait"));
         Assert.Equal("GoodsReceiptDone", Service.Workflow!.Uid);
         Assert.Equal("B-02", Wms.Field("Location"));
@@ -114,7 +116,7 @@ public class WorkflowTests
     {
         using var host = Open();
         ToLines(host, "3");
-        host.Run("tap #8", "wait", "tap #2", "wait");
+        host.Run("tap #9", "wait", "tap #2", "wait");
         Assert.Equal("GoodsReceiptDone", Service.Workflow!.Uid);
         Assert.Equal("GoodsReceipt", PresenterTools.GetRootWorkflow(Service, 0).Uid);
         Assert.Equal("workflow:GoodsReceipt.object", PresenterTools.ProcessParameterSpecialString("workflow:[{Parent}].object"));
@@ -139,13 +141,17 @@ public class WorkflowTests
         var folder = (string)manager.GetProperty("LogsFolder")!.GetValue(manager.GetProperty("Manager")!.GetValue(null))!;
         var log = Path.Combine(folder, DateTime.Now.ToString("yyyy-MM-dd") + "_trace.log");
         var before = File.Exists(log) ? File.ReadAllText(log).Length : 0;
-        Preferences.Set("EnableTelemetry", true);
+        // The server names an endpoint, so the General settings box can be ticked; it takes effect at the next login.
+        host.LogIn("alice", "alice1");
+        host.Run("tap #5", "wait", "check #12", "tap #19", "wait");
+        host.Dispose();
+        using var again = Wms.Start(data: FileSystem.AppDataDirectory);
         try
         {
-            host.LogIn("alice", "alice1");
+            again.LogIn("alice", "alice1");
             // A presenter an earlier run left registered is reused: cancel the workflow (#4) first.
-            Tile(host).Run("tap #4", "wait");
-            Tile(host);
+            Tile(again).Run("tap #4", "wait");
+            Tile(again);
             var presenter = Locator.Current.GetService<WorkflowPresenter>("presenter:GoodsReceipt")!;
             Assert.NotEqual(typeof(WorkflowPresenter), presenter.GetType());
             // The exporter is batched (every 5 s), then NLog writes asynchronously.

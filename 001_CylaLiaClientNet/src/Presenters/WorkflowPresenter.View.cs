@@ -272,8 +272,11 @@ namespace CylaLia.Client.Net.Presenters
                     LoadList(list, databind, bi);
                     if (headerBound && !string.IsNullOrEmpty(value?.ToString()))
                     {
-                        foreach (var id in value.ToString().Split(';'))
-                            list.SetSelectionForRow(id);
+                        if (list.GetMainControl.SelectionMode == SelectionMode.Single)
+                            SelectRow(list, value.ToString());
+                        else
+                            foreach (var id in value.ToString().Split(';'))
+                                list.SetSelectionForRow(id);
                     }
                     continue;
                 }
@@ -333,6 +336,20 @@ namespace CylaLia.Client.Net.Presenters
                 list.ViewModel.DataConnector = new LocalDataSource(child, columns, columns);
                 list.LoadLocalData();
             }
+        }
+
+        /// <summary>
+        /// A single-select list shows its value as its SelectedItem, the one its value is read from;
+        /// a remote list loads its next pages until the row is there.
+        /// </summary>
+        private static void SelectRow(CT_CollectionView list, string id)
+        {
+            var view = list.GetMainControl;
+            list.SetSelectionForRow(id);
+            while (view.SelectedItems.Count == 0 && list.ViewModel.DataConnector is RemoteDataSource remote && remote.MoveNext())
+                list.SetSelectionForRow(id);
+            view.SelectedItem = view.SelectedItems.FirstOrDefault();
+            view.SelectedItems.Clear();
         }
 
         /// <summary>
