@@ -129,6 +129,31 @@ public class StudentPagesTests
         Assert.Contains("Henuz mesajiniz yok.", host.Run("tap \"Okunmuş mesajları sil\""));
     }
 
+    /// <summary>Issue 21: "Mesajı kapat" closes the message, another tap opens that one, deleting the read ones shows no error.</summary>
+    [Fact]
+    public async Task A_closed_message_stays_closed_and_deleting_the_read_one_shows_no_error()
+    {
+        using var host = Admin(Dorm.Start());
+        foreach (var text in new[] { "Birinci mesaj.", "İkinci mesaj." })
+            Assert.True(await host.Service<AdminMessagesApiService>().SendMessageAsync(2, text));
+        host.Open("ogrenci1", "ogrenci123", "Mesaj");
+        var vm = host.Vm<StudentMessagesPageViewModel>();
+        host.Run("tap #1");
+        host.Run("wait");
+        host.Run("tap \"Mesajı kapat\"");
+        host.Run("wait");
+        Assert.False(vm.IsDetailOpen);
+
+        host.Run("tap #2");
+        host.Run("wait");
+        Assert.Equal(vm.Messages[1].MessageId, vm.SelectedMessageDetail?.MessageId);
+        host.Run("tap \"Okundu olarak işaretle\"");
+        host.Run("wait");
+        host.Run("tap \"Okunmuş mesajları sil\"");
+        host.Run("wait");
+        Assert.Equal((false, false), (vm.IsDetailOpen, vm.HasBanner));
+    }
+
     /// <summary>Dinner is the default (the admin enters only breakfast and dinner); a day without a menu says so.</summary>
     [Fact]
     public async Task Meals_show_todays_dinner_an_empty_day_and_another_days_breakfast()

@@ -90,6 +90,24 @@ public class StudentRequestsTests
         Assert.Empty(vm.UpcomingLeaves);
     }
 
+    /// <summary>Issue 21: "Düzenlemeyi bırak" shows while a saved leave is edited and returns the form to a new request.</summary>
+    [Fact]
+    public async Task Editing_a_saved_leave_can_be_left_for_a_new_request()
+    {
+        using var host = Dorm.Start();
+        var vm = Open<StudentWeekendLeavePageViewModel>(host, "Hafta Sonu İzni");
+        Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(vm.SelectedDepartureDate, vm.SelectedDepartureDate, "Ev")).Success);
+        host.Run("tap Yenile");
+        host.Run("wait 600");
+
+        Assert.Contains("[Düzenlemeyi bırak]", host.Run("tap Düzenle"));
+        var screen = host.Run("tap \"Düzenlemeyi bırak\"");
+        Assert.Contains("Yeni bir yolculuk plan et", screen);
+        Assert.DoesNotContain("Düzenlemeyi bırak", screen);
+        host.Run("tap Sil");
+        host.Run("wait");
+    }
+
     [Fact]
     public async Task With_two_leaves_ahead_creation_is_closed_and_a_third_is_refused()
     {

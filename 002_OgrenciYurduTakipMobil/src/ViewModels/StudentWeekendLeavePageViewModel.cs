@@ -343,6 +343,7 @@ public partial class StudentWeekendLeavePageViewModel : BaseViewModel
         set
         {
             _isEditingExistingLeave = value;
+            OnPropertyChanged(nameof(IsEditingExistingLeave));
             OnPropertyChanged(nameof(SaveButtonText));
             OnPropertyChanged(nameof(FormTitleText));
             OnPropertyChanged(nameof(FormSubtitleText));
