@@ -129,7 +129,7 @@ public class StudentPagesTests
         Assert.Contains("Henuz mesajiniz yok.", host.Run("tap \"Okunmuş mesajları sil\""));
     }
 
-    /// <summary>Issue 21: "Mesajı kapat" closes the message, another tap opens that one, deleting the read ones shows no error.</summary>
+    /// <summary>"Mesajı kapat" closes the message, another tap opens that one, deleting the read ones shows no error.</summary>
     [Fact]
     public async Task A_closed_message_stays_closed_and_deleting_the_read_one_shows_no_error()
     {

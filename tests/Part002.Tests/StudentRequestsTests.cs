@@ -90,7 +90,7 @@ public class StudentRequestsTests
         Assert.Empty(vm.UpcomingLeaves);
     }
 
-    /// <summary>Issue 21: "Düzenlemeyi bırak" shows while a saved leave is edited and returns the form to a new request.</summary>
+    /// <summary>"Düzenlemeyi bırak" shows while a saved leave is edited and returns the form to a new request.</summary>
     [Fact]
     public async Task Editing_a_saved_leave_can_be_left_for_a_new_request()
     {
