@@ -183,6 +183,9 @@ public sealed class Host : IDisposable
             case "draw":
                 Act(target, t => t.Element is GraphicsView, t => Draw((IGraphicsView)t.Element, text));
                 break;
+            case "drag":
+                OnUiThread(() => Drag(target, Unquote(text)));
+                break;
             case "back":
                 OnUiThread(Back);
                 break;
@@ -202,7 +205,7 @@ public sealed class Host : IDisposable
                 break;
             default:
                 Report("host: unknown command: " + line + Environment.NewLine
-                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, draw <target> <x,y> <x,y>…, back, scroll <item>, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
+                    + "host: commands: screen, tap <target>, type <target> <text>, pick <target> <item>, check <target>, date <target> <yyyy-MM-dd>, draw <target> <x,y> <x,y>…, drag <source> <target>, back, scroll <item>, scan <text>, key <name> down|up, wait [ms], window <n>, quit");
                 break;
         }
     }
@@ -221,7 +224,15 @@ public sealed class Host : IDisposable
     /// <summary>Finds the target on the screen as it is now and acts on it, on the UI thread.</summary>
     void Act(string name, Func<Target, bool> fits, Action<Target> act) => OnUiThread(() =>
     {
-        var targets = new Screen(this).Targets.Where(fits).ToList();
+        if (Find(new Screen(this), name, fits) is { } target)
+            act(target);
+        return true;
+    });
+
+    /// <summary>The enabled target of that name among those that fit, else null and a report.</summary>
+    static Target Find(Screen screen, string name, Func<Target, bool> fits)
+    {
+        var targets = screen.Targets.Where(fits).ToList();
         var target = name.StartsWith('#') && int.TryParse(name[1..], out var n)
             ? targets.FirstOrDefault(t => t.Index == n)
             : targets.FirstOrDefault(t => t.Names.Contains(name, StringComparer.OrdinalIgnoreCase))
@@ -231,9 +242,9 @@ public sealed class Host : IDisposable
         else if (target.Element is VisualElement { IsEnabled: false })
             Report("host: #" + target.Index + " is disabled");
         else
-            act(target);
-        return true;
-    });
+            return target;
+        return null;
+    }
 
     /// <summary>Types as a user does: focus, text, focus leaves, then Enter (Completed).</summary>
     static void Enter(object element, string text)
@@ -278,6 +289,45 @@ public sealed class Host : IDisposable
         foreach (var touch in touches.Skip(1))
             view.DragInteraction([touch]);
         view.EndInteraction([touches[^1]], true);
+    }
+
+    static readonly MethodInfo SendDragStarting = typeof(DragGestureRecognizer).GetMethod("SendDragStarting", BindingFlags.Instance | BindingFlags.NonPublic);
+    static readonly MethodInfo SendDropCompleted = typeof(DragGestureRecognizer).GetMethod("SendDropCompleted", BindingFlags.Instance | BindingFlags.NonPublic);
+    static readonly MethodInfo SendDrop = typeof(DropGestureRecognizer).GetMethod("SendDrop", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    /// <summary>
+    /// A finger drags the source onto the target, as a platform's drag-and-drop handler does: the
+    /// source's DragGestureRecognizer starts the drag, the target's DropGestureRecognizer gets the drag
+    /// over it and the drop (each runs its command with its parameter), then the drag is completed.
+    /// </summary>
+    bool Drag(string source, string target)
+    {
+        var screen = new Screen(this);
+        var from = Find(screen, source, t => Gesture<DragGestureRecognizer>(t.Element).Gesture is { CanDrag: true });
+        var to = from == null ? null : Find(screen, target, t => Gesture<DropGestureRecognizer>(t.Element).Gesture != null);
+        if (to == null)
+            return true;
+        var (view, drag) = Gesture<DragGestureRecognizer>(from.Element);
+        var started = (DragStartingEventArgs)SendDragStarting.Invoke(drag, BindingFlags.DoNotWrapExceptions, null, [view, null, null], null);
+        if (started.Cancel)
+            return true;
+        var drop = Gesture<DropGestureRecognizer>(to.Element).Gesture;
+        drop.SendDragOver(new DragEventArgs(started.Data));
+        SendDrop.Invoke(drop, BindingFlags.DoNotWrapExceptions, null, [new DropEventArgs(started.Data.View)], null);
+        SendDropCompleted.Invoke(drag, BindingFlags.DoNotWrapExceptions, null, [new DropCompletedEventArgs()], null);
+        return true;
+    }
+
+    /// <summary>The recognizer a finger on the element meets, and its view: on the content the element shows (a row's frame shows its grid), else on the element or an ancestor.</summary>
+    static (View View, T Gesture) Gesture<T>(object element) where T : GestureRecognizer
+    {
+        var e = element as Element;
+        while (e is IContentView { PresentedContent: Element content })
+            e = content;
+        for (; e != null; e = e.Parent)
+            if (e is View view && view.GestureRecognizers.OfType<T>().FirstOrDefault() is { } gesture)
+                return (view, gesture);
+        return default;
     }
 
     static void Check(VisualElement element)

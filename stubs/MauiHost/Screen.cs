@@ -1,7 +1,7 @@
 // Stand-in for the device and screen of a MAUI platform (see DESIGN.md): the screen as text. The
 // current page is walked through its visual children; list items are made from their templates
-// (kept per list, bound to their item, children of the list); invisible elements are skipped; what a
-// user can act on gets an index #n and the names a command can call it by.
+// (kept per list, bound to the item in the list now, children of the list); invisible elements are
+// skipped; what a user can act on gets an index #n and the names a command can call it by.
 using System.Runtime.CompilerServices;
 using System.Text;
 
@@ -247,6 +247,8 @@ sealed class Screen
                 list.AddLogicalChild(view);
                 made[item] = entry = (template, view);
             }
+            else if (!ReferenceEquals(entry.View.BindingContext, item))
+                entry.View.BindingContext = item; // an item equal to the one the view was made for: rebound, as an item holder is on reuse
             var root = entry.View is ViewCell cell ? cell.View : entry.View as View;
             var selected = list switch
             {

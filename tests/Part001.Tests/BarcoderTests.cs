@@ -73,8 +73,9 @@ public class BarcoderTests
 
         var vm = Vm<BarcoderDefinitionViewModel>(host);
         var rules = vm.Decoder.Rules;
-        // Dropping the dragged SQL rule on the first one puts it first; Replace moves up.
-        host.OnUiThread(() => { vm.ItemDraggedCommand.Execute(rules[2]); vm.ItemDroppedCommand.Execute(rules[0]); return vm.MoveUpMethod(rules[2]); });
+        // The SQL rule dragged onto the first one goes first; Replace moves up.
+        host.Run("drag Lookup Digits");
+        host.OnUiThread(() => vm.MoveUpMethod(rules[2]));
         Assert.Equal(["Lookup", "Dash", "Digits"], rules.Select(r => r.Name));
         host.Run("tap " + After(host, "Dash", "Delete"), "tap Add/Update", "tap OK");
 
@@ -120,6 +121,18 @@ public class BarcoderTests
         host.Run("type #5 01ABCDEFGHIJKLMN", "tap #6");
         Assert.Contains("Item code from GTIN: pattern ^\\d{8}(?<ItemCode>\\d{5})\\d$ does not match GTIN 'ABCDEFGHIJKLMN'", vm.TestErrors);
         Assert.False(vm.AllOutputs.Single(v => v.Name == "ItemCode").Calculated);
+    }
+
+    [Fact]
+    public void A_second_test_shows_its_own_outputs()
+    {
+        using var host = Open();
+        host.Run("tap " + After(host, "D0001", "Test"), "type #5 010400638133393110LOT-B7", "tap #6");
+        var screen = host.Run("type #5 010590123412345710ZZ-99", "tap #6");
+        var outputs = screen[screen.LastIndexOf("Outputs")..];
+        Assert.Contains("ZZ-99", outputs);
+        Assert.Contains("12345", outputs);
+        Assert.DoesNotContain("LOT-B7", outputs);
     }
 
     [Fact]
