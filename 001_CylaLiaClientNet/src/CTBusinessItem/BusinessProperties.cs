@@ -47,7 +47,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
 
                 if (var.Value == null)
                 {
-                    // A null value maps to a per-type default; note booleans default to true and
+                    // A null value maps to a per-type default; note booleans default to false and
                     // dates to DateTime.MinValue.
                     switch (dataType)
                     {
@@ -60,7 +60,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
                         case CylaLia.Client.Net.CTBusinessObject.PropertyDataType.BODate:
                             return DateTime.MinValue;
                         case CylaLia.Client.Net.CTBusinessObject.PropertyDataType.BOBool:
-                            return true;
+                            return false;
                         case CylaLia.Client.Net.CTBusinessObject.PropertyDataType.Unknown:
                             return "";
                         default:
