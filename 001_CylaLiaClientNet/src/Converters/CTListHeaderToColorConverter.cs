@@ -35,7 +35,7 @@ namespace CylaLia.Client.Net.Converters
                     // NonClickAble check is skipped for them.
                     if (businessObjectInfo.Properties.Exists(p => p.Name.Equals("UoM", StringComparison.InvariantCultureIgnoreCase)))
                     {
-                        var uom = businessObjectInfo["UoM"].ToString();
+                        var uom = businessObjectInfo["UoM"]?.ToString();
                         if (uom != null && uom.Equals("STU", StringComparison.InvariantCultureIgnoreCase))
                         {
                             return GetColor(colorDestination, ColorTemplate.Default);
