@@ -81,7 +81,7 @@ namespace CylaLia.Client.Net.Datasources
                     {
                         if (prow.Header.Any(prp => prp.Name.Equals(_mapping[i], StringComparison.InvariantCultureIgnoreCase)))
                         {
-                            Type t = prow.Header[_mapping[i]].GetType();
+                            Type t = prow.Header[_mapping[i]]?.GetType();
                             if (t == typeof(DateTime))
                             {
                                 var value = prow.Header[_mapping[i]];
