@@ -97,7 +97,7 @@ namespace CylaLia.Client.Net.Datasources
         {
             // Stops once the index reaches the last match; with no matches the first call returns
             // false. TotalCount recounts the filtered sequence on each call.
-            if (_currentIdx + 1 == this.TotalCount)
+            if (_currentIdx + 1 >= this.TotalCount)
             {
                 return false;
             }
