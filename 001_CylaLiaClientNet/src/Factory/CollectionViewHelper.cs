@@ -440,12 +440,15 @@ namespace CylaLia.Client.Net.Factory
 
                     // The server's response body replaces the exception message in the dialog, so
                     // the user sees the server's error text.
-                    using (System.IO.StreamReader reader = new System.IO.StreamReader(wex.Response.GetResponseStream()))
+                    if (wex.Response != null)
                     {
-                        responseText = reader.ReadToEnd();
-                    }
+                        using (System.IO.StreamReader reader = new System.IO.StreamReader(wex.Response.GetResponseStream()))
+                        {
+                            responseText = reader.ReadToEnd();
+                        }
 
-                    wex.Response.Close();
+                        wex.Response.Close();
+                    }
 
                     log.Error(responseText);
                     await MessageDialog.ShowMessageWindow("Error", responseText, "OK");
