@@ -167,12 +167,12 @@ namespace CylaLia.Client.Net.Factory
                 }
                 lbl.FontAttributes = fa;
 
-                // Specyfic is dereferenced here without the null test used a few lines above.
-                if (item.Specyfic.ContentAlignment == 1)
+                // Specyfic is tested for null here, as it is a few lines above.
+                if (item.Specyfic != null && item.Specyfic.ContentAlignment == 1)
                 {
                     lbl.HorizontalTextAlignment = Microsoft.Maui.TextAlignment.Center;
                 }
-                if (item.Specyfic.ContentAlignment == 2)
+                if (item.Specyfic != null && item.Specyfic.ContentAlignment == 2)
                 {
                     lbl.HorizontalTextAlignment = Microsoft.Maui.TextAlignment.End;
                 }
@@ -510,12 +510,13 @@ namespace CylaLia.Client.Net.Factory
             try
             {
                 string exprTmp = expression.Replace("!", " not ").Replace("(", " ( ").Replace(")", " ) ")
-                    .Replace(" eq ", " = ").Replace(" ne ", "<>");
+                    .Replace(" eq ", " = ").Replace(" ne ", " <> ");
                 // Splitting on single spaces leaves empty tokens from the padding added above. The
                 // "" entry in the ignore list skips them.
                 string[] tokens = exprTmp.Trim().Split(' ');
 
                 List<string> ignore = new List<string>() { "+", "-", "or", "and", "not", "false", "true", "eq", "ne", "=", "<>", "" };
+                List<string> resolved = new List<string>();
                 foreach (string token in tokens)
                 {
                     var theToken = token.Trim('(').Trim(')');
@@ -527,11 +528,15 @@ namespace CylaLia.Client.Net.Factory
                         {
                             newToken = bi.Header[theToken].ToString();
                         }
-                        // Replaces every occurrence of the token text across the whole expression,
-                        // not only the current token.
-                        exprTmp = exprTmp.Replace(theToken, newToken);
+                        // Replaces only the current token, not other occurrences of its text.
+                        resolved.Add(token.Replace(theToken, newToken));
+                    }
+                    else
+                    {
+                        resolved.Add(token);
                     }
                 }
+                exprTmp = string.Join(" ", resolved);
 
                 // DataTable.Compute throws on invalid syntax. The catch only rethrows, so the
                 // caller's call fails.
