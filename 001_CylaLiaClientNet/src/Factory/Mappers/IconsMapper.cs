@@ -96,10 +96,13 @@ public class IconsMapper
         // name, untranslated.
         if (_IconsMapperData.ContainsKey(oldFilename) && _IconsMapperData[oldFilename] != null)
         {
-            // This returns the shared dictionary instance, so the translated label overwrites the
-            // stored one. A second lookup then translates the already-translated text.
-            iconButtonData = _IconsMapperData[oldFilename];
-            iconButtonData.LabelText = CylaLia.Client.Net.Translations.Translator.CurrentTranslator.Translate(iconButtonData.LabelText);
+            // A copy of the stored entry is returned, so the stored label stays untranslated.
+            var mappedData = _IconsMapperData[oldFilename];
+            iconButtonData = new IconButtonData()
+            {
+                IconFileName = mappedData.IconFileName,
+                LabelText = CylaLia.Client.Net.Translations.Translator.CurrentTranslator.Translate(mappedData.LabelText)
+            };
         }
 
         return iconButtonData;
