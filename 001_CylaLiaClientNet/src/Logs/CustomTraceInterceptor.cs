@@ -16,7 +16,7 @@ namespace CylaLia.Client.Net.Logs
         /// </summary>
         public void Intercept(IInvocation invocation)
         {
-            var activitySource = new ActivitySource(TelemetryManager.TelemetrySourceName);
+            using var activitySource = new ActivitySource(TelemetryManager.TelemetrySourceName);
 
             var spanName = invocation.TargetType.Name + "." + invocation.Method.Name;
 
