@@ -56,7 +56,7 @@ namespace CylaLia.Client.Net.Logs
         /// </summary>
         public static void SetActivityTags(Activity activity)
         {
-            activity?.SetTag("Token", ServerConnectionHeaders.Instance.Token);
+            activity?.SetTag("HasToken", ServerConnectionHeaders.Instance.Token is not null);
             activity?.SetTag("ClientType", ServerConnectionHeaders.Instance.ClientType.ToString());
             activity?.SetTag("ClientVersion", WMSSettings.GetClientVersion());
             var workflowTitleData = Locator.Current.GetService<Factory.Mappers.WorkflowTitleData>();
