@@ -56,7 +56,7 @@ namespace CylaLia.Client.Net.Models.Barcoder
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(Id, Name, Description, GS1, IsGlobalOutput,PassToOutput, Type);
+            return Id.GetHashCode();
         }
     }
 }
