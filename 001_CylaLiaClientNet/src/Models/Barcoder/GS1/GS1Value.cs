@@ -20,7 +20,7 @@ namespace CylaLia.Client.Net.Models.Barcoder.GS1
             {
                 return false;
             }
-            return validatedGS1Value.Code.Equals(this.Code, StringComparison.InvariantCultureIgnoreCase);
+            return string.Equals(validatedGS1Value.Code, this.Code, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
