@@ -31,7 +31,7 @@ namespace CylaLia.Client.Net.Models.Barcoder
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(TransactionId, TransactionDescription);
+            return HashCode.Combine(TransactionId);
         }
     }
     /// <summary>
