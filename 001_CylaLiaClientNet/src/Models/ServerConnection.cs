@@ -231,7 +231,7 @@ namespace CylaLia.Client.Net.Models
                 // here.
                 if (action.Parameters.Where(pp => pp.Type.Equals("uri", StringComparison.InvariantCultureIgnoreCase)).Count() > 0)
                 {
-                    _Url += "?";
+                    _Url += _Url.Contains('?') ? "&" : "?";
                     int i = 0;
 
                     foreach (var ap in action.Parameters)
@@ -346,8 +346,8 @@ namespace CylaLia.Client.Net.Models
         }
 
         /// <summary>
-        /// Sends token and user headers but no terminal headers. Only the send is inside the try;
-        /// reading and parsing happen outside it.
+        /// Sends token and user headers but no terminal headers. The send and the reading and
+        /// parsing each run in their own try.
         /// </summary>
         public virtual WMSSettings GetWMSSettings()
         {
@@ -376,9 +376,17 @@ namespace CylaLia.Client.Net.Models
 
                 return new WMSSettings();
             }
-            var response_content = response.Content.ReadAsStringAsync().Result;
-            // A literal "null" body yields null, which is replaced by default settings below.
-            var wmsSettings = JsonSerializer.Deserialize<WMSSettings>(response_content);
+            WMSSettings wmsSettings = null;
+            try
+            {
+                var response_content = response.Content.ReadAsStringAsync().Result;
+                // A literal "null" body yields null, which is replaced by default settings below.
+                wmsSettings = JsonSerializer.Deserialize<WMSSettings>(response_content);
+            }
+            catch (Exception e)
+            {
+                log.Error(e, e.Message);
+            }
             if (wmsSettings == null)
             {
                 wmsSettings = new WMSSettings();
@@ -569,7 +577,7 @@ namespace CylaLia.Client.Net.Models
             {
                 if (action.Parameters.Where(pp => pp.Type.Equals("uri", StringComparison.InvariantCultureIgnoreCase)).Count() > 0)
                 {
-                    _Url += "?";
+                    _Url += _Url.Contains('?') ? "&" : "?";
                     int i = 0;
 
                     foreach (var ap in action.Parameters)
