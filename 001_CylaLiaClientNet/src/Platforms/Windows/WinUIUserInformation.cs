@@ -13,6 +13,10 @@ namespace CylaLia.Client.Net.Platforms.Windows
             var users = await User.FindAllAsync();
             // Picks the first locally authenticated local user; FirstOrDefault can return null.
             var user = users.Where(p => p.AuthenticationStatus == UserAuthenticationStatus.LocallyAuthenticated && p.Type == UserType.LocalUser).FirstOrDefault();
+            if (user == null)
+            {
+                return string.Empty;
+            }
             var username = (await user.GetPropertyAsync(KnownUserProperties.AccountName)).ToString();
             // When the account name is empty, "First Last" is used instead.
             if (string.IsNullOrEmpty(username))
