@@ -833,7 +833,7 @@ namespace CylaLia.Client.Net.ViewModels
             List<KeyValuePair<string, string>> listEntityKeyParam = new List<KeyValuePair<string, string>>();
             ServerConnection scon = Locator.Current.GetService<ServerConnection>();
             
-            if (string.IsNullOrEmpty(scon.GetToken()))
+            if (scon == null || string.IsNullOrEmpty(scon.GetToken()))
             {
                 return;
             }
@@ -937,7 +937,7 @@ namespace CylaLia.Client.Net.ViewModels
         {
             List<KeyValuePair<string, string>> listEntityKeyParam = new List<KeyValuePair<string, string>>();
             ServerConnection scon = Locator.Current.GetService<ServerConnection>();
-            if (string.IsNullOrEmpty(scon.GetToken()))
+            if (scon == null || string.IsNullOrEmpty(scon.GetToken()))
             {
                 return;
             }
