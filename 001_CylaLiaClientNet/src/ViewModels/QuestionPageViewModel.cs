@@ -68,6 +68,8 @@ public class QuestionPageViewModel : INotifyPropertyChanged
 
     private Confirmation _confirmation;
 
+    private bool _approveStarted;
+
     public QuestionPageViewModel(Confirmation conf, ActionDescription act, List<ActionDescription> allActions)
     {
         this.questionAction = act.Clone() as ActionDescription;
@@ -100,10 +102,12 @@ public class QuestionPageViewModel : INotifyPropertyChanged
     {
         // While another task holds the global lock, the tap is ignored. The page stays open and
         // nothing runs.
-        if (GlobalTaskLock.TaskInRun)
+        if (GlobalTaskLock.TaskInRun || _approveStarted)
         {
             return;
         }
+
+        _approveStarted = true;
 
         WorkflowsService service = Locator.Current.GetService<WorkflowsService>();
         IMessage messageDialog = Locator.Current.GetService<IMessage>();
