@@ -6,7 +6,7 @@ namespace CylaLia.Client.Net.Views.Barcoder
 	/// Records the page's XAML source path; update it if the file moves.
 	/// </summary>
 	[Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Views\\Barcoder\\BarcoderDefinitionsPage.xaml")]
-	public class BarcoderDefinitionsPage : ContentPage
+	public partial class BarcoderDefinitionsPage : ContentPage
 	{
 	}
 }
