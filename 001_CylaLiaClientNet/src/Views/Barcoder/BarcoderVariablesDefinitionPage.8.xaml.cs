@@ -78,7 +78,7 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
                                             )
                                             .ItemTemplate(new DataTemplate(() =>
                                             {
-                                                // Each row template has four columns, while the
+                                                // Each row template has five columns, while the
                                                 // header has three (Star, Star, 160), so row cells
                                                 // do not line up one-to-one with the header labels;
                                                 // the leading Auto column holds the 40-wide ID
@@ -91,7 +91,8 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
                                                             new ColumnDefinition { Width = GridLength.Auto },
                                                             new ColumnDefinition { Width = GridLength.Star },
                                                             new ColumnDefinition { Width = GridLength.Star },
-                                                            new ColumnDefinition { Width = new GridLength(150)}
+                                                            new ColumnDefinition { Width = new GridLength(150)},
+                                                            new ColumnDefinition { Width = GridLength.Auto }
                                                         },
                                                         ColumnSpacing = 5,
                                                         Children =
@@ -110,7 +111,7 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
                                                                 .ColumnStart(3)
                                                                 .Bind(Entry.TextProperty, "BarcoderVariableValue", BindingMode.TwoWay),
                                                             new ImageButton()
-                                                                .Column(1)
+                                                                .Column(4)
                                                                 .Center()
                                                                 .Start()
                                                                 .Image(object_trashcan,3,3,2,2)
@@ -123,18 +124,18 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
                                                                     if(BindingContext is BarcoderVariablesDefinitionViewModel barcoderVariablesDefinitionViewModel)
                                                                     {
                                                                         // The row item is reached as
-                                                                        // sender.Parent.Parent.BindingContext, which assumes
-                                                                        // the button's parent is the row grid and the grid's
-                                                                        // parent carries the item; changing how the template
+                                                                        // sender.Parent.BindingContext, which assumes
+                                                                        // the button's parent is the row grid, which
+                                                                        // carries the item; changing how the template
                                                                         // is nested changes which object is passed to the
                                                                         // command.
-                                                                        if(barcoderVariablesDefinitionViewModel.RemoveInternalVariableCommand.CanExecute(((ImageButton)sender!).Parent!.Parent!.BindingContext))
+                                                                        if(barcoderVariablesDefinitionViewModel.RemoveInternalVariableCommand.CanExecute(((ImageButton)sender!).Parent!.BindingContext))
                                                                         {
                                                                             // The same expression is evaluated again rather than
                                                                             // reused, so the argument passed to Execute is the
                                                                             // one CanExecute was checked against only while the
                                                                             // visual tree stays unchanged between the two calls.
-                                                                            barcoderVariablesDefinitionViewModel.RemoveInternalVariableCommand.Execute(((ImageButton)sender!).Parent!.Parent!.BindingContext);
+                                                                            barcoderVariablesDefinitionViewModel.RemoveInternalVariableCommand.Execute(((ImageButton)sender!).Parent!.BindingContext);
                                                                         }
                                                                     }
                                                                 },
