@@ -1,3 +1,4 @@
+using System.Globalization;
 using CommunityToolkit.Mvvm.Input;
 using CylaLia.Client.Net.ViewModels;
 
@@ -25,7 +26,7 @@ public partial class CalculatorPage : ContentPage
 			// just writes its parameter into the display's own text.
 			OperationButton.Command = new RelayCommand<string>(text =>
 			{
-				OperationButton.Text = text;
+				OperationButton.Text = text ?? OperationButton.Text;
 			});
 			ResultButton.BindingContextChanged += (s, e) =>
 			{
@@ -35,7 +36,7 @@ public partial class CalculatorPage : ContentPage
 				// This replaces the CopyCommand binding set in ApplyBindings.
 				ResultButton.Command = new RelayCommand<string>(text =>
 				{
-					ResultButton.Text = text;
+					(ResultButton.BindingContext as CalculatorViewModel)?.CopyCommand?.Execute(null);
 				});
 				ClearButton.BindingContextChanged += (s, e) =>
 				{                    (ClearButton.BindingContext as CalculatorViewModel).ClearButtonCommand = new RelayCommand<string>(text =>
@@ -46,8 +47,8 @@ public partial class CalculatorPage : ContentPage
                         OperationButton.Text = "0";
                     });
 					// CalcButtonCommand is one property shared by every key bound in
-					// ApplyBindings, digits, dot and equals alike. Whichever handler assigns it
-					// last serves all of those keys.
+					// ApplyBindings, digits, dot and equals alike. Only the digit handlers assign
+					// it, and the dot and equals keys set their own Command.
 					ZeroButton.BindingContextChanged += (s, e) =>
 					{
                         (ZeroButton.BindingContext as CalculatorViewModel).CalcButtonCommand = new RelayCommand<string>(text =>
@@ -441,13 +442,14 @@ public partial class CalculatorPage : ContentPage
 															}
 														});
 													};
-													// Each operator key assigns the shared AddCommand.
+													// Each operator key sets its own Command rather than
+													// the shared AddCommand.
 													// That property is bound in ApplyBindings only to
 													// OperationButton, whose Command the constructor
 													// then replaces.
 													PlusButton.BindingContextChanged += (s, e) =>
 													{
-														(PlusButton.BindingContext as CalculatorViewModel).AddCommand = new RelayCommand<string>(text =>
+														PlusButton.Command = new RelayCommand<string>(text =>
                                                         {
                                                             // Count(Contains) counts every character of the text
                                                             // that the text itself contains, which is every
@@ -473,7 +475,7 @@ public partial class CalculatorPage : ContentPage
 													};
 													MinusButton.BindingContextChanged += (s, e) =>
 													{
-														(MinusButton.BindingContext as CalculatorViewModel).AddCommand = new RelayCommand<string>(text =>
+														MinusButton.Command = new RelayCommand<string>(text =>
                                                         { 
                                                             // Same rule as the plus key.
                                                             if (!string.IsNullOrEmpty(OperationButton.Text)
@@ -492,7 +494,7 @@ public partial class CalculatorPage : ContentPage
 													};
 													MultiButton.BindingContextChanged += (s, e) =>
 													{
-														(MultiButton.BindingContext as CalculatorViewModel).AddCommand = new RelayCommand<string>(text =>
+														MultiButton.Command = new RelayCommand<string>(text =>
                                                         {
                                                             // Same rule as the plus key.
                                                             if (!string.IsNullOrEmpty(OperationButton.Text) 
@@ -510,7 +512,7 @@ public partial class CalculatorPage : ContentPage
 													};
 													DivideButton.BindingContextChanged += (s, e) =>
 													{
-														(DivideButton.BindingContext as CalculatorViewModel).AddCommand = new RelayCommand<string>(text =>
+														DivideButton.Command = new RelayCommand<string>(text =>
                                                         {
                                                             // Same rule as the plus key.
                                                             if (!string.IsNullOrEmpty(OperationButton.Text)
@@ -528,7 +530,7 @@ public partial class CalculatorPage : ContentPage
 													};
 													DotButton.BindingContextChanged += (s, e) =>
 													{
-														(DotButton.BindingContext as CalculatorViewModel).CalcButtonCommand = new RelayCommand<string>(text =>
+														DotButton.Command = new RelayCommand<string>(text =>
 														{
 															// A trailing ".0" loses its 0, leaving a trailing
 															// dot. A second press then removes that dot, so
@@ -552,9 +554,9 @@ public partial class CalculatorPage : ContentPage
 																}
 																else if (OperationButton.Text.Contains("+") || OperationButton.Text.Contains("-") || OperationButton.Text.Contains("*") || OperationButton.Text.Contains("/"))
 																{
-																	// When an operator is present, ".0" goes in before
-																	// the key text. For example, "3+2" becomes "3+2.0.".
-																	OperationButton.Text += ".0" + text;
+																	// When an operator is present, the key text is
+																	// appended as is. For example, "3+2" becomes "3+2.".
+																	OperationButton.Text += text;
 																}
 																else
 																{
@@ -567,7 +569,7 @@ public partial class CalculatorPage : ContentPage
 													};
 													EqualButton.BindingContextChanged += (s, e) =>
 													{
-														(EqualButton.BindingContext as CalculatorViewModel).CalcButtonCommand = new RelayCommand<string>(text =>
+														EqualButton.Command = new RelayCommand<string>(text =>
 														{
 															// Equals evaluates only when an operator is present.
 															// The answer goes to the result display, and the
@@ -599,9 +601,9 @@ public partial class CalculatorPage : ContentPage
 		ResultButton.SetBinding(Button.TextProperty, new Binding(nameof(CalculatorViewModel.CalcResult), BindingMode.TwoWay));
 		ClearButton.SetBinding(Button.CommandProperty, nameof(CalculatorViewModel.ClearButtonCommand));
 
-		// Digits, operators, dot and equals all share CalcButtonCommand here. The operator keys
-		// are later given AddCommand in the constructor, but that property is bound only to
-		// OperationButton.
+		// Digits, operators, dot and equals all share CalcButtonCommand here. The operator, dot
+		// and equals keys are later given their own Command in the constructor, which replaces
+		// this binding.
 		Button[] calcButtons =
 		{
 			ZeroButton, FirstButton, SecondButton, ThirdButton, FourthButton,
@@ -624,9 +626,10 @@ public partial class CalculatorPage : ContentPage
 
 	/// <summary>
 	/// This evaluates an expression of two numbers around one operator. The operators are checked
-	/// in the order +, -, *, /, and the first one that occurs exactly once is used. For example,
+	/// in the order +, -, *, /, and the first one that occurs exactly once, not counting a leading
+	/// minus sign, is used. For example,
 	/// "8/2" gives "4", and "-3+2" splits on '+' to give "-1". The numbers are parsed with
-	/// float.Parse under the current culture, and the result is formatted the same way.
+	/// float.Parse under the invariant culture, and the result is formatted the same way.
 	/// </summary>
 	string CalculateResult(string text)
     {
@@ -636,9 +639,10 @@ public partial class CalculatorPage : ContentPage
         string[] operatorsDivide = { "/" };
         float result;
 
-        // RemoveEmptyEntries drops empty pieces, so "5+" yields one element. Reading numbersAdd[1]
-        // then throws IndexOutOfRangeException. A piece that is not a number makes float.Parse
+        // A trailing operator is trimmed first, so "5+" is evaluated as "5". A piece that is not
+        // a number makes float.Parse
         // throw FormatException.
+        text = text.TrimEnd('+', '-', '*', '/');
         string[] numbersAdd = text.Split(operatorsAdd, StringSplitOptions.RemoveEmptyEntries);
         string[] numbersMinus = text.Split(operatorsMinus, StringSplitOptions.RemoveEmptyEntries);
         string[] numbersMulti = text.Split(operatorsMulti, StringSplitOptions.RemoveEmptyEntries);
@@ -649,28 +653,28 @@ public partial class CalculatorPage : ContentPage
         // tried, and text with no single operator is returned unchanged.
         if (text.Contains("+") && text.Count(c => c == '+') == 1)
         {
-            result = float.Parse(numbersAdd[0]) + float.Parse(numbersAdd[1]);
-            return result.ToString();
+            result = float.Parse(numbersAdd[0], CultureInfo.InvariantCulture) + float.Parse(numbersAdd[1], CultureInfo.InvariantCulture);
+            return result.ToString(CultureInfo.InvariantCulture);
         }
-        else if (text.Contains("-") && text.Count(c => c == '-') == 1)
+        else if (text.LastIndexOf('-') > 0 && text.Count(c => c == '-') == (text.StartsWith("-") ? 2 : 1))
         {
-            result = float.Parse(numbersMinus[0]) - float.Parse(numbersMinus[1]);
-            return result.ToString();
+            result = float.Parse(text.Substring(0, text.LastIndexOf('-')), CultureInfo.InvariantCulture) - float.Parse(text.Substring(text.LastIndexOf('-') + 1), CultureInfo.InvariantCulture);
+            return result.ToString(CultureInfo.InvariantCulture);
         }
         else if (text.Contains("*") && text.Count(c => c == '*') == 1)
         {
-            result = float.Parse(numbersMulti[0]) * float.Parse(numbersMulti[1]);
-            return result.ToString();
+            result = float.Parse(numbersMulti[0], CultureInfo.InvariantCulture) * float.Parse(numbersMulti[1], CultureInfo.InvariantCulture);
+            return result.ToString(CultureInfo.InvariantCulture);
         }
         else if (text.Contains("/") && text.Count(c => c == '/') == 1)
         {
             // Only a positive divisor is used. A zero or negative divisor returns "0" rather than
             // infinity or a negative quotient. For example, "6/0" and "6/-2" both give "0".
-            if (float.Parse(numbersDivide[1]) > 0)
+            if (float.Parse(numbersDivide[1], CultureInfo.InvariantCulture) > 0)
             {
                 // Float division, so "7/2" gives "3.5".
-                result = float.Parse(numbersDivide[0]) / float.Parse(numbersDivide[1]);
-                return result.ToString();
+                result = float.Parse(numbersDivide[0], CultureInfo.InvariantCulture) / float.Parse(numbersDivide[1], CultureInfo.InvariantCulture);
+                return result.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
