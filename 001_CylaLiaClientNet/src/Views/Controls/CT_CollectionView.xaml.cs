@@ -170,7 +170,7 @@ public partial class CT_CollectionView : ContentView
                         var ttype = (item as SimpleBusinessItem).Header[field].GetType() as System.Type;
                         if (ttype == typeof(double) || ttype == typeof(decimal))
                         {
-                            value += ((double)(item as SimpleBusinessItem).Header[field]).ToString(CultureInfo.InvariantCulture);
+                            value += Convert.ToDouble((item as SimpleBusinessItem).Header[field]).ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {
@@ -185,7 +185,7 @@ public partial class CT_CollectionView : ContentView
                         var ttype = (item as SubBusinessItemContainer)[field].GetType() as System.Type;
                         if (ttype == typeof(double) || ttype == typeof(decimal))
                         {
-                            value += ((double)(item as SubBusinessItemContainer)[field]).ToString(CultureInfo.InvariantCulture);
+                            value += Convert.ToDouble((item as SubBusinessItemContainer)[field]).ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {
@@ -283,7 +283,7 @@ public partial class CT_CollectionView : ContentView
         ControlFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "MainAccent");
         // The one-argument GetValue here is BindableObject.GetValue, reading the attached CTName
         // set by SetFilterTextBoxName. It is not this class's string GetValue(field) overload.
-        FocusedControlManager.Manager.LastFocusedControlName = GetValue(CTControl.CTNameProperty)?.ToString();
+        FocusedControlManager.Manager.LastFocusedControlName = FilterEntry.GetValue(CTControl.CTNameProperty)?.ToString();
 
 
     }
