@@ -40,7 +40,10 @@ public partial class DropDownButton : Frame, IComboBox
         object selectedValue = string.Empty;
         if (CurrentItem != null)
         {
-            selectedValue = (CurrentItem as CylaLia.Client.Net.CTBusinessItem.SimpleBusinessItem).Header[ValueMember];
+            if (CurrentItem is CylaLia.Client.Net.CTBusinessItem.SimpleBusinessItem businessItem)
+                selectedValue = businessItem.Header[ValueMember];
+            else
+                selectedValue = CurrentItem.GetType().GetProperty(ValueMember)?.GetValue(CurrentItem, null) ?? string.Empty;
         }
         return selectedValue;
     }
@@ -171,6 +174,8 @@ public partial class DropDownButton : Frame, IComboBox
 
                 controls.IsDisplayPickerControl = false;
             }
+            else if ((bool)newValue)
+                controls.IsDisplayPickerControl = false;
     }
 
     public bool IsDisplayPickerControl
