@@ -20,26 +20,32 @@ public class StudentSurveyOptionFeedItemViewModel : BaseViewModel
     public int VoteCount
     {
         get => _voteCount;
-        set => SetProperty(ref _voteCount, value);
+        set { if (SetProperty(ref _voteCount, value)) OnPropertyChanged(nameof(VoteText)); }
     }
 
     public int Percentage
     {
         get => _percentage;
-        set => SetProperty(ref _percentage, value);
+        set
+        {
+            if (SetProperty(ref _percentage, value))
+            {
+                OnPropertyChanged(nameof(PercentageText));
+                OnPropertyChanged(nameof(ProgressValue));
+            }
+        }
     }
 
     public bool IsSelected
     {
         get => _isSelected;
-        set => SetProperty(ref _isSelected, value);
+        set { if (SetProperty(ref _isSelected, value)) OnPropertyChanged(nameof(VoteButtonText)); }
     }
 
     public string VoteText => $"{VoteCount} oy";
 
     /// <summary>
-    /// Derived from IsSelected; its setter raises only IsSelected, so this label needs its own
-    /// notification.
+    /// Derived from IsSelected; its setter also raises this label's notification.
     /// </summary>
     public string VoteButtonText => IsSelected ? "Oy Verildi" : "Oy Ver";
 
