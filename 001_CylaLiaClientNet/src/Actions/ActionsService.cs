@@ -59,14 +59,16 @@ public class ActionsService
                 try
                 {
                     string message = ex.Message;
-                    // Reads the server's response body so it can be shown instead of the generic
-                    // exception text. Any failure here, including a missing Response, is only
-                    // logged.
-                    using (var stream = new StreamReader(ex.Response.GetResponseStream()))
+                    // Reads the server's response body, when there is one, so it can be shown
+                    // instead of the generic exception text. Any failure here is only logged.
+                    if (ex.Response != null)
                     {
-                        message = stream.ReadToEnd();
+                        using (var stream = new StreamReader(ex.Response.GetResponseStream()))
+                        {
+                            message = stream.ReadToEnd();
+                        }
+                        ex.Response.Close();
                     }
-                    ex.Response.Close();
                     await MessageDialog.ShowMessageWindow("Error", message, "Ok");
                 }
                 catch (Exception rex)
