@@ -330,7 +330,7 @@ namespace CylaLia.Client.Net.Factory
         /// </summary>
         internal void SetBottomBarDataRow(BottomBarDataRow bottomBarDataRow)
         {
-            ActivitySource activitySource = new ActivitySource(TelemetryManager.TelemetrySourceName);
+            using ActivitySource activitySource = new ActivitySource(TelemetryManager.TelemetrySourceName);
             using (Activity a = activitySource.StartActivity("SetBottomBarDataRow", ActivityKind.Internal))
             {
                 ViewModel.BottomBarData.Clear();
