@@ -1,4 +1,6 @@
 using CylaLia.Client.Net.Actions;
+using CylaLia.Client.Net.CTBusinessItem;
+using CylaLia.Client.Net.CTBusinessObject;
 using CylaLia.Client.Net.Factory;
 using CylaLia.Client.Net.Models.Enums;
 using CylaLia.Client.Net.UI.AppDescription;
@@ -82,6 +84,25 @@ public class MainMenuTests
         // Exit, on the top menu, quits.
         host.OnUiThread(() => { menu.ExitCommand.Execute(null); return 0; });
         Assert.True(host.HasQuit);
+    }
+
+    [Fact]
+    public void Custom_bindings_read_an_unset_flag_as_false_and_compare_header_fields()
+    {
+        var header = new BusinessItem();
+        header.Header.Add(new BusinessProperty { Name = "TransferAllowed", DataType = PropertyDataType.BOBool });
+        header.Header.Add(new BusinessProperty { Name = "Qty", DataType = PropertyDataType.BOInt, Value = 3 });
+        header.Header.Add(new BusinessProperty { Name = "QtyMax", DataType = PropertyDataType.BOInt, Value = 5 });
+        bool Visible(string binding)
+        {
+            var button = new Button();
+            ControlFactory.SetCustomBindingForControl(new Item { CustomPropertyBinding = "Visible=" + binding }, header, button);
+            return button.IsVisible;
+        }
+        Assert.False(Visible("TransferAllowed"));
+        Assert.True(Visible("Qty ne QtyMax"));
+        // "Qty" is also the start of "QtyMax": each name is read on its own.
+        Assert.False(Visible("Qty eq QtyMax"));
     }
 
     [Fact]

@@ -88,7 +88,13 @@ public class WorkflowTests
         Assert.IsType<QuestionPage>(host.CurrentPage);
         host.Run("tap #2", "wait");
         Assert.Null(Wms.Field("DocNum"));
-        host.Run("tap #8", "wait", "tap #1", "wait");
+        host.Run("tap #8", "wait");
+        // A second tap while the first is still under way does nothing: one login page, over the step.
+        var question = (QuestionPage)host.CurrentPage!;
+        question.ViewModel.ApproveCommand.Execute(null);
+        question.ViewModel.ApproveCommand.Execute(null);
+        host.Run("wait");
+        Assert.Equal([typeof(MainPage), typeof(ConfirmationLoginPage)], host.Stack().TakeLast(2).Select(p => p.GetType()));
         Assert.Contains("= \"bob\"", host.Screen());
         host.Run("type #3 bob1", "tap #4", "wait");
         Assert.Equal("Saved", Wms.Field("Status"));
