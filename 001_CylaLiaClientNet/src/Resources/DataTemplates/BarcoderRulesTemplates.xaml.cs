@@ -152,7 +152,7 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
     }
 
     // Holders of the other three templates, shaped like BarcoderRulesTemplates_3_mp1_t; each builds
-    // its editor from the piece that holds it (SQL .6, Replace .9, empty .10).
+    // its editor from the piece that holds it (.SqlRule, .ReplaceRule, .EmptyRule).
     private sealed class BarcoderRulesTemplates_5_mp1_t
     {
         internal object[] parentValues;
@@ -180,8 +180,8 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
         internal object LoadDataTemplate() => CreateSelectRuleTemplate().CreateContent();
     }
 
-    // Rule editors (Regex .2, SQL .6, Replace .9) and their variable rows: output rows of the Regex
-    // editor (.4), input (.7) and output (.8) rows of the SQL editor.
+    // Rule editors (.RegexRule, .SqlRule, .ReplaceRule) and their variable rows (.RegexOutputRow,
+    // .SqlInputRow, .SqlOutputRow).
     private sealed partial class mf { internal BarcoderRulesTemplates root; }
     private sealed partial class mh { internal BarcoderRulesTemplates root; }
     private sealed partial class mk { internal BarcoderRulesTemplates root; }
