@@ -12,8 +12,8 @@ public partial class BarcoderPage : ContentPage
         BindingContext = _viewModel;
         InitializeComponent();
 
-        // The tabs' templates are built in code: header (.2), decoder list (.3, rows .5) and
-        // assignment list (.7, rows .9).
+        // The tabs' templates are built in code by the pieces .TabHeader, .DecoderList,
+        // .DecoderRow, .AssignmentList and .AssignmentRow.
         var tabView = (TabView)Content;
         tabView.TabHeaderItemTemplate = CreateTabButtonTemplate();
         tabView.Items[0].ContentTemplate = new DataTemplate(LoadDecoderListTemplate);
