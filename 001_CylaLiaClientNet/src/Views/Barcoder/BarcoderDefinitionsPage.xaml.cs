@@ -30,7 +30,7 @@ public partial class BarcoderDefinitionsPage : ContentPage
     private CT_Entry DecoderNameEntry;
 
     /// <summary>
-    /// Rule rows (BarcoderDefinitionsPage.4); their resources are looked up on this page first.
+    /// Rule rows (BarcoderDefinitionsPage.RuleRow); their resources are looked up on this page first.
     /// </summary>
     private object LoadDataTemplate() => new ei { parentValues = new object[] { this } }.LoadDataTemplate();
 
