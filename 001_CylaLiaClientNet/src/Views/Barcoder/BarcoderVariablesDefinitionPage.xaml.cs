@@ -15,8 +15,8 @@ public partial class BarcoderVariablesDefinitionPage : ContentPage
     }
 
     /// <summary>
-    /// Builds the page in code from its pieces: tab header (.3), input variables (.4, rows .6),
-    /// internal and output variables (rows .13), then Save and Back.
+    /// Builds the page in code from its pieces: .TabHeader, .InputVariables (rows
+    /// .InputVariableRow), internal and output variables (rows .VariableRow), then Save and Back.
     /// </summary>
     private void InitializeComponent()
     {
