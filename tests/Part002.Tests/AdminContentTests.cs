@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Part002.Tests;
 
-/// <summary>The admin's content pages (issue 15), each opened from the admin tab host after a login on the login page.</summary>
+/// <summary>The admin's content pages, each opened from the admin tab host after a login on the login page.</summary>
 public class AdminContentTests
 {
     /// <summary>The n-th element whose line starts with the text, or the first button after a row's text: rows repeat them.</summary>

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Part002.Tests;
 
-/// <summary>The admin's students, student detail and records, rooms and pending deletions (issue 14), from the admin's login and tab.</summary>
+/// <summary>The admin's students, student detail and records, rooms and pending deletions, from the admin's login and tab.</summary>
 public class AdminStudentsTests
 {
     /// <summary>Registers a student in room 102 through the admin's services (the session must be the admin's).</summary>

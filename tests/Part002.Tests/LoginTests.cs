@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Part002.Tests;
 
-/// <summary>Login (issue 11), run on LoginPage as the program starts, and the shells it opens.</summary>
+/// <summary>Login, run on LoginPage as the program starts, and the shells it opens.</summary>
 public class LoginTests
 {
     [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Part002.Tests;
 
-/// <summary>The student's pages (issue 12), each opened from the student home after a login on the login page.</summary>
+/// <summary>The student's pages, each opened from the student home after a login on the login page.</summary>
 public class StudentPagesTests
 {
     static MauiHost.Host Admin(MauiHost.Host host) { host.As("admin", "admin123"); return host; }
