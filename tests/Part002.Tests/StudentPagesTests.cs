@@ -23,7 +23,7 @@ public class StudentPagesTests
         Assert.Contains("Ayşe Yılmaz", screen);
         Assert.Contains("T.C. kimlik no: 12*******01", screen);
         Assert.Contains("Çamaşır borcu:", screen);
-        var photo = Path.Combine(Path.GetTempPath(), "h14-photo.png");
+        var photo = Path.Combine(Path.GetTempPath(), "profile-photo.png");
         File.WriteAllBytes(photo, [137, 80, 78, 71]);
 
         Assert.Contains("? pick a photo", host.Run("tap \"Fotoğraf yükle\""));
