@@ -236,7 +236,7 @@ public class AdminContentTests
         foreach (var leave in (await admin.GetOverviewAsync()).Leaves)
             await admin.DeleteAsync(leave.Id);
         host.As("ogrenci1", "ogrenci123");
-        var saturday = DateTime.Today.AddDays(6 - (int)DateTime.Today.DayOfWeek is var d and > 0 ? d : 7);
+        var saturday = DateTime.Today.AddDays(DayOfWeek.Saturday - DateTime.Today.DayOfWeek is var d and > 0 ? d : 7);
         Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday, saturday.AddDays(1), "Bursa")).Success);
         Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday.AddDays(7), saturday.AddDays(7), "Ev")).Success);
 
