@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Part002.Tests;
 
-/// <summary>The admin's content pages (issue 15), each opened from the admin tab host after a login on the login page.</summary>
+/// <summary>The admin's content pages, each opened from the admin tab host after a login on the login page.</summary>
 public class AdminContentTests
 {
     /// <summary>The n-th element whose line starts with the text, or the first button after a row's text: rows repeat them.</summary>
@@ -236,7 +236,7 @@ public class AdminContentTests
         foreach (var leave in (await admin.GetOverviewAsync()).Leaves)
             await admin.DeleteAsync(leave.Id);
         host.As("ogrenci1", "ogrenci123");
-        var saturday = DateTime.Today.AddDays(6 - (int)DateTime.Today.DayOfWeek is var d and > 0 ? d : 7);
+        var saturday = DateTime.Today.AddDays(DayOfWeek.Saturday - DateTime.Today.DayOfWeek is var d and > 0 ? d : 7);
         Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday, saturday.AddDays(1), "Bursa")).Success);
         Assert.True((await host.Service<StudentWeekendLeaveApiService>().CreateAsync(saturday.AddDays(7), saturday.AddDays(7), "Ev")).Success);
 
