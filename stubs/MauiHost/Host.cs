@@ -1,4 +1,4 @@
-// Stand-in for the device and screen of a MAUI platform (see DESIGN.md): starts a part the way a
+// Stand-in for the device and screen of a MAUI platform (see README): starts a part the way a
 // platform does (CreateMauiApp, the IApplication from its services, IApplication.CreateWindow),
 // keeps its windows and dialogs, and runs the commands typed at the prompt or passed by tests.
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Stand-in for the device and screen of a MAUI platform (see DESIGN.md): what a platform supplies to
+// Stand-in for the device and screen of a MAUI platform (see README): what a platform supplies to
 // Essentials, installed through MAUI's own (internal) hooks, and the handler that gives Application
 // and Window a MauiContext. Preferences live in a JSON file in the data folder; FileSystem's folders
 // are there too. Permissions have no hook: they are granted by patching (Harmony).

@@ -1,4 +1,4 @@
-// Stand-in for the device and screen of a MAUI platform (see DESIGN.md): the console program.
+// Stand-in for the device and screen of a MAUI platform (see README): the console program.
 // `dotnet run --project stubs/MauiHost -- 001` (or 002) starts the part, prints its screen, then reads
 // one command a line from standard input and prints the screen again after each.
 using MauiHost;

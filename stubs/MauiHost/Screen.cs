@@ -1,4 +1,4 @@
-// Stand-in for the device and screen of a MAUI platform (see DESIGN.md): the screen as text. The
+// Stand-in for the device and screen of a MAUI platform (see README): the screen as text. The
 // current page is walked through its visual children; list items are made from their templates
 // (kept per list, bound to the item in the list now, children of the list); invisible elements are
 // skipped; what a user can act on gets an index #n and the names a command can call it by.

@@ -1,4 +1,4 @@
-// Stand-in for the device and screen of a MAUI platform (see DESIGN.md): the UI thread. One dedicated
+// Stand-in for the device and screen of a MAUI platform (see README): the UI thread. One dedicated
 // thread runs a queue; it is the dispatcher of every element, the SynchronizationContext that brings
 // `await` continuations back, and runs timers' ticks. It knows when it is idle: nothing queued, no
 // HTTP request in flight, and no `async void` (commands, event handlers) still running.

@@ -1,4 +1,4 @@
-// Barcode decoders of the WmsServer stand-in (shared/gaps/001-barcoder.md §4.1), written from the
+// Barcode decoders of the WmsServer stand-in, written from the
 // client's BarcoderService: decoders and their assignments to WMS transactions and forms are kept in
 // memory, first read from data/decoders.json and data/assignments.json. RunTest applies a decoder's
 // enabled rules in order to a barcode, after reading its GS1 application identifiers (data/gs1.json:

@@ -1,5 +1,5 @@
 // Stand-in for part 001's warehouse server (an ERP-backed WMS server): an ASP.NET Core minimal API
-// written from the client's requests (shared/gaps/001-infra.md, SERVER). Users, company databases
+// written from the client's requests. Users, company databases
 // and settings are read from data/; sessions are kept in memory. Routes match case-insensitively;
 // JSON is PascalCase with numeric enums, as the client reads it.
 // Start: dotnet run --project stubs/WmsServer -- --urls http://127.0.0.1:5080
