@@ -77,7 +77,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
                             string intToStr = var.Value.ToString();
                             // Some stored values are empty strings even for integer fields, so
                             // empty text reads as 0 instead of failing in int.Parse.
-                            if (String.IsNullOrEmpty((string)intToStr))
+                            if (String.IsNullOrEmpty(intToStr))
                             {
                                 return 0;
                             }
@@ -154,7 +154,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
                 // through ToString lets int.Parse handle both, and it throws when the text is not
                 // a number.
                 var intToStr = this[key].ToString();
-                if (String.IsNullOrEmpty((string)intToStr))
+                if (String.IsNullOrEmpty(intToStr))
                 {
                     return (T)(object)0;
                 }

@@ -299,14 +299,14 @@ namespace CylaLia.Client.Net.Presenters
                         {
                             // A unit with no SUFullyPicked field counts as fully picked, so its
                             // code is listed. A unit whose flag is false is left out.
-                            if (su.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)su.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                            if (su.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? su.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                             {
                                 suTab.Add(su.Header.GetValue<string>("SUCode"));
                             }
                             foreach (var ssu in su.LicensePlates)
                             {
                                 var tempssu = ssu;
-                                if (tempssu.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)tempssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                                if (tempssu.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? tempssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                                 {
                                     suTab.Add(tempssu.Header.GetValue<string>("SUCode"));
                                 }
@@ -321,7 +321,7 @@ namespace CylaLia.Client.Net.Presenters
                                     {
                                         foreach (var ssssu in tempssu.LicensePlates)
                                         {
-                                            if (ssssu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)ssssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                                            if (ssssu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? ssssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                                             {
                                                 suTab.Add(ssssu.Header.GetValue<string>("SUCode"));
                                             }

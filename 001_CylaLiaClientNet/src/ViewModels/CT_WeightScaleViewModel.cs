@@ -138,15 +138,15 @@ public class CT_WeightScaleViewModel: INotifyPropertyChanged, IDisposable
     }
 
     /// <summary>
-    /// Values are assigned one by one. If a conversion throws, the error is logged. Properties
+    /// Values are assigned one by one. If a setter throws, the error is logged. Properties
     /// already assigned keep the new reading, and the later ones keep the previous reading.
     /// </summary>
     private void WeightEvent(string scaleId, WeightMeasurement e)
     {
         try
         {
-            this.NetValue = (decimal)e.NetWeight;
-            this.GrossValue = (decimal)e.GrossWeight;
+            this.NetValue = e.NetWeight;
+            this.GrossValue = e.GrossWeight;
             this.Unit = e.UoM;
         }
         catch (Exception ex)

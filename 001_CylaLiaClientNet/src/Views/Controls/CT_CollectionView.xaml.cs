@@ -136,11 +136,11 @@ public partial class CT_CollectionView : ContentView
             {
                 if (MyCollectionView.SelectedItem is SimpleBusinessItem)
                 {
-                    type = (MyCollectionView.SelectedItem as SimpleBusinessItem).Header[field].GetType() as System.Type;
+                    type = (MyCollectionView.SelectedItem as SimpleBusinessItem).Header[field].GetType();
                 }
                 if (MyCollectionView.SelectedItem is SubBusinessItemContainer)
                 {
-                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer)[field].GetType() as System.Type;
+                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer)[field].GetType();
                 }
             }
         }
@@ -167,7 +167,7 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SimpleBusinessItem).Header[field] != null)
                     {
-                        var ttype = (item as SimpleBusinessItem).Header[field].GetType() as System.Type;
+                        var ttype = (item as SimpleBusinessItem).Header[field].GetType();
                         if (ttype == typeof(double) || ttype == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SimpleBusinessItem).Header[field]).ToString(CultureInfo.InvariantCulture);
@@ -182,7 +182,7 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SubBusinessItemContainer)[field] != null)
                     {
-                        var ttype = (item as SubBusinessItemContainer)[field].GetType() as System.Type;
+                        var ttype = (item as SubBusinessItemContainer)[field].GetType();
                         if (ttype == typeof(double) || ttype == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SubBusinessItemContainer)[field]).ToString(CultureInfo.InvariantCulture);
