@@ -83,8 +83,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
                             }
                             else
                             {
-                                var intVal = int.Parse(intToStr);
-                                return intVal;
+                                return int.Parse(intToStr);
                             }
 
 
@@ -160,8 +159,7 @@ namespace CylaLia.Client.Net.CTBusinessItem
                 }
                 else
                 {
-                    var intVal = int.Parse(intToStr);
-                    return (T)(object)intVal;
+                    return (T)(object)int.Parse(intToStr);
                 }
 
             }

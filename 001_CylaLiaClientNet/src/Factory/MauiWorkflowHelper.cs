@@ -176,7 +176,6 @@ namespace CylaLia.Client.Net.Factory
 
         private bool HighlightButton(string namePatern)
         {
-            var isOk = false;
             int foundSameImgButtons = 0;
 
             // Matching is a case-insensitive substring of the image name. Exactly one hit
@@ -201,7 +200,7 @@ namespace CylaLia.Client.Net.Factory
                 }
             }
 
-            return isOk;
+            return false;
         }
 
         private void SetHighlightedButtonHeuristic()

@@ -102,8 +102,7 @@ namespace CylaLia.Client.Net.Presenters
                             {
                                 // In merge mode the header lookup uses First, so the named field
                                 // has to exist.
-                                var param = p;
-                                param.Value = _workflowsService.Workflow.DataBinding.Object.Header.First(pi => pi.Name.ToLower(CultureInfo.InvariantCulture) == tmp[1].ToLower(CultureInfo.InvariantCulture)).Value.ToString();
+                                p.Value = _workflowsService.Workflow.DataBinding.Object.Header.First(pi => pi.Name.ToLower(CultureInfo.InvariantCulture) == tmp[1].ToLower(CultureInfo.InvariantCulture)).Value.ToString();
                             }
                             else
                             {
@@ -338,8 +337,7 @@ namespace CylaLia.Client.Net.Presenters
                                 }
                             }
                         }
-                        var temparrstr = string.Join(",", suTab.ToArray());
-                        p.Value = temparrstr;
+                        p.Value = string.Join(",", suTab.ToArray());
                     }
                     else
                     {
@@ -397,8 +395,7 @@ namespace CylaLia.Client.Net.Presenters
                     {
                         // Only the top-level units of the current workflow are listed here, as
                         // comma-separated Code values.
-                        var temparrstr = string.Join(",", bi.LicensePlates.Select(su => $"{su["Code"]}").ToArray());
-                        p.Value = temparrstr;
+                        p.Value = string.Join(",", bi.LicensePlates.Select(su => $"{su["Code"]}").ToArray());
                     }
                     else
                     {

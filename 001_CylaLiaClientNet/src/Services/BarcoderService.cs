@@ -325,8 +325,7 @@ public class BarcoderService
         var content = response.ResponseContent;
         if (status == HttpStatusCode.OK)
         {
-            var carrentDecoder =  JsonSerializer.Deserialize<CurrentDecoderPlaceholder>(content);
-            return carrentDecoder;
+            return JsonSerializer.Deserialize<CurrentDecoderPlaceholder>(content);
         }
         else
         {

@@ -20,13 +20,9 @@ namespace CylaLia.Client.Net.Tools
 
         public ObservableCollection<CompanyDbInfo> GetCompanyDbInfoList()
         {
-            var resultList = new ObservableCollection<CompanyDbInfo>();
-
             var simpleBusinessItemList = LoadFromDatabase();
 
-            resultList = ConvertToCompanyDbInfo(simpleBusinessItemList);
-
-            return resultList;
+            return ConvertToCompanyDbInfo(simpleBusinessItemList);
         }
 
         private ObservableCollection<CompanyDbInfo> ConvertToCompanyDbInfo(List<SimpleBusinessItem> sbList)

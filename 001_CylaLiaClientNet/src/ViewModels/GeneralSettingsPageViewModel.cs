@@ -880,8 +880,6 @@ namespace CylaLia.Client.Net.ViewModels
         /// </summary>
         public async Task<bool> Save()
         {
-            var retValue = true;
-
             string addrError = string.Empty;
             if (!SettingsManager.IsServerAddressValid(ServerAddress, out addrError))
             {
@@ -925,7 +923,7 @@ namespace CylaLia.Client.Net.ViewModels
                 SettingsManager.SetConfigAppSettingsValue("PrinterName", SelectedPrinter.PrinterId);
             }
 
-            return retValue;
+            return true;
         }
 
         /// <summary>

@@ -41,8 +41,7 @@ public partial class CT_CollectionView : ContentView
     {
         IDataConnector dataConnector = this.ViewModel.DataConnector;
         dataConnector.Open();
-        var data = (dataConnector as LocalDataSource).LocalDataBuffer;
-        this.ViewModel.CTListViewLocalData = data;
+        this.ViewModel.CTListViewLocalData = (dataConnector as LocalDataSource).LocalDataBuffer;
     }
     public CT_CollectionView()
     {
