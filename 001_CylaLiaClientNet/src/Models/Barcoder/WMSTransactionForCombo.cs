@@ -61,7 +61,7 @@ namespace CylaLia.Client.Net.Models.Barcoder
                 // is the order a bound picker shows.
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 0,
+                    TransactionId = (int)TransactionWMS.GRPO,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.GRPO)
 
                 });
@@ -69,88 +69,88 @@ namespace CylaLia.Client.Net.Models.Barcoder
                 // Changing an id here would stop existing assignments from matching their entry.
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 17,
+                    TransactionId = (int)TransactionWMS.GoodsReceipt,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.GoodsReceipt)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 14,
+                    TransactionId = (int)TransactionWMS.Return,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.Return)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 15,
+                    TransactionId = (int)TransactionWMS.ReturnPO,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.ReturnPO)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 1,
+                    TransactionId = (int)TransactionWMS.InventoryTransfer,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.InventoryTransfer)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 2,
+                    TransactionId = (int)TransactionWMS.GoodsIssue,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.GoodsIssue)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 3,
+                    TransactionId = (int)TransactionWMS.Delivery,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.Delivery)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 4,
+                    TransactionId = (int)TransactionWMS.PickAndPack,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.PickAndPack)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 5,
+                    TransactionId = (int)TransactionWMS.PFPickOrder,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.PFPickOrder)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 6,
+                    TransactionId = (int)TransactionWMS.PFPickReceipt,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.PFPickReceipt)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 7,
+                    TransactionId = (int)TransactionWMS.SAPReceiptFromProduction,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SAPReceiptFromProduction)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 8,
+                    TransactionId = (int)TransactionWMS.SAPIssueForProduction,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SAPIssueForProduction)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 10,
+                    TransactionId = (int)TransactionWMS.DispatchControl,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.DispatchControl)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 11,
+                    TransactionId = (int)TransactionWMS.InventoryTransferRequest,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.InventoryTransferRequest)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 12,
+                    TransactionId = (int)TransactionWMS.InventoryTransferRequestFromMor,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.InventoryTransferRequestFromMor)
 
                 });
@@ -159,35 +159,35 @@ namespace CylaLia.Client.Net.Models.Barcoder
                 // 16, 18 and 23 to 25 are not used.
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 9,
+                    TransactionId = (int)TransactionWMS.StockCounting,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.StockCounting)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 19,
+                    TransactionId = (int)TransactionWMS.SUInfo,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUInfo)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 20,
+                    TransactionId = (int)TransactionWMS.WarehouseInfo,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.WarehouseInfo)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 21,
+                    TransactionId = (int)TransactionWMS.BatchSerialInfo,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.BatchSerialInfo)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 22,
+                    TransactionId = (int)TransactionWMS.ItemInfo,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.ItemInfo)
 
                 });
@@ -195,41 +195,41 @@ namespace CylaLia.Client.Net.Models.Barcoder
                 // two entries with the same id would match each other.
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 26,
+                    TransactionId = (int)TransactionWMS.SUNewSU,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUNewSU)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 27,
+                    TransactionId = (int)TransactionWMS.SUDisassembly,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUDisassembly)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 28,
+                    TransactionId = (int)TransactionWMS.SUWizard,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUWizard)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 29,
+                    TransactionId = (int)TransactionWMS.SUClose,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUClose)
 
                 });
 
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 30,
+                    TransactionId = (int)TransactionWMS.SUCreator,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUCreator)
 
                 });
                 transactionsCollection.Add(new WMSTransactionForCombo
                 {
-                    TransactionId = 31,
+                    TransactionId = (int)TransactionWMS.SUPickAndPack,
                     TransactionDescription = CylaLia.Client.Net.Tools.EnumUtils<TransactionWMS>.GetDescription(TransactionWMS.SUPickAndPack)
 
                 });
