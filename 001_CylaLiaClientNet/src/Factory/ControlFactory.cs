@@ -1,6 +1,7 @@
 using CylaLia.Client.Net;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.Factory.Mappers;
+using CylaLia.Client.Net.Models.Enums;
 using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.Translations;
 using CylaLia.Client.Net.UI.AppDescription;
@@ -121,7 +122,7 @@ namespace CylaLia.Client.Net.Factory
                 return null;
             }
 
-            if (item.Type == 7)
+            if (item.Type == (int)FormItemTypes.kButton)
             {
                 //Button
                 if (string.IsNullOrEmpty(item.Specyfic.DefaultImage))
@@ -563,7 +564,7 @@ namespace CylaLia.Client.Net.Factory
                 case 0:
                 case 2:
                 case 4:
-                case 7:
+                case (int)FormItemTypes.kButton:
                 case 11:
                 case 12:
                 case 13:

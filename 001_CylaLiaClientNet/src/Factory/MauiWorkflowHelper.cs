@@ -1,3 +1,4 @@
+using CylaLia.Client.Net.Models.Enums;
 using CylaLia.Client.Net.Services;
 using CylaLia.Client.Net.UI.AppDescription;
 using CylaLia.Client.Net.ViewModels.Details;
@@ -237,7 +238,7 @@ namespace CylaLia.Client.Net.Factory
         {
             // The bar is the line of the lowest image button (greatest Top). Every type 7 item on
             // that exact Top is taken, including buttons without an image.
-            var bottomButton = ItemsToDraw.Where(x => x.Type == 7 &&
+            var bottomButton = ItemsToDraw.Where(x => x.Type == (int)FormItemTypes.kButton &&
             x.Specyfic != null &&
             !string.IsNullOrEmpty(x.Specyfic.DefaultImage))
 
@@ -248,7 +249,7 @@ namespace CylaLia.Client.Net.Factory
             }
             IsBottomBarPresent = true;
             var bottomButtons = ItemsToDraw
-                .Where(x => x.Type == 7
+                .Where(x => x.Type == (int)FormItemTypes.kButton
                     && x.Top == bottomButton.Top);
             BottomButtons.AddRange(bottomButtons);
         }
@@ -327,7 +328,7 @@ namespace CylaLia.Client.Net.Factory
         {
             Item lblQty = ItemsToDraw.Where(x => x.Type == 4 && x.Uid.Equals("lblQty")).FirstOrDefault();
             Item tbxQty = ItemsToDraw.Where(x => x.Type == 13 && x.Uid.Equals("tbxQty")).FirstOrDefault();
-            Item calculatorImageButton = ItemsToDraw.Where(x => x.Type == 7 && x.Uid.Equals("btnCalculator")).FirstOrDefault();
+            Item calculatorImageButton = ItemsToDraw.Where(x => x.Type == (int)FormItemTypes.kButton && x.Uid.Equals("btnCalculator")).FirstOrDefault();
 
             //not null
             if (lblQty != null && tbxQty != null && calculatorImageButton != null)
@@ -426,8 +427,8 @@ namespace CylaLia.Client.Net.Factory
                 controlsDetected.IsNumericUpDown = control.Where(x => x.Items.Item.Type == 13).Any();
                 controlsDetected.IsDatePicker = control.Where(x => x.Items.Item.Type == 11).Any();
                 controlsDetected.IsComboBox = control.Where(x => x.Items.Item.Type == 2).Any();
-                controlsDetected.IsButton = control.Where(x => x.Items.Item.Type == 7 && string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).Any();
-                controlsDetected.IsImageButton = control.Where(x => x.Items.Item.Type == 7 && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).Any();
+                controlsDetected.IsButton = control.Where(x => x.Items.Item.Type == (int)FormItemTypes.kButton && string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).Any();
+                controlsDetected.IsImageButton = control.Where(x => x.Items.Item.Type == (int)FormItemTypes.kButton && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).Any();
                 controlsDetected.IsEditor = control.Where(x => x.Items.Item.Type == 0 && x.Items.Item.Specyfic.Multiline).Any();
                 // A single-line textbox with an action on OnEvent "3" is treated as a button, not
                 // a text entry. That clears IsTextbox, so the label-image-entry template no longer
@@ -464,7 +465,7 @@ namespace CylaLia.Client.Net.Factory
             {
                 ControlRowsGroupKey label = control.Where(x => x.Items.Item.Type == 4 || x.Items.Item.Type == 14 || x.Items.Item.Type == 15).FirstOrDefault();
                 ControlRowsGroupKey edit = control.Where(x => x.Items.Item.Type == 13).FirstOrDefault();
-                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == 7 && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
+                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == (int)FormItemTypes.kButton && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
                 foreach (ControlsRow rw in ControlRowsList.Where(x => x.RowId == groupId))
                 {
                     if (!BiggerQtyField)
@@ -512,7 +513,7 @@ namespace CylaLia.Client.Net.Factory
             {
                 ControlRowsGroupKey label = control.Where(x => x.Items.Item.Type == 4 || x.Items.Item.Type == 14 || x.Items.Item.Type == 15).FirstOrDefault();
                 ControlRowsGroupKey tbx = control.Where(x => x.Items.Item.Type == 0 && !x.Items.Item.Specyfic.Multiline).FirstOrDefault();
-                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == 7 && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
+                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == (int)FormItemTypes.kButton && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
                 foreach (ControlsRow rw in ControlRowsList.Where(x => x.RowId == groupId))
                 {
                     rw.RowTemplate = RowTemplateEnum.LabelImageButtonEntry;
@@ -542,7 +543,7 @@ namespace CylaLia.Client.Net.Factory
             if (controlsDetected.IsImageButton && controlsDetected.IsNumericUpDown) // numericupdown + imagebutton
             {
                 ControlRowsGroupKey numUpDown = control.Where(x => x.Items.Item.Type == 13).FirstOrDefault();
-                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == 7 && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
+                ControlRowsGroupKey imageButton = control.Where(x => x.Items.Item.Type == (int)FormItemTypes.kButton && !string.IsNullOrEmpty(x.Items.Item.Specyfic.DefaultImage)).FirstOrDefault();
                 template = RowTemplateEnum.ImageButtonNumEntry;
                 foreach (ControlsRow rw in ControlRowsList.Where(x => x.RowId == groupId))
                 {
@@ -719,7 +720,7 @@ namespace CylaLia.Client.Net.Factory
             {
                 // Removal uses the Top of the first detected button, which matches the selection
                 // in DetectBottomButtonsHeuristic, so exactly those buttons leave ItemsToDraw.
-                this.ItemsToDraw.RemoveAll(x => x.Type == 7 && x.Top == button.Top);
+                this.ItemsToDraw.RemoveAll(x => x.Type == (int)FormItemTypes.kButton && x.Top == button.Top);
             }
         }
 

@@ -305,7 +305,7 @@ namespace CylaLia.Client.Net.ViewModels
             btnBarcoderItem.Top = 280;
             btnBarcoderItem.Left = 12;
             btnBarcoderItem.Enabled = 1;
-            btnBarcoderItem.Type = 7;
+            btnBarcoderItem.Type = (int)FormItemTypes.kButton;
 
             var btnLocalAction = new ActionDescription();
             btnLocalAction.Name = "a1";
