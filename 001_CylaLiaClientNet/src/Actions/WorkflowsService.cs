@@ -82,8 +82,8 @@ namespace CylaLia.Client.Net.Actions
                     if (config)
                     {
                         var generator = new ProxyGenerator();
-                        var f = new CustomTraceInterceptor();
-                        presenter = generator.CreateClassProxy<WorkflowPresenter>(f);
+                        var interceptor = new CustomTraceInterceptor();
+                        presenter = generator.CreateClassProxy<WorkflowPresenter>(interceptor);
                     }
                     else
                     {
@@ -464,14 +464,14 @@ namespace CylaLia.Client.Net.Actions
             foreach (var control in controlsList)
             {
                 var controlName = control.GetValue(CTControl.CTNameProperty).ToString();
-                var iit = st.Items.FirstOrDefault(it => it.Uid.Equals(controlName, StringComparison.InvariantCultureIgnoreCase));
-                if (iit != null
-                    && iit.Specyfic.Databind != null
-                    && iit.Specyfic.Databind.DatasourceId.Equals("Header", StringComparison.InvariantCultureIgnoreCase)
+                var stepItem = st.Items.FirstOrDefault(it => it.Uid.Equals(controlName, StringComparison.InvariantCultureIgnoreCase));
+                if (stepItem != null
+                    && stepItem.Specyfic.Databind != null
+                    && stepItem.Specyfic.Databind.DatasourceId.Equals("Header", StringComparison.InvariantCultureIgnoreCase)
                 )
                 {
 
-                    var valueBusinessProperty = bi.Header.FirstOrDefault(p => p.Name.Equals(iit.Specyfic.Databind.BindField, StringComparison.InvariantCultureIgnoreCase));
+                    var valueBusinessProperty = bi.Header.FirstOrDefault(p => p.Name.Equals(stepItem.Specyfic.Databind.BindField, StringComparison.InvariantCultureIgnoreCase));
                     if (valueBusinessProperty != null)
                     {
                         if (control is CT_Entry)

@@ -423,11 +423,11 @@ namespace CylaLia.Client.Net.Factory
             {
                 // All actions under the parent control whose Id matches the command id, ignoring
                 // case, are run together.
-                var fa = workitem.Get(parentControlName).Where(x => x.Id.Equals(CommandId, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                var actions = workitem.Get(parentControlName).Where(x => x.Id.Equals(CommandId, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 // Numeric editors are unfocused first so pending input is committed before the
                 // actions run.
                 Presenters.WorkflowPresenter.UnfocusNumericUpDownControl();
-                await presenter.HandleActions(sdr, MessageDialog, fa);
+                await presenter.HandleActions(sdr, MessageDialog, actions);
             }
 
             catch (System.Net.WebException wex)

@@ -346,7 +346,7 @@ namespace CylaLia.Client.Net.Factory
         /// </summary>
         public static void SetCustomBindingForControl(AppDescription.Item itm, BusinessItem bi, View c)
         {
-            var crj = itm.CustomPropertyBinding.Split(';');
+            var bindings = itm.CustomPropertyBinding.Split(';');
             PropertyInfo[] piArr = c.GetType().GetProperties();
             // Read as a bool, so the flag's bindable property must hold a bool, including its
             // default. Controls that set it true get no custom bindings.
@@ -354,7 +354,7 @@ namespace CylaLia.Client.Net.Factory
             {
                 return;
             }
-            foreach (var property in crj)
+            foreach (var property in bindings)
             {
                 var props = property.Split('=');
                 // Old names are mapped before the property lookup, so "Visible" finds IsVisible.

@@ -318,13 +318,13 @@ namespace CylaLia.Client.Net.Presenters
                                 {
                                     while (leftToGet > 0)
                                     {
-                                        foreach (var ssssu in tempssu.LicensePlates)
+                                        foreach (var childSu in tempssu.LicensePlates)
                                         {
-                                            if (ssssu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? ssssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                                            if (childSu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? childSu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                                             {
-                                                suTab.Add(ssssu.Header.GetValue<string>("SUCode"));
+                                                suTab.Add(childSu.Header.GetValue<string>("SUCode"));
                                             }
-                                            sus.Add(ssssu);
+                                            sus.Add(childSu);
                                             leftToGet--;
                                         }
                                     }

@@ -49,18 +49,18 @@ namespace CylaLia.Client.Net.Tools
 
             string address = $"api/CompanyList?userNameWMS={Uri.EscapeDataString(this._userNameWMS ?? string.Empty)}&passwordWMS={Uri.EscapeDataString(this._passwordWMS ?? string.Empty)}";
 
-            var rsp1Instance = Splat.Locator.Current.GetService<ServerConnection>();
-            ConnectionResult rsp1 = rsp1Instance.Get(address, 30);
+            var connection = Splat.Locator.Current.GetService<ServerConnection>();
+            ConnectionResult response = connection.Get(address, 30);
 
             // 204 (no companies) and a failed request both come back without content.
-            if (string.IsNullOrEmpty(rsp1.ResponseContent))
+            if (string.IsNullOrEmpty(response.ResponseContent))
             {
                 return result;
             }
 
-            var paginationString = rsp1.Headers["X-Pagination"];
+            var paginationString = response.Headers["X-Pagination"];
 
-            result = JsonSerializer.Deserialize<List<SimpleBusinessItem>>(rsp1.ResponseContent);
+            result = JsonSerializer.Deserialize<List<SimpleBusinessItem>>(response.ResponseContent);
 
             return result;
         }

@@ -784,12 +784,12 @@ namespace CylaLia.Client.Net.ViewModels
             // early when it is false. The two lists load one after the other on this thread, so
             // the constructor returns before either list is filled. Their setters raise
             // PropertyChanged from this thread rather than from the main thread.
-            Thread ArtloadallPritner = new Thread(() =>
+            Thread loadListsThread = new Thread(() =>
             {
                 LoadAllDataPrinterName();
                 LoadScaleList();
             });
-            ArtloadallPritner.Start();
+            loadListsThread.Start();
         }
 
         /// <summary>

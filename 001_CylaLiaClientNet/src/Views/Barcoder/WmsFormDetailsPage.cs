@@ -5,7 +5,7 @@ namespace CylaLia.Client.Net.Views.Barcoder
 {
     public partial class WmsFormDetailsPage : ContentPage
     {
-        private sealed partial class ey
+        private sealed partial class TabHeaderTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -89,7 +89,7 @@ namespace CylaLia.Client.Net.Views.Barcoder
         }
 
         // The pieces build the tabs and the list rows under these names.
-        private object LoadTabHeaderTemplate() => new ey().LoadDataTemplate();
+        private object LoadTabHeaderTemplate() => new TabHeaderTemplate().LoadDataTemplate();
 
         private object LoadInfoTemplate() => LoadFormDetailsTemplate();
 

@@ -166,8 +166,8 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SimpleBusinessItem).Header[field] != null)
                     {
-                        var ttype = (item as SimpleBusinessItem).Header[field].GetType();
-                        if (ttype == typeof(double) || ttype == typeof(decimal))
+                        var type = (item as SimpleBusinessItem).Header[field].GetType();
+                        if (type == typeof(double) || type == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SimpleBusinessItem).Header[field]).ToString(CultureInfo.InvariantCulture);
                         }
@@ -181,8 +181,8 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SubBusinessItemContainer)[field] != null)
                     {
-                        var ttype = (item as SubBusinessItemContainer)[field].GetType();
-                        if (ttype == typeof(double) || ttype == typeof(decimal))
+                        var type = (item as SubBusinessItemContainer)[field].GetType();
+                        if (type == typeof(double) || type == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SubBusinessItemContainer)[field]).ToString(CultureInfo.InvariantCulture);
                         }
