@@ -776,8 +776,8 @@ namespace CylaLia.Client.Net.Models
                 DeviceUniqueIDService device_uuid = new DeviceUniqueIDService();
                 // Read fresh from the service on each upload instead of from the cached
                 // hardwareID.
-                string nb_server = device_uuid.GetDeviceID();
-                content.Add(new StringContent(nb_server), "hardwareKey");
+                string hardwareKey = device_uuid.GetDeviceID();
+                content.Add(new StringContent(hardwareKey), "hardwareKey");
                 AddHeadersToContent(content, headers);
                 // Changes only the media type, so the multipart boundary parameter is kept.
                 content.Headers.ContentType.MediaType = "multipart/form-data";

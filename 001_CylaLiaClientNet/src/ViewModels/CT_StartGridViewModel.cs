@@ -313,11 +313,11 @@ namespace CylaLia.Client.Net.ViewModels
             btnLocalAction.Type = "local";
             btnLocalAction.Url = @"Application.Barcoder";
 
-            var specIcBatchAdd = new Specific();
-            specIcBatchAdd.Title = "Barcoder Setup";
+            var barcoderSpecific = new Specific();
+            barcoderSpecific.Title = "Barcoder Setup";
 
-            specIcBatchAdd.Actions = new[] { btnLocalAction };
-            btnBarcoderItem.Specyfic = specIcBatchAdd;
+            barcoderSpecific.Actions = new[] { btnLocalAction };
+            btnBarcoderItem.Specyfic = barcoderSpecific;
             var itemList = _menuItems.ToList();
             itemList.Add(btnBarcoderItem);
             _menuItems = itemList.ToArray();

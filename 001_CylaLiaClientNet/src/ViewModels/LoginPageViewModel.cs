@@ -342,9 +342,9 @@ namespace CylaLia.Client.Net.ViewModels
             var serverConn = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
 
             bool isMultiTenant = serverConn.GetIsMultiTenant();
-            bool isEmptyCredentials = ValidationMultiTenantEmptyCredentials();
+            bool hasCredentials = ValidationMultiTenantEmptyCredentials();
 
-            if (isMultiTenant && !isEmptyCredentials)
+            if (isMultiTenant && !hasCredentials)
             {
                 string message = CylaLia.Client.Net.Translations.Translator.CurrentTranslator.Translate("You are using SAP Multi Tenant, please enter your login and password before selecting the database");
                 await MessageDialog.ShowMessageWindow("", message, "OK");
@@ -381,8 +381,8 @@ namespace CylaLia.Client.Net.ViewModels
         /// </summary>
         private async Task<bool> CheckConnectionServer()
         {
-            var serverName = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
-            Net.UI.ServerInfo serverInfo = serverName.GetServerInfo();
+            var connection = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
+            Net.UI.ServerInfo serverInfo = connection.GetServerInfo();
 
             if (string.IsNullOrEmpty(serverInfo.ServerVersion))
             {

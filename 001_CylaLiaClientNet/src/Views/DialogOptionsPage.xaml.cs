@@ -75,7 +75,7 @@ public partial class DialogOptionsPage : ContentPage
             // tappable.
             Button b = new Button { BackgroundColor = Colors.Transparent,Background = Colors.Transparent };
             b.SetValue(CTControl.CTOptionProperty, item.Key);
-            b.Clicked += Sl_Tapped;
+            b.Clicked += Option_Clicked;
             Grid.SetRow(b, r);
             grd.Add(b);
             r++;
@@ -84,7 +84,7 @@ public partial class DialogOptionsPage : ContentPage
         MainStack.Children.Add(grd);
     }
 
-    private async void Sl_Tapped(object? sender, EventArgs e)
+    private async void Option_Clicked(object? sender, EventArgs e)
     {
         var arg = ((sender as Button)).GetValue(CTControl.CTOptionProperty).ToString();
         // The key "-1" marks the cancel choice, which only closes the page and runs no further

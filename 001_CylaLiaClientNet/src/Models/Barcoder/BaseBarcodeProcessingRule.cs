@@ -33,8 +33,8 @@ namespace CylaLia.Client.Net.Models.Barcoder
         public bool Enabled { get { return _enabled; } set { _enabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Enabled))); } }
 
 
-        private bool _topProcessingNextOnFailure;
-        public bool StopProcessingNextOnFailure { get { return _topProcessingNextOnFailure; } set { _topProcessingNextOnFailure = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(StopProcessingNextOnFailure))); } }
+        private bool _stopProcessingNextOnFailure;
+        public bool StopProcessingNextOnFailure { get { return _stopProcessingNextOnFailure; } set { _stopProcessingNextOnFailure = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(StopProcessingNextOnFailure))); } }
 
         public BarcodeRuleTypeEnum RuleType { get; set; }
 
