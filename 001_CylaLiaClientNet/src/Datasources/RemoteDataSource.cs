@@ -91,8 +91,7 @@ namespace CylaLia.Client.Net.Datasources
                                     // value is dynamic, so ToString("n", ...) binds at runtime to
                                     // the numeric overload. The result has digit grouping and
                                     // decimals taken from the app's quantity format.
-                                    var pa = ((IFormattable)value).ToString("n", ctApp.QtyNumberFormatInfo);
-                                    rows[i] = pa;
+                                    rows[i] = ((IFormattable)value).ToString("n", ctApp.QtyNumberFormatInfo);
                                 }
                                 else
                                 {
