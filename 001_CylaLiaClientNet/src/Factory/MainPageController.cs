@@ -181,13 +181,13 @@ namespace CylaLia.Client.Net.Factory
             }
 
             // The result is discarded here; the title is computed again below for the view model.
-            SetWorkflowTitle(workflowID, title2);
+            BuildWorkflowTitle(workflowID, title2);
 
             CT_FormTitleViewModel vm = new(ViewModel.Navigation);
 
             vm.Title1 = workflowID;
             vm.Title2 = title2;
-            vm.Title = SetWorkflowTitle(workflowID, title2);
+            vm.Title = BuildWorkflowTitle(workflowID, title2);
             vm.TitleInfo = titleInfo;
 
             // The app setting picks the large or the normal title control; both get the same name
@@ -213,7 +213,7 @@ namespace CylaLia.Client.Net.Factory
         /// <summary>
         /// Builds "workflowID &gt; title", for example "W1 &gt; Pick".
         /// </summary>
-        private static string SetWorkflowTitle(string workflowID, string workflowTitle)
+        private static string BuildWorkflowTitle(string workflowID, string workflowTitle)
         {
             return $@"{workflowID} > {workflowTitle}";
         }

@@ -391,8 +391,8 @@ namespace CylaLia.Client.Net.ViewModels
         private void LoadServerInfo()
         {
             LoadClientVersionInfo();
-            var test = string.Empty;
-            if (!SettingsManager.IsServerAddressValid(SettingsManager.GetConfigAppSettingsValue("serverAddress"), out test))
+            var validationMessage = string.Empty;
+            if (!SettingsManager.IsServerAddressValid(SettingsManager.GetConfigAppSettingsValue("serverAddress"), out validationMessage))
                 return;
 
             // GetServerInfo returns its result directly, so construction of the page waits for it.
