@@ -175,24 +175,24 @@ namespace CylaLia.Client.Net.Factory
             }
         }
 
-        private bool HighlightButton(string namePatern)
+        private bool HighlightButton(string namePattern)
         {
             int foundSameImgButtons = 0;
 
             // Matching is a case-insensitive substring of the image name. Exactly one hit
             // highlights that button. Several hits highlight only a button whose image name equals
             // the pattern in full, and none is chosen if no name matches exactly.
-            foundSameImgButtons = this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Contains(namePatern, System.StringComparison.InvariantCultureIgnoreCase) == true).Count();
+            foundSameImgButtons = this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Contains(namePattern, System.StringComparison.InvariantCultureIgnoreCase) == true).Count();
 
             if (foundSameImgButtons == 1)
             {
-                this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Contains(namePatern, System.StringComparison.InvariantCultureIgnoreCase) == true).FirstOrDefault().MauiHighlightedItem = true;
+                this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Contains(namePattern, System.StringComparison.InvariantCultureIgnoreCase) == true).FirstOrDefault().MauiHighlightedItem = true;
                 return true;
             }
 
             if (foundSameImgButtons > 1)
             {
-                var fullNameImgButton = this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Equals(namePatern, System.StringComparison.InvariantCultureIgnoreCase) == true).FirstOrDefault();
+                var fullNameImgButton = this.BottomButtons.Where(x => x.Specyfic?.DefaultImage?.Equals(namePattern, System.StringComparison.InvariantCultureIgnoreCase) == true).FirstOrDefault();
 
                 if (fullNameImgButton != null)
                 {

@@ -486,7 +486,7 @@ namespace CylaLia.Client.Net.Models
         /// <summary>
         /// Identify user
         /// </summary>
-        public virtual async Task<IdentityModel> Identify(Boolean confirmation, string hardwareKey, string terminaName, string wmsUserName, string wmsPassword, string barCode)
+        public virtual async Task<IdentityModel> Identify(Boolean confirmation, string hardwareKey, string terminalName, string wmsUserName, string wmsPassword, string barCode)
         {
             IdentityModel _IdentityModel = null;
             var serverUri = new Uri(ServerAddress);
@@ -508,7 +508,7 @@ namespace CylaLia.Client.Net.Models
 
             // Packs the fields into Basic credentials, joined by apostrophes and Base64-encoded
             // from UTF-8. A field containing an apostrophe would shift every field after it.
-            string creds = Convert.ToBase64String(Encoding.UTF8.GetBytes(hardwareKey + "'" + terminaName + "'" + CompanyManager.Manager.ServerName + "'" + CompanyManager.Manager.DatabaseName + "'" + wmsUserName + "'" + wmsPassword + "'" + barCode));
+            string creds = Convert.ToBase64String(Encoding.UTF8.GetBytes(hardwareKey + "'" + terminalName + "'" + CompanyManager.Manager.ServerName + "'" + CompanyManager.Manager.DatabaseName + "'" + wmsUserName + "'" + wmsPassword + "'" + barCode));
             // Sets the Authorization header on the shared client's defaults, so it accompanies
             // every later request from every instance, not only this one.
             _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", creds);

@@ -857,12 +857,12 @@ namespace CylaLia.Client.Net.ViewModels
 
                 // The "PrinterName" setting holds a printer id, not a display name. Save writes
                 // SelectedPrinter.PrinterId under this key.
-                var selectedPritnerName = SettingsManager.GetConfigAppSettingsValue("PrinterName");
-                if (!string.IsNullOrEmpty(selectedPritnerName))
+                var selectedPrinterName = SettingsManager.GetConfigAppSettingsValue("PrinterName");
+                if (!string.IsNullOrEmpty(selectedPrinterName))
                 {
                     // Ids are compared case-insensitively. A saved id that is not in the current
                     // list sets SelectedPrinter to null.
-                    SelectedPrinter = PrinterList.Where(x => x.PrinterId.Equals(selectedPritnerName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+                    SelectedPrinter = PrinterList.Where(x => x.PrinterId.Equals(selectedPrinterName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                 }
             }
             catch (Exception ex)
