@@ -242,11 +242,11 @@ namespace CylaLia.Client.Net.ViewModels.Details
 
         private void TestDownload(object obj)
         {
-            var validAddress = string.Empty;
-            if (!SettingsManager.IsServerAddressValid(_serverAddress, out validAddress))
+            var validationMessage = string.Empty;
+            if (!SettingsManager.IsServerAddressValid(_serverAddress, out validationMessage))
             {
                 // For an invalid address, the validation message is shown in place of the speed.
-                ConnectionSpeed = validAddress;
+                ConnectionSpeed = validationMessage;
                 return;
             }
 
@@ -273,10 +273,10 @@ namespace CylaLia.Client.Net.ViewModels.Details
         }
         private void StartTestPing(object obj)
         {
-            var validAddress = string.Empty;
-            if (!SettingsManager.IsServerAddressValid(_serverAddress, out validAddress))
+            var validationMessage = string.Empty;
+            if (!SettingsManager.IsServerAddressValid(_serverAddress, out validationMessage))
             {
-                PingStatus = validAddress;
+                PingStatus = validationMessage;
                 return;
             }
 
