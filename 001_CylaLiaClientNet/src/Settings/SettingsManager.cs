@@ -102,7 +102,6 @@ namespace CylaLia.Client.Net.Settings
         /// </summary>
         public static bool IsServerAddressValid(string serverAddress, out string msg)
         {
-            var serverAddressIsValid = true;
             msg = string.Empty;
             if (string.IsNullOrEmpty(serverAddress))
             {
@@ -117,7 +116,7 @@ namespace CylaLia.Client.Net.Settings
                 return false;
             }
 
-            return serverAddressIsValid;
+            return true;
         }
 
         /// <summary>
