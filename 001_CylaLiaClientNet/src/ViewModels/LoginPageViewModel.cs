@@ -467,10 +467,10 @@ namespace CylaLia.Client.Net.ViewModels
         private async Task<(bool, IdentityModel)> DoIdentify(CylaLia.Client.Net.Models.ServerConnection conn, WMSSettings wmsSettings, string scannerValue)
         {
             var deviceIDService = new CylaLia.Client.Net.Settings.DeviceUniqueIDService();
-            string uniqeHardwareID = "";
+            string uniqueHardwareID = "";
             string terminal = "";
 
-            uniqeHardwareID = deviceIDService.GetDeviceID();
+            uniqueHardwareID = deviceIDService.GetDeviceID();
             terminal = Terminal;
 
             // A scanned code replaces the credentials, so the form fields are cleared and sent
@@ -481,7 +481,7 @@ namespace CylaLia.Client.Net.ViewModels
                 Password = String.Empty;
             }
 
-            var Model = await conn.Identify(false, uniqeHardwareID, terminal, Login, Password, scannerValue);
+            var Model = await conn.Identify(false, uniqueHardwareID, terminal, Login, Password, scannerValue);
 
             
             if (!String.IsNullOrEmpty(Model.ErrorMessage))
