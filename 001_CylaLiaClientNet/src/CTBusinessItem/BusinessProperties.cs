@@ -77,14 +77,13 @@ namespace CylaLia.Client.Net.CTBusinessItem
                             string intToStr = var.Value.ToString();
                             // Some stored values are empty strings even for integer fields, so
                             // empty text reads as 0 instead of failing in int.Parse.
-                            if (String.IsNullOrEmpty((string)intToStr))
+                            if (String.IsNullOrEmpty(intToStr))
                             {
                                 return 0;
                             }
                             else
                             {
-                                var intVal = int.Parse(intToStr);
-                                return intVal;
+                                return int.Parse(intToStr);
                             }
 
 
@@ -154,14 +153,13 @@ namespace CylaLia.Client.Net.CTBusinessItem
                 // through ToString lets int.Parse handle both, and it throws when the text is not
                 // a number.
                 var intToStr = this[key].ToString();
-                if (String.IsNullOrEmpty((string)intToStr))
+                if (String.IsNullOrEmpty(intToStr))
                 {
                     return (T)(object)0;
                 }
                 else
                 {
-                    var intVal = int.Parse(intToStr);
-                    return (T)(object)intVal;
+                    return (T)(object)int.Parse(intToStr);
                 }
 
             }

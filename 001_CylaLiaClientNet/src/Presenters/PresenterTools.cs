@@ -102,8 +102,7 @@ namespace CylaLia.Client.Net.Presenters
                             {
                                 // In merge mode the header lookup uses First, so the named field
                                 // has to exist.
-                                var param = p;
-                                param.Value = _workflowsService.Workflow.DataBinding.Object.Header.First(pi => pi.Name.ToLower(CultureInfo.InvariantCulture) == tmp[1].ToLower(CultureInfo.InvariantCulture)).Value.ToString();
+                                p.Value = _workflowsService.Workflow.DataBinding.Object.Header.First(pi => pi.Name.ToLower(CultureInfo.InvariantCulture) == tmp[1].ToLower(CultureInfo.InvariantCulture)).Value.ToString();
                             }
                             else
                             {
@@ -299,14 +298,14 @@ namespace CylaLia.Client.Net.Presenters
                         {
                             // A unit with no SUFullyPicked field counts as fully picked, so its
                             // code is listed. A unit whose flag is false is left out.
-                            if (su.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)su.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                            if (su.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? su.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                             {
                                 suTab.Add(su.Header.GetValue<string>("SUCode"));
                             }
                             foreach (var ssu in su.LicensePlates)
                             {
                                 var tempssu = ssu;
-                                if (tempssu.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)tempssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                                if (tempssu.Header.Exists(h => h.Name.Equals("SUFullyPicked", StringComparison.InvariantCultureIgnoreCase)) ? tempssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                                 {
                                     suTab.Add(tempssu.Header.GetValue<string>("SUCode"));
                                 }
@@ -319,13 +318,13 @@ namespace CylaLia.Client.Net.Presenters
                                 {
                                     while (leftToGet > 0)
                                     {
-                                        foreach (var ssssu in tempssu.LicensePlates)
+                                        foreach (var childSu in tempssu.LicensePlates)
                                         {
-                                            if (ssssu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? (bool)ssssu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
+                                            if (childSu.Header.Exists(h => h.Name.Equals("SUFUllyPicked", StringComparison.InvariantCultureIgnoreCase)) ? childSu.Header.GetValue<bool>("SUFullyPicked") : true) //if su is picked in full to order we should not pick anything from it
                                             {
-                                                suTab.Add(ssssu.Header.GetValue<string>("SUCode"));
+                                                suTab.Add(childSu.Header.GetValue<string>("SUCode"));
                                             }
-                                            sus.Add(ssssu);
+                                            sus.Add(childSu);
                                             leftToGet--;
                                         }
                                     }
@@ -338,8 +337,7 @@ namespace CylaLia.Client.Net.Presenters
                                 }
                             }
                         }
-                        var temparrstr = string.Join(",", suTab.ToArray());
-                        p.Value = temparrstr;
+                        p.Value = string.Join(",", suTab.ToArray());
                     }
                     else
                     {
@@ -397,8 +395,7 @@ namespace CylaLia.Client.Net.Presenters
                     {
                         // Only the top-level units of the current workflow are listed here, as
                         // comma-separated Code values.
-                        var temparrstr = string.Join(",", bi.LicensePlates.Select(su => $"{su["Code"]}").ToArray());
-                        p.Value = temparrstr;
+                        p.Value = string.Join(",", bi.LicensePlates.Select(su => $"{su["Code"]}").ToArray());
                     }
                     else
                     {

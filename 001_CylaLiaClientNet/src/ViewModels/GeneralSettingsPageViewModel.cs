@@ -784,12 +784,12 @@ namespace CylaLia.Client.Net.ViewModels
             // early when it is false. The two lists load one after the other on this thread, so
             // the constructor returns before either list is filled. Their setters raise
             // PropertyChanged from this thread rather than from the main thread.
-            Thread ArtloadallPritner = new Thread(() =>
+            Thread loadListsThread = new Thread(() =>
             {
                 LoadAllDataPrinterName();
                 LoadScaleList();
             });
-            ArtloadallPritner.Start();
+            loadListsThread.Start();
         }
 
         /// <summary>
@@ -857,12 +857,12 @@ namespace CylaLia.Client.Net.ViewModels
 
                 // The "PrinterName" setting holds a printer id, not a display name. Save writes
                 // SelectedPrinter.PrinterId under this key.
-                var selectedPritnerName = SettingsManager.GetConfigAppSettingsValue("PrinterName");
-                if (!string.IsNullOrEmpty(selectedPritnerName))
+                var selectedPrinterName = SettingsManager.GetConfigAppSettingsValue("PrinterName");
+                if (!string.IsNullOrEmpty(selectedPrinterName))
                 {
                     // Ids are compared case-insensitively. A saved id that is not in the current
                     // list sets SelectedPrinter to null.
-                    SelectedPrinter = PrinterList.Where(x => x.PrinterId.Equals(selectedPritnerName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+                    SelectedPrinter = PrinterList.Where(x => x.PrinterId.Equals(selectedPrinterName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                 }
             }
             catch (Exception ex)
@@ -880,8 +880,6 @@ namespace CylaLia.Client.Net.ViewModels
         /// </summary>
         public async Task<bool> Save()
         {
-            var retValue = true;
-
             string addrError = string.Empty;
             if (!SettingsManager.IsServerAddressValid(ServerAddress, out addrError))
             {
@@ -925,7 +923,7 @@ namespace CylaLia.Client.Net.ViewModels
                 SettingsManager.SetConfigAppSettingsValue("PrinterName", SelectedPrinter.PrinterId);
             }
 
-            return retValue;
+            return true;
         }
 
         /// <summary>

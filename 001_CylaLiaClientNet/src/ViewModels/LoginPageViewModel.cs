@@ -342,9 +342,9 @@ namespace CylaLia.Client.Net.ViewModels
             var serverConn = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
 
             bool isMultiTenant = serverConn.GetIsMultiTenant();
-            bool isEmptyCredentials = ValidationMultiTenantEmptyCredentials();
+            bool hasCredentials = ValidationMultiTenantEmptyCredentials();
 
-            if (isMultiTenant && !isEmptyCredentials)
+            if (isMultiTenant && !hasCredentials)
             {
                 string message = CylaLia.Client.Net.Translations.Translator.CurrentTranslator.Translate("You are using SAP Multi Tenant, please enter your login and password before selecting the database");
                 await MessageDialog.ShowMessageWindow("", message, "OK");
@@ -381,8 +381,8 @@ namespace CylaLia.Client.Net.ViewModels
         /// </summary>
         private async Task<bool> CheckConnectionServer()
         {
-            var serverName = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
-            Net.UI.ServerInfo serverInfo = serverName.GetServerInfo();
+            var connection = Splat.Locator.Current.GetService<CylaLia.Client.Net.Models.ServerConnection>();
+            Net.UI.ServerInfo serverInfo = connection.GetServerInfo();
 
             if (string.IsNullOrEmpty(serverInfo.ServerVersion))
             {
@@ -467,10 +467,10 @@ namespace CylaLia.Client.Net.ViewModels
         private async Task<(bool, IdentityModel)> DoIdentify(CylaLia.Client.Net.Models.ServerConnection conn, WMSSettings wmsSettings, string scannerValue)
         {
             var deviceIDService = new CylaLia.Client.Net.Settings.DeviceUniqueIDService();
-            string uniqeHardwareID = "";
+            string uniqueHardwareID = "";
             string terminal = "";
 
-            uniqeHardwareID = deviceIDService.GetDeviceID();
+            uniqueHardwareID = deviceIDService.GetDeviceID();
             terminal = Terminal;
 
             // A scanned code replaces the credentials, so the form fields are cleared and sent
@@ -481,7 +481,7 @@ namespace CylaLia.Client.Net.ViewModels
                 Password = String.Empty;
             }
 
-            var Model = await conn.Identify(false, uniqeHardwareID, terminal, Login, Password, scannerValue);
+            var Model = await conn.Identify(false, uniqueHardwareID, terminal, Login, Password, scannerValue);
 
             
             if (!String.IsNullOrEmpty(Model.ErrorMessage))

@@ -41,8 +41,7 @@ public partial class CT_CollectionView : ContentView
     {
         IDataConnector dataConnector = this.ViewModel.DataConnector;
         dataConnector.Open();
-        var data = (dataConnector as LocalDataSource).LocalDataBuffer;
-        this.ViewModel.CTListViewLocalData = data;
+        this.ViewModel.CTListViewLocalData = (dataConnector as LocalDataSource).LocalDataBuffer;
     }
     public CT_CollectionView()
     {
@@ -136,11 +135,11 @@ public partial class CT_CollectionView : ContentView
             {
                 if (MyCollectionView.SelectedItem is SimpleBusinessItem)
                 {
-                    type = (MyCollectionView.SelectedItem as SimpleBusinessItem).Header[field].GetType() as System.Type;
+                    type = (MyCollectionView.SelectedItem as SimpleBusinessItem).Header[field].GetType();
                 }
                 if (MyCollectionView.SelectedItem is SubBusinessItemContainer)
                 {
-                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer)[field].GetType() as System.Type;
+                    type = (MyCollectionView.SelectedItem as SubBusinessItemContainer)[field].GetType();
                 }
             }
         }
@@ -167,8 +166,8 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SimpleBusinessItem).Header[field] != null)
                     {
-                        var ttype = (item as SimpleBusinessItem).Header[field].GetType() as System.Type;
-                        if (ttype == typeof(double) || ttype == typeof(decimal))
+                        var type = (item as SimpleBusinessItem).Header[field].GetType();
+                        if (type == typeof(double) || type == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SimpleBusinessItem).Header[field]).ToString(CultureInfo.InvariantCulture);
                         }
@@ -182,8 +181,8 @@ public partial class CT_CollectionView : ContentView
                 {
                     if ((item as SubBusinessItemContainer)[field] != null)
                     {
-                        var ttype = (item as SubBusinessItemContainer)[field].GetType() as System.Type;
-                        if (ttype == typeof(double) || ttype == typeof(decimal))
+                        var type = (item as SubBusinessItemContainer)[field].GetType();
+                        if (type == typeof(double) || type == typeof(decimal))
                         {
                             value += Convert.ToDouble((item as SubBusinessItemContainer)[field]).ToString(CultureInfo.InvariantCulture);
                         }
