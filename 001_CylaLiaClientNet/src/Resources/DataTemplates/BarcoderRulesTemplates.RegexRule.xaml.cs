@@ -9,7 +9,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates {
     
     public partial class BarcoderRulesTemplates : global::Microsoft.Maui.Controls.ResourceDictionary {
         
-        private sealed partial class mf {
+        private sealed partial class RegexRuleTemplate {
             
             /// <summary>
             /// Builds a fresh visual tree on every call, so no control is shared between two rule
@@ -237,7 +237,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates {
                 // The item template gets the same root, so resource lookups inside each row search
                 // this dictionary before the application resources. Assign root before the
                 // template runs, or lookups skip straight to the application dictionary.
-                mg __itemTemplate = new mg();
+                RegexOutputRowTemplate __itemTemplate = new RegexOutputRowTemplate();
                 __itemTemplate.root = root;
                 Microsoft.Maui.Controls.DataTemplate __dt1 = new Microsoft.Maui.Controls.DataTemplate();
                 // LoadTemplate is called once per displayed item, giving each row its own

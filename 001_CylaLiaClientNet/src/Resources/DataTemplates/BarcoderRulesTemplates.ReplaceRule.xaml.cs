@@ -10,7 +10,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates;
 
 public partial class BarcoderRulesTemplates : ResourceDictionary
 {
-	private sealed partial class mk
+	private sealed partial class ReplaceRuleTemplate
 	{
 		/// <summary>
 		/// Builds a fresh three-column grid for each instantiated item. Column 0 holds the input

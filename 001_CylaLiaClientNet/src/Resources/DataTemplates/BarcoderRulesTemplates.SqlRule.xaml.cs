@@ -9,7 +9,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
 {
     public partial class BarcoderRulesTemplates
     {
-        private sealed partial class mh
+        private sealed partial class SqlRuleTemplate
         {
             /// <summary>
             /// Builds the form for one BarcodeSQLRule, which is the BindingContext. The left column
@@ -61,7 +61,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
 
                 // Shares the same root so that item templates resolve resources and handlers the
                 // same way.
-                var inputItemTemplate = new mi { root = root };
+                var inputItemTemplate = new SqlInputRowTemplate { root = root };
                 inputVariables.ItemTemplate = new DataTemplate(inputItemTemplate.LoadDataTemplate);
                 inputGrid.Children.Add(inputVariables);
 
@@ -248,7 +248,7 @@ namespace CylaLia.Client.Net.Resources.DataTemplates
                 outputHeader.Children.Add(CreateHeaderLabel("Action", 2));
                 outputVariables.Header = outputHeader;
 
-                var outputItemTemplate = new mj { root = root };
+                var outputItemTemplate = new SqlOutputRowTemplate { root = root };
                 outputVariables.ItemTemplate = new DataTemplate(outputItemTemplate.LoadDataTemplate);
                 outputGrid.Children.Add(outputVariables);
 

@@ -148,7 +148,7 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope10;
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope11;
 
-        internal object LoadDataTemplate() => new mf { root = root }.LoadDataTemplate();
+        internal object LoadDataTemplate() => new RegexRuleTemplate { root = root }.LoadDataTemplate();
     }
 
     // Holders of the other three templates, shaped like BarcoderRulesTemplates_3_mp1_t; each builds
@@ -159,7 +159,7 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
         internal BarcoderRulesTemplates root;
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11;
 
-        internal object LoadDataTemplate() => new mh { root = root }.LoadDataTemplate();
+        internal object LoadDataTemplate() => new SqlRuleTemplate { root = root }.LoadDataTemplate();
     }
 
     private sealed class BarcoderRulesTemplates_8_mp1_t
@@ -168,7 +168,7 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
         internal BarcoderRulesTemplates root;
         internal global::Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11;
 
-        internal object LoadDataTemplate() => new mk { root = root }.LoadDataTemplate();
+        internal object LoadDataTemplate() => new ReplaceRuleTemplate { root = root }.LoadDataTemplate();
     }
 
     private sealed class BarcoderRulesTemplates_10_mp1_t
@@ -182,23 +182,23 @@ public partial class BarcoderRulesTemplates : ResourceDictionary
 
     // Rule editors (.RegexRule, .SqlRule, .ReplaceRule) and their variable rows (.RegexOutputRow,
     // .SqlInputRow, .SqlOutputRow).
-    private sealed partial class mf { internal BarcoderRulesTemplates root; }
-    private sealed partial class mh { internal BarcoderRulesTemplates root; }
-    private sealed partial class mk { internal BarcoderRulesTemplates root; }
+    private sealed partial class RegexRuleTemplate { internal BarcoderRulesTemplates root; }
+    private sealed partial class SqlRuleTemplate { internal BarcoderRulesTemplates root; }
+    private sealed partial class ReplaceRuleTemplate { internal BarcoderRulesTemplates root; }
 
-    private sealed class mg
+    private sealed class RegexOutputRowTemplate
     {
         internal BarcoderRulesTemplates root;
         internal object LoadDataTemplate() => root.CreateOutputVariableItemTemplate().CreateContent();
     }
 
-    private sealed class mi
+    private sealed class SqlInputRowTemplate
     {
         internal BarcoderRulesTemplates root;
         internal object LoadDataTemplate() => LoadInputVariableRowTemplate();
     }
 
-    private sealed class mj
+    private sealed class SqlOutputRowTemplate
     {
         internal BarcoderRulesTemplates root;
         internal object LoadDataTemplate() => new RulesTemplateHost.OutputVariableRowTemplate().LoadDataTemplate();

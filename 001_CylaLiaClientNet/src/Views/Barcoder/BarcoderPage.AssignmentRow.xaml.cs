@@ -5,9 +5,9 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderPage : ContentPage
 {
-    private sealed partial class em
+    private sealed partial class AssignmentTemplates
     {
-        internal sealed partial class en
+        internal sealed partial class AssignmentRowTemplate
         {
             internal object LoadDataTemplate()
             {

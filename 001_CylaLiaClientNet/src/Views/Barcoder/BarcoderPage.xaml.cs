@@ -17,7 +17,7 @@ public partial class BarcoderPage : ContentPage
         var tabView = (TabView)Content;
         tabView.TabHeaderItemTemplate = CreateTabButtonTemplate();
         tabView.Items[0].ContentTemplate = new DataTemplate(LoadDecoderListTemplate);
-        tabView.Items[1].ContentTemplate = new DataTemplate(() => CreateAssignmentsLayout(new DataTemplate(() => new em.en().LoadDataTemplate())));
+        tabView.Items[1].ContentTemplate = new DataTemplate(() => CreateAssignmentsLayout(new DataTemplate(() => new AssignmentTemplates.AssignmentRowTemplate().LoadDataTemplate())));
     }
 
     private object CreateDecoderRow() => LoadDecoderHeaderTemplate();
