@@ -8,7 +8,7 @@ namespace CylaLia.Client.Net.Views.Barcoder;
 
 public partial class BarcoderDefinitionsPage : global::Microsoft.Maui.Controls.ContentPage
 {
-	private sealed partial class ei
+	private sealed partial class RuleRowTemplate
 	{
 		internal object[] parentValues;
 
@@ -44,7 +44,7 @@ public partial class BarcoderDefinitionsPage : global::Microsoft.Maui.Controls.C
 			// the row being dragged. This is separate from the frame's Selected state colour.
 			var grid = new Grid();
 			grid.SetBinding(VisualElement.BackgroundColorProperty,
-				new Binding("IsBeingDragged", converter: (IValueConverter)FindResource("BColorCinverter")));
+				new Binding("IsBeingDragged", converter: (IValueConverter)FindResource("BColorConverter")));
 			grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(45) });
 			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });

@@ -32,7 +32,7 @@ public partial class BarcoderDefinitionsPage : ContentPage
     /// <summary>
     /// Rule rows (BarcoderDefinitionsPage.RuleRow); their resources are looked up on this page first.
     /// </summary>
-    private object LoadDataTemplate() => new ei { parentValues = new object[] { this } }.LoadDataTemplate();
+    private object LoadDataTemplate() => new RuleRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
     /// <summary>
     /// Order matters: the rule templates must be merged into Resources before the template selector
@@ -67,7 +67,7 @@ public partial class BarcoderDefinitionsPage : ContentPage
         };
         Resources.Add("RulesTemplateSelector", rulesTemplateSelector);
         Resources.Add("oneItemConverter", new OneItemListConverter());
-        Resources.Add("BColorCinverter", new BarcoderDragBool2ColorConverter());
+        Resources.Add("BColorConverter", new BarcoderDragBool2ColorConverter());
 
         var loadedBehavior = new EventToCommandBehavior
         {
