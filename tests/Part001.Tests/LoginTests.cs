@@ -6,6 +6,7 @@ using CylaLia.Client.Net.Dialogs;
 using CylaLia.Client.Net.Exceptions;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Presenters;
+using CylaLia.Client.Net.Scanner;
 using CylaLia.Client.Net.Tools;
 using CylaLia.Client.Net.ViewModels;
 using CylaLia.Client.Net.Views;
@@ -57,6 +58,19 @@ static class Wms
     /// <summary>Logs in on the login page and waits for what follows (the main menu is built in the background).</summary>
     public static string LogIn(this Host host, string user, string password) => host.Run("type #3 " + user, "type #4 " + password, "tap \"Log in\"", "wait");
 
+    /// <summary>Runs the steps on this thread, as a scanner thread would, while the UI thread is busy; then waits.</summary>
+    public static void WhileUiBusy(this Host host, Action steps)
+    {
+        using var busy = new ManualResetEventSlim();
+        using var release = new ManualResetEventSlim();
+        var ui = Task.Run(() => host.OnUiThread(() => { busy.Set(); return release.Wait(5000); }));
+        busy.Wait();
+        steps();
+        release.Set();
+        ui.Wait();
+        host.Run("wait");
+    }
+
     public static List<Page> Stack(this Host host) => host.OnUiThread(() => host.Window.Page!.Navigation.NavigationStack.ToList());
 
     public static string User => Locator.Current.GetService<ConnectionUser>()!.UserNameWMS;
@@ -107,8 +121,11 @@ public class LoginTests
     {
         using var host = Wms.Start();
         Assert.Contains("Unknown login barcode", host.Run("scan WMSUSER-NOBODY"));
-        host.Run("tap OK", "scan WMSUSER-BOB");
-        Assert.Contains(host.Stack(), p => p is MainPage);
+        host.Run("tap OK");
+        // A second scan while the first is starting is dropped: one main page.
+        var scanner = new ScanReceiver();
+        host.WhileUiBusy(() => { scanner.OnReceive("WMSUSER-BOB"); scanner.OnReceive("WMSUSER-BOB"); });
+        Assert.Single(host.Stack(), p => p is MainPage);
         Assert.Equal("bob", Wms.User);
     }
 

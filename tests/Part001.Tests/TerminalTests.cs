@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.Models.Barcoder.FormData;
+using CylaLia.Client.Net.Scanner;
 using CylaLia.Client.Net.Settings;
 using CylaLia.Client.Net.ViewModels;
 using CylaLia.Client.Net.Views;
@@ -32,6 +33,11 @@ public class TerminalTests
     public void A_scan_runs_the_steps_scanner_action_else_fills_the_focused_field()
     {
         using var host = Open();
+        // A scan that arrives from the scanner while another is starting is dropped.
+        var scanner = new ScanReceiver();
+        host.WhileUiBusy(() => { scanner.OnReceive("999"); scanner.OnReceive("5901234123457"); });
+        Assert.NotEqual("PCS", Wms.Field("UomCode"));
+        host.Run("tap OK");
         Assert.Contains("= \"IT-100\"", host.Run("scan 5901234123457", "wait"));
         Assert.Equal("PCS", Wms.Field("UomCode"));
         Assert.Contains("Unknown barcode 999", host.Run("scan 999", "wait"));

@@ -158,10 +158,10 @@ namespace CylaLia.Client.Net.Actions
                 return;
             }
             var barcodeEventData = new BarcodeScannerEventArgs(message);
-            await MainThread.InvokeOnMainThreadAsync(ProgressBarController.StartProgressBar);
             try
             {
                 GlobalTaskLock.TaskInRun = true;
+                await MainThread.InvokeOnMainThreadAsync(ProgressBarController.StartProgressBar);
                 // HandleScan2 runs off the UI thread, and the progress bar stays up until it
                 // finishes. The finally block clears the lock even when it throws.
                 await Task.Run(async () => await HandleScan2(this, barcodeEventData));
@@ -186,10 +186,10 @@ namespace CylaLia.Client.Net.Actions
             {
                 return;
             }
-            await MainThread.InvokeOnMainThreadAsync(ProgressBarController.StartProgressBar);
             try
             {
                 GlobalTaskLock.TaskInRun = true;
+                await MainThread.InvokeOnMainThreadAsync(ProgressBarController.StartProgressBar);
                 await Task.Run(async () => await HandleScan2(sender, e));
             }
             catch (Exception ex)

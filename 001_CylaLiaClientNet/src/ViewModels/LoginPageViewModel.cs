@@ -174,19 +174,18 @@ namespace CylaLia.Client.Net.ViewModels
                 return;
             }
 
-            // Hide the panel and show the busy indicator on the UI thread before the network work
-            // starts.
-            await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(() =>
-            {
-                ShowPanel = false;
-                IsBusy = true;
-            });
-
             try
             {
                 // Set inside the try so the finally always clears it, even when authentication
                 // throws.
                 GlobalTaskLock.TaskInRun = true;
+                // Hide the panel and show the busy indicator on the UI thread before the network
+                // work starts.
+                await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(() =>
+                {
+                    ShowPanel = false;
+                    IsBusy = true;
+                });
                 bool loginSuccessfull = false;
                 ReLoginResult reloginResult = new ReLoginResult() { IsSuccess = false };
 
