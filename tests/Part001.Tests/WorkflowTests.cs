@@ -1,5 +1,7 @@
 using CylaLia.Client.Net.Actions;
+using System.Text.Json;
 using CylaLia.Client.Net.CTBusinessItem;
+using CylaLia.Client.Net.CTBusinessObject;
 using CylaLia.Client.Net.Factory;
 using CylaLia.Client.Net.Models;
 using CylaLia.Client.Net.Presenters;
@@ -136,6 +138,11 @@ public class WorkflowTests
         Assert.Contains("ACME", Fill("workflow:Root.object").Value);
         Assert.Equal(Wms.Url, Fill("settings.serverAddress").Value);
         Assert.Equal("plain", Fill("plain").Value);
+        // Two jsonContent values merge into one content item, where a number with a point is a double.
+        var merged = new ActionDescription { Parameters = [new() { Name = "Qty", Type = "jsonContent", Value = "1.5" }, new() { Name = "Code", Type = "jsonContent", Value = "IT-1" }] };
+        host.OnUiThread(() => { PresenterTools.ProcessActionParameters(null, merged); return 0; });
+        var item = JsonSerializer.Deserialize<BusinessItemPlaceholder>(merged.Parameters.Single(p => p.Type == "content").Value)!.BusinessItems.Single();
+        Assert.Equal(PropertyDataType.BODouble, item.Header.Single(p => p.Name == "Qty").DataType);
     }
 
     [Fact]

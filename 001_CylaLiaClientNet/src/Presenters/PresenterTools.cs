@@ -183,8 +183,8 @@ namespace CylaLia.Client.Net.Presenters
             }
             try
             {
-                // A string only counts as a date if its year is after 2000.
-                if (Convert.ToDateTime(value).Year > 2000)
+                // A string only counts as a date if it is no number and its year is after 2000.
+                if (!double.TryParse(value, out _) && Convert.ToDateTime(value).Year > 2000)
                     return PropertyDataType.BODate;
             }
             catch (Exception)
