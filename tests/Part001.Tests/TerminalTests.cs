@@ -79,6 +79,8 @@ public class TerminalTests
         Assert.Contains("= \"20.000\"", host.Run("tap Copy", "wait"));
         host.Run("tap #5", "wait", "tap 9", "tap -", "tap 4", "tap /", "tap 5", "tap =", "tap Add", "wait");
         Assert.Contains("= \"21.000\"", host.Screen());
+        // A second point is ignored: 1.52 + 1 = 2.52.
+        Assert.Contains("\n2.52\n", host.Run("tap #5", "wait", "tap 1", "tap .", "tap 5", "tap .", "tap 2", "tap +", "tap 1", "tap ="));
     }
 
     [Fact]

@@ -350,12 +350,12 @@ public class CalculatorViewModel : INotifyPropertyChanged
                 break;
             case ".":
                 // A decimal point on an empty entry becomes "0." so the entry always starts with a
-                // digit.
+                // digit; an entry that has a point already keeps its one point.
                 if (string.IsNullOrEmpty(CalcResult))
                 {
                     CalcResult += "0.";
                 }
-                else
+                else if (!CalcResult.Contains('.'))
                 {
                     CalcResult += ".";
                 }
