@@ -96,6 +96,9 @@ public class BarcoderTests
         Assert.Equal([(0, "BARCODE", null, true, BarcodeVariableTypeEnum.Input), (1, "LOT", "10", true, BarcodeVariableTypeEnum.Input),
             (2, "Work", null, false, BarcodeVariableTypeEnum.InternalVariable), (3, "Batch", "91", false, BarcodeVariableTypeEnum.Output)],
             decoder.BarcodeVariables.Select(v => (v.Id, v.Name, v.GS1?.Code, v.PassToOutput, v.Type)));
+        // Back keeps the decoder's variables as saved.
+        host.Run("tap \"Variables Definition\"", "tap \"Internal Variables\"", "type #4 Changed", "tap Back");
+        Assert.Equal("Work", decoder.BarcodeVariables.Single(v => v.Id == 2).Name);
     }
 
     [Fact]

@@ -100,17 +100,17 @@ namespace CylaLia.Client.Net.ViewModels.Barcoder
         #endregion
         #region Methods
         /// <summary>
-        /// Splits the decoder's variables into one list per type. These lists are the working copy,
-        /// and Decoder.BarcodeVariables changes only when SaveMethod runs.
+        /// Splits copies of the decoder's variables into one list per type. These lists are the
+        /// working copy, and Decoder.BarcodeVariables changes only when SaveMethod runs.
         /// </summary>
         private void LoadCollections()
         {
-            var inputCollection = Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.Input);
+            var inputCollection = Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.Input).Select(b => b.Clone());
             InputVariablesCollection = new ObservableCollection<BarcodeVariable>(inputCollection);
             var internalCollection =
-                Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.InternalVariable);
+                Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.InternalVariable).Select(b => b.Clone());
             InternalVariablesCollection = new ObservableCollection<BarcodeVariable>(internalCollection);
-            var outputCollection = Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.Output);
+            var outputCollection = Decoder.BarcodeVariables.Where(b => b.Type == BarcodeVariableTypeEnum.Output).Select(b => b.Clone());
             OutputVariablesCollection = new ObservableCollection<BarcodeVariable>(outputCollection);
         }
         #region Commands
