@@ -15,9 +15,6 @@ public static class MauiExceptions
     /// </summary>
     static MauiExceptions()
     {
-        AppDomain.CurrentDomain.UnhandledException += (sender, args) =>
-            UnhandledException?.Invoke(sender, args);
-
         TaskScheduler.UnobservedTaskException += (sender, args) =>
             UnhandledException?.Invoke(sender, new UnhandledExceptionEventArgs(args.Exception, false));
 
@@ -26,8 +23,7 @@ public static class MauiExceptions
         AppDomain.CurrentDomain.FirstChanceException += (_, args) =>
             _lastFirstChanceException = args.Exception;
 
-        // This second domain handler means each domain error raises UnhandledException twice, once
-        // with the original object and once possibly replaced.
+        // Each domain error raises UnhandledException once, with a stackless exception replaced.
         AppDomain.CurrentDomain.UnhandledException += (sender, args) =>
         {
             var exception = args.ExceptionObject as Exception;
