@@ -51,6 +51,8 @@ public partial class BarcoderDefinitionsPage : ContentPage
         // Two-way, so a tap on a rule sets SelectedRule and a change of SelectedRule in the view
         // model updates the highlighted row.
         rulesView.SetBinding(SelectableItemsView.SelectedItemProperty, new Binding(nameof(BarcoderDefinitionViewModel.SelectedRule), BindingMode.TwoWay));
+        // Each rule is drawn by the page's rule row, with its drag and drop, Edit and Delete.
+        rulesView.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
         var addRuleButton = new Button { Text = "Add rule" };
         addRuleButton.SetBinding(Button.CommandProperty, new Binding(nameof(BarcoderDefinitionViewModel.AddRuleCommand)));
