@@ -1,5 +1,5 @@
-using CylaLia.Client.Net.Actions;
 using System.Text.Json;
+using CylaLia.Client.Net.Actions;
 using CylaLia.Client.Net.CTBusinessItem;
 using CylaLia.Client.Net.CTBusinessObject;
 using CylaLia.Client.Net.Factory;
